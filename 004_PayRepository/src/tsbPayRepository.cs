@@ -1,0 +1,247 @@
+using System;
+using Core.Repository;
+using Pay.Domain;
+using Pay.Interface;
+using Core;
+using MyLibrary;
+
+namespace Pay.Repository
+{
+    /// <summary>
+    /// Repository for tsbPay rows, keyed by tsbYear, tsbApplyNo, tsbDecideNo, tsbPayYear and
+    /// tsbPayNo.
+    /// </summary>
+    public class tsbPayRepository : GenericADORepository<tsbPay>, IDisposable
+    {
+        public tsbPayRepository(string pConnectionString, string pProviderName)
+            : base(pConnectionString, pProviderName)
+        {
+        }
+
+        protected override string SelectSQL()
+        {
+            // Each key filter is skipped when its parameter is NULL, so any subset of the five key
+            // columns narrows the list, and all NULL returns the whole table in key order.
+            string vstrSQL = @"
+SELECT TOP 100 PERCENT *
+    FROM tsbPay A
+    WHERE 1 = 1
+    --AND (A.{@Key} = @{@Key} OR {@Key} IS NULL)
+	AND (A.tsbPayYear = @tsbPayYear OR @tsbPayYear IS NULL)
+AND (A.tsbApplyNo = @tsbApplyNo OR @tsbApplyNo IS NULL)
+AND (A.tsbYear = @tsbYear OR @tsbYear IS NULL)
+AND (A.tsbDecideNo = @tsbDecideNo OR @tsbDecideNo IS NULL)
+AND (A.tsbPayNo = @tsbPayNo OR @tsbPayNo IS NULL)
+
+    ORDER BY  A.tsbPayYear ,A.tsbApplyNo ,A.tsbYear ,A.tsbDecideNo ,A.tsbPayNo             --A.{@Key}
+";
+
+            return vstrSQL;
+        }
+
+        protected override string SelectAnySQL(string pSELECT, string pWHERE, string pORDER)
+        {
+            // Only cases whose application and decision both carry tsbPassFlag '1' and whose
+            // tsbKindNum is 'Case' are returned.
+            string vstrSQL = @"
+SELECT
+A.tsbApplyWordNum AS AtsbApplyWordNum,
+A.tsbPlanCode AS AtsbPlanCode,
+A.tsbTrustSubsidyName AS AtsbTrustSubsidyName,
+A.tsbLastApplyWordNum as AtsbLastApplyWordNum,
+A.tsbBgtYear as AtsbBgtYear,
+--A.tsbKindID AS AtsbKindID,
+A.tsbKindNum as  AtsbKindNum,
+
+B.tsbYear AS BtsbYear,
+B.tsbApplyNo AS BtsbApplyNo,
+B.tsbDecideNo AS BtsbDecideNo,
+B.tsbDecideDate AS BtsbDecideDate,
+--B.tsbPayeeKind AS BtsbPayeeKind,
+B.tsbMarkUnitNo AS BtsbMarkUnitNo,
+B.tsbMarkUserNo AS BtsbMarkUserNo,
+B.tsbWorkUnitNo AS BtsbWorkUnitNo,
+B.tsbWorkUserNo AS BtsbWorkUserNo,
+B.tsbMoney AS BtsbMoney,
+B.tsbMemo AS BtsbMemo,
+B.tsbSubMemo AS BtsbSubMemo,
+B.tsbCreateDTime AS BtsbCreateDTime,
+B.tsbCreateUser AS BtsbCreateUser,
+B.tsbModifyDTime AS BtsbModifyDTime,
+B.tsbModifyUser AS BtsbModifyUser,
+B.tsbPassFlag AS BtsbPassFlag,
+B.tsbPassDTime AS BtsbPassDTime,
+B.tsbPassUser AS BtsbPassUser,
+B.tsbDecideFlag AS BtsbDecideFlag,
+
+C.tsbYear               as       CtsbYear,
+C.tsbApplyNo            as       CtsbApplyNo,
+C.tsbDecideNo           as       CtsbDecideNo,
+C.tsbPayYear            as       CtsbPayYear,
+C.tsbPayNo             as       CtsbPayNo,
+C.tspPayMonth          as       CtspPayMonth,
+C.tspPayDay            as       CtspPayDay,
+C.tsbMarkDate          as       CtsbMarkDate,
+C.tsbMarkUnitNo        as       CtsbMarkUnitNo,
+C.tsbMarkUserNo        as       CtsbMarkUserNo,
+C.tsbWorkUnitNo        as       CtsbWorkUnitNo,
+C.tsbWorkUserNo        as       CtsbWorkUserNo,
+C.tsbMoney             as       CtsbMoney,
+C.tsbMemo              as       CtsbMemo,
+C.tsbSubMemo           as       CtsbSubMemo,
+C.tsbCreateDTime       as       CtsbCreateDTime,
+C.tsbCreateUser        as       CtsbCreateUser,
+C.tsbModifyDTime       as       CtsbModifyDTime,
+C.tsbModifyUser        as       CtsbModifyUser,
+C.tsbPassFlag          as       CtsbPassFlag,
+C.tsbPassDTime         as       CtsbPassDTime,
+C.tsbPassUser           as       CtsbPassUser
+
+,tp.tsbPlanCode    as  tptsbPlanCode  --新增(到時候要GROUP過濾讓資料只秀不重複)
+,tp.tsbPayeeName   as  tptsbPayeeName   --新增(到時候要GROUP過濾讓資料只秀不重複)
+
+
+FROM
+dbo.tsbApply AS A
+INNER JOIN dbo.tsbDecide AS B ON A.tsbYear = B.tsbYear AND A.tsbApplyNo = B.tsbApplyNo
+Left JOIN dbo.tsbPay AS C ON B.tsbYear = C.tsbYear AND B.tsbApplyNo = C.tsbApplyNo AND B.tsbDecideNo = C.tsbDecideNo
+
+----因應核定查詢需要可以查核定明細的分項計畫(要用LEFT 否則還沒有核定明細會查不到)
+Left JOIN  tsbPayDtl as tp on tp.tsbPayNo = C.tsbPayNo
+                             AND tp.tsbApplyNo =C.tsbApplyNo
+							 AND tp.tsbYear =C.tsbYear
+							 AND tp.tsbPayYear =C.tsbPayYear
+
+
+WHERE
+A.tsbPassFlag = '1' 
+AND A.tsbKindNum='Case' 
+AND B.tsbPassFlag = '1' ";
+
+            // The extension adds the caller's extra select, filter and order parts to this base
+            // query, which already ends in a WHERE clause.
+            return vstrSQL.SelectExtension(pSELECT, pWHERE, pORDER);
+        }
+
+        protected override string InsertSQL()
+        {
+            // Parameter names must match the tsbPay property names, including the tspPayMonth and
+            // tspPayDay spelling.
+            string vstrSQL = @"
+INSERT INTO tsbPay
+    ( tsbYear,
+tsbApplyNo,
+tsbDecideNo,
+tsbPayYear,
+tsbPayNo,
+tspPayMonth,
+tspPayDay,
+tsbMarkDate,
+tsbMarkUnitNo,
+tsbMarkUserNo,
+tsbWorkUnitNo,
+tsbWorkUserNo,
+tsbMoney,
+tsbMemo,
+tsbSubMemo,
+tsbCreateDTime,
+tsbCreateUser,
+tsbModifyDTime,
+tsbModifyUser,
+tsbPassFlag,
+tsbPassDTime,
+tsbPassUser
+)
+VALUES
+    (@tsbYear,
+@tsbApplyNo,
+@tsbDecideNo,
+@tsbPayYear,
+@tsbPayNo,
+@tspPayMonth,
+@tspPayDay,
+@tsbMarkDate,
+@tsbMarkUnitNo,
+@tsbMarkUserNo,
+@tsbWorkUnitNo,
+@tsbWorkUserNo,
+@tsbMoney,
+@tsbMemo,
+@tsbSubMemo,
+@tsbCreateDTime,
+@tsbCreateUser,
+@tsbModifyDTime,
+@tsbModifyUser,
+@tsbPassFlag,
+@tsbPassDTime,
+@tsbPassUser
+)
+";
+
+            return vstrSQL;
+        }
+
+        protected override string DeleteSQL(string pWHERE)
+        {
+            // With every key parameter NULL each predicate is true, so this deletes every row in
+            // tsbPay; callers must bind at least one key, normally all five, to remove a single
+            // payment.
+            string vstrSQL = @"
+DELETE A
+    FROM tsbPay A
+    WHERE 1 = 1
+	AND (A.tsbPayYear = @tsbPayYear OR @tsbPayYear IS NULL)
+AND (A.tsbApplyNo = @tsbApplyNo OR @tsbApplyNo IS NULL)
+AND (A.tsbYear = @tsbYear OR @tsbYear IS NULL)
+AND (A.tsbDecideNo = @tsbDecideNo OR @tsbDecideNo IS NULL)
+AND (A.tsbPayNo = @tsbPayNo OR @tsbPayNo IS NULL)
+
+";
+
+            return vstrSQL.DeleteSqlExtension(pWHERE);
+        }
+
+        protected override string UpdateSQL(string pSET, string pWHERE)
+        {
+            // The key columns are both set from and matched on the same parameters, so a key
+            // column cannot be changed through this statement; with all keys NULL every row is
+            // overwritten.
+            string vstrSQL = @"
+UPDATE A
+    SET tsbYear = @tsbYear,
+tsbApplyNo = @tsbApplyNo,
+tsbDecideNo = @tsbDecideNo,
+tsbPayYear = @tsbPayYear,
+tsbPayNo = @tsbPayNo,
+tspPayMonth = @tspPayMonth,
+tspPayDay = @tspPayDay,
+tsbMarkDate = @tsbMarkDate,
+tsbMarkUnitNo = @tsbMarkUnitNo,
+tsbMarkUserNo = @tsbMarkUserNo,
+tsbWorkUnitNo = @tsbWorkUnitNo,
+tsbWorkUserNo = @tsbWorkUserNo,
+tsbMoney = @tsbMoney,
+tsbMemo = @tsbMemo,
+tsbSubMemo = @tsbSubMemo,
+tsbCreateDTime = @tsbCreateDTime,
+tsbCreateUser = @tsbCreateUser,
+tsbModifyDTime = @tsbModifyDTime,
+tsbModifyUser = @tsbModifyUser,
+tsbPassFlag = @tsbPassFlag,
+tsbPassDTime = @tsbPassDTime,
+tsbPassUser = @tsbPassUser
+
+    FROM tsbPay A
+    WHERE 1 = 1
+	AND (A.tsbPayYear = @tsbPayYear OR @tsbPayYear IS NULL)
+AND (A.tsbApplyNo = @tsbApplyNo OR @tsbApplyNo IS NULL)
+AND (A.tsbYear = @tsbYear OR @tsbYear IS NULL)
+AND (A.tsbDecideNo = @tsbDecideNo OR @tsbDecideNo IS NULL)
+AND (A.tsbPayNo = @tsbPayNo OR @tsbPayNo IS NULL)
+
+";
+
+            return vstrSQL.UpdateSqlExtension(pSET, pWHERE);
+        }
+    }
+}
