@@ -6,7 +6,6 @@ using System.Collections.Generic;
 
 namespace PAY.DataAccess.Repository
 {
-    using PAY.Common.Constants;
     using PAY.Common.Model;
     using PAY.DataAccess.Model;
 

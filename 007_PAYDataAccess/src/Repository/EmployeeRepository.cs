@@ -7,7 +7,6 @@ using System;
 using System.Configuration;
 using System.Data.SqlClient;
 using System.Data;
-using PAY.Common.Constants;
 
 namespace PAY.DataAccess.Repository
 {
@@ -125,6 +124,22 @@ namespace PAY.DataAccess.Repository
             var data = Context.Employees.Where(a => a.EmpID == empId).FirstOrDefault();
             // Throws NullReferenceException when no employee has this ID.
             return data.Restday;
+        }
+        public string GetShift(string empId)
+        {
+            return Context.Employees.Where(a => a.EmpID == empId).Select(a => a.ShiftCode).FirstOrDefault();
+        }
+        public double GetBasicPay(string empId)
+        {
+            return Context.Employees.Where(a => a.EmpID == empId).Select(a => a.BasicPay).FirstOrDefault() ?? 0;
+        }
+        public double GetDailyRate(string empId)
+        {
+            return Context.Employees.Where(a => a.EmpID == empId).Select(a => a.DailyRate).FirstOrDefault() ?? 0;
+        }
+        public double GetHourlyRate(string empId)
+        {
+            return Context.Employees.Where(a => a.EmpID == empId).Select(a => a.HourlyRate).FirstOrDefault() ?? 0;
         }
         public int GetTotalEmployeeCount(string status)
         {

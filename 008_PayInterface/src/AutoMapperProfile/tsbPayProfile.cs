@@ -14,10 +14,10 @@ namespace Pay.Interface.AutoMapperProfile
         /// Both directions are registered, so stored records and their transfer objects convert
         /// either way.
         /// </summary>
-        protected override void Configure()
+        public tsbPayProfile()
         {
-            Mapper.CreateMap<tsbPay, tsbPayDTO>();
-            Mapper.CreateMap<tsbPayDTO, tsbPay>();
+            CreateMap<tsbPay, tsbPayDTO>();
+            CreateMap<tsbPayDTO, tsbPay>();
         }
     }
 }

@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="PAY.Web.MvcApplication" Language="C#" %>
