@@ -2,8 +2,10 @@ using System;
 using Core.Repository;
 using Pay.Domain;
 using Pay.Interface;
+using Pay.Interface.Repository;
 using Core;
 using MyLibrary;
+using System.Data.SqlClient;
 
 namespace Pay.Repository
 {
@@ -11,13 +13,22 @@ namespace Pay.Repository
     /// Repository for tsbPay rows, keyed by tsbYear, tsbApplyNo, tsbDecideNo, tsbPayYear and
     /// tsbPayNo.
     /// </summary>
-    public class tsbPayRepository : GenericADORepository<tsbPay>, IDisposable
+    public class tsbPayRepository : GenericADORepository<tsbPay>, ItsbPayRepository, IDisposable
     {
+        /// <summary>
+        /// 初始化函式
+        /// </summary>
+        /// <param name="pConnectionString">連線字串</param>
+        /// <param name="pProviderName">資料庫存取物件名稱</param>
         public tsbPayRepository(string pConnectionString, string pProviderName)
             : base(pConnectionString, pProviderName)
         {
         }
 
+        /// <summary>
+        /// 傳回「查詢」的基本 SQL。
+        /// </summary>
+        /// <returns>SQL字串。(未含 WHERE 條件)</returns>
         protected override string SelectSQL()
         {
             // Each key filter is skipped when its parameter is NULL, so any subset of the five key
@@ -39,11 +50,15 @@ AND (A.tsbPayNo = @tsbPayNo OR @tsbPayNo IS NULL)
             return vstrSQL;
         }
 
+        //pSELECT:抓取型態(內容:“*”)
+        //pWHERE：查詢條件(內容:空值)
+        //pORDER：排序條件(內容:空值)
         protected override string SelectAnySQL(string pSELECT, string pWHERE, string pORDER)
         {
             // Only cases whose application and decision both carry tsbPassFlag '1' and whose
             // tsbKindNum is 'Case' are returned.
             string vstrSQL = @"
+-- 路徑 NORVIREX\Pay.Repository\tsbPayRepository.cs
 SELECT
 A.tsbApplyWordNum AS AtsbApplyWordNum,
 A.tsbPlanCode AS AtsbPlanCode,
@@ -123,6 +138,9 @@ AND B.tsbPassFlag = '1' ";
             return vstrSQL.SelectExtension(pSELECT, pWHERE, pORDER);
         }
 
+        /// <summary>
+        /// 傳回「新增」的 SQL。
+        /// </summary>
         protected override string InsertSQL()
         {
             // Parameter names must match the tsbPay property names, including the tspPayMonth and
@@ -181,6 +199,10 @@ VALUES
             return vstrSQL;
         }
 
+        /// <summary>
+        /// 傳回「刪除」的 SQL。
+        /// </summary>
+        /// <param name="pWHERE">查詢條件字串。(不含 WHERE 本文)</param>
         protected override string DeleteSQL(string pWHERE)
         {
             // With every key parameter NULL each predicate is true, so this deletes every row in
@@ -201,6 +223,9 @@ AND (A.tsbPayNo = @tsbPayNo OR @tsbPayNo IS NULL)
             return vstrSQL.DeleteSqlExtension(pWHERE);
         }
 
+        /// <summary>
+        /// 傳回「修改」的 SQL。
+        /// </summary>
         protected override string UpdateSQL(string pSET, string pWHERE)
         {
             // The key columns are both set from and matched on the same parameters, so a key

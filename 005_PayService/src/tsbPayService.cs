@@ -379,7 +379,7 @@ namespace Pay.Service
             {
                 throw new ArgumentNullException("ptsbPayNo");
             }
-            var data = _tsbPayRepository.SelectData(new tsbPay());
+            var data = _tsbPayRepository.SelectData(new tsbPay { CtsbPayYear = ptsbPayYear, CtsbApplyNo = ptsbApplyNo, CtsbYear = ptsbYear, CtsbDecideNo = ptsbDecideNo, CtsbPayNo = ptsbPayNo });
             return Mapper.Map<IEnumerable<tsbPayDTO>>(data);
         }
 
@@ -418,7 +418,7 @@ namespace Pay.Service
                 int RowsAffected = 0;
                 try
                 {
-                    RowsAffected = _tsbPayRepository.DeleteData(new tsbPay());
+                    RowsAffected = _tsbPayRepository.DeleteData(new tsbPay { CtsbPayYear = ptsbPayYear, CtsbApplyNo = ptsbApplyNo, CtsbYear = ptsbYear, CtsbDecideNo = ptsbDecideNo, CtsbPayNo = ptsbPayNo });
                     scope.Complete();
                 }
                 catch (Exception)

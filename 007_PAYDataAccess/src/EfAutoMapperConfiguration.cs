@@ -12,11 +12,23 @@ namespace PAY.DataAccess
     /// </summary>
     public class EfAutoMapperConfiguration : IAutoMapperConfiguration
     {
+        private readonly Profile[] _otherProfiles;
+
+        public EfAutoMapperConfiguration(params Profile[] otherProfiles)
+        {
+            _otherProfiles = otherProfiles;
+        }
+
         public void Configure()
         {
             // Mapper.Initialize replaces the whole static configuration, so every profile has to
             // be added in this one call.
-            Mapper.Initialize(x => x.AddProfile<EfAutoMapperProfile>());
+            Mapper.Initialize(x =>
+            {
+                x.AddProfile<EfAutoMapperProfile>();
+                foreach (var profile in _otherProfiles)
+                    x.AddProfile(profile);
+            });
         }
     }
 

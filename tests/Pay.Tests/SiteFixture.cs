@@ -1,8 +1,10 @@
 using System;
+using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
@@ -16,14 +18,18 @@ namespace Pay.Tests
     {
         public static readonly string RepoRoot = FindRoot();
         public readonly int Port = 20000 + new Random().Next(5000);
+        /// <summary>The SQL Server stand-in's port: a fresh database folder under RunDir each run.</summary>
+        public int SqlPort { get { return Port + 5000; } }
         public readonly string RunDir = Path.Combine(Path.GetTempPath(), "pay-tests-" + Guid.NewGuid().ToString("N"));
         readonly Process process;
 
         public SiteFixture()
         {
+            PointAtStandIn("tsbPayConnection");
             var info = new ProcessStartInfo("bash", Path.Combine(RepoRoot, "start.sh")) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
             info.EnvironmentVariables["PORT"] = Port.ToString();
             info.EnvironmentVariables["RUN_DIR"] = RunDir;
+            info.EnvironmentVariables["SQL_PORT"] = SqlPort.ToString();
             process = Process.Start(info);
             process.OutputDataReceived += (s, e) => { };
             process.ErrorDataReceived += (s, e) => { if (e.Data != null) Console.Error.WriteLine(e.Data); };
@@ -47,6 +53,18 @@ namespace Pay.Tests
                     Thread.Sleep(1000);
                 }
             }
+        }
+
+        /// <summary>
+        /// Points a connection string of the test's App.config at this run's stand-in, for the
+        /// rule tests that call the project's classes; it must run before the first read.
+        /// </summary>
+        void PointAtStandIn(string name)
+        {
+            var config = ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile }, ConfigurationUserLevel.None);
+            var setting = config.ConnectionStrings.ConnectionStrings[name];
+            setting.ConnectionString = Regex.Replace(setting.ConnectionString, @"127\.0\.0\.1,\d+", "127.0.0.1," + SqlPort);
+            config.Save();
         }
 
         public string Url(string path) { return "http://127.0.0.1:" + Port + path; }

@@ -169,9 +169,7 @@ namespace PAY.DataAccess.Repository
                     RecordId = Guid.NewGuid()
                 };
                 Context.EmpBenefits.Add(data);
-                // The save is started but not awaited, so true is returned before it finishes and
-                // its failures are not caught here.
-                Context.SaveChangesAsync();
+                Context.SaveChanges();
                 return true;
             }
             catch

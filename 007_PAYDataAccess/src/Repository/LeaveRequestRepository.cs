@@ -154,17 +154,18 @@ namespace PAY.DataAccess.Repository
         }
 
         /// <summary>
-        /// Records an approval decision. A request with this number must exist, because a null
-        /// result would be dereferenced. Only the first match is updated.
+        /// Records an approval decision on every leave row filed under this request number.
         /// </summary>
         public bool SaveApproval(string lrNo, string note, int approval, string approvedBy)
         {
-            Model.LeaveRequest or = Context.LeaveRequests.Where(a => a.LeaveRequestNo == lrNo).FirstOrDefault();
-            or.ApprovalNote = note;
-            or.IsApproved = approval;
-            // DateTime.Today stores the server's local date, with the time part set to midnight.
-            or.ApprovalDate = DateTime.Today;
-            or.ApprovedBy = approvedBy;
+            foreach (Model.LeaveRequest or in Context.LeaveRequests.Where(a => a.LeaveRequestNo == lrNo).ToList())
+            {
+                or.ApprovalNote = note;
+                or.IsApproved = approval;
+                // DateTime.Today stores the server's local date, with the time part set to midnight.
+                or.ApprovalDate = DateTime.Today;
+                or.ApprovedBy = approvedBy;
+            }
             Context.SaveChanges();
             return true;
         }

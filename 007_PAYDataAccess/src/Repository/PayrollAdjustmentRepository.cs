@@ -54,9 +54,7 @@ namespace PAY.DataAccess.Repository
             p.RecordId = Guid.NewGuid();
             p.EntryDate = DateTime.Today;
             Context.PayrollAdjustments.Add(p);
-            // SaveChangesAsync is not awaited, so the method returns true before the save has
-            // finished, and any save error does not reach the caller.
-            Context.SaveChangesAsync();
+            Context.SaveChanges();
             return true;
         }
     }

@@ -269,7 +269,7 @@ namespace PAY.DataAccess.Repository
                             t.PL_Hrs = 4;
                             t.UnpaidLeave_Hrs = 4;
                         }
-                        emp.SIL = (emp.SIL != null && leave.NumberOfDays != null ? emp.SIL - leave.NumberOfDays : null);
+                        emp.PL = (emp.PL != null && leave.NumberOfDays != null ? emp.PL - leave.NumberOfDays : null);
                         break;
 
                     case "ML":
@@ -277,7 +277,7 @@ namespace PAY.DataAccess.Repository
                         {
                             t.UnpaidLeave_Hrs = paidLeaveHrs;
                         }
-                        else if (emp.PL >= leave.NumberOfDays)
+                        else if (emp.ML >= leave.NumberOfDays)
                         {
                             t.PaidLeave_Hrs = paidLeaveHrs;            
                             t.ML_Hrs = paidLeaveHrs;
@@ -288,7 +288,7 @@ namespace PAY.DataAccess.Repository
                             t.ML_Hrs = 4;
                             t.UnpaidLeave_Hrs = 4;
                         }
-                        emp.SIL = (emp.SIL != null && leave.NumberOfDays != null ? emp.SIL - leave.NumberOfDays : null);
+                        emp.ML = (emp.ML != null && leave.NumberOfDays != null ? emp.ML - leave.NumberOfDays : null);
                         break;
 
                     case "BL":
@@ -296,7 +296,7 @@ namespace PAY.DataAccess.Repository
                         {
                             t.UnpaidLeave_Hrs = paidLeaveHrs;
                         }
-                        else if (emp.PL >= leave.NumberOfDays)
+                        else if (emp.BRL >= leave.NumberOfDays)
                         {
                             t.PaidLeave_Hrs = paidLeaveHrs;            
                             t.BL_Hrs = paidLeaveHrs;
@@ -307,7 +307,7 @@ namespace PAY.DataAccess.Repository
                             t.BL_Hrs = 4;
                             t.UnpaidLeave_Hrs = 4;
                         }
-                        emp.SIL = (emp.SIL != null && leave.NumberOfDays != null ? emp.SIL - leave.NumberOfDays : null);
+                        emp.BRL = (emp.BRL != null && leave.NumberOfDays != null ? emp.BRL - leave.NumberOfDays : null);
                         break;
 
                     case "SPL":
@@ -315,7 +315,7 @@ namespace PAY.DataAccess.Repository
                         {
                             t.UnpaidLeave_Hrs = paidLeaveHrs;
                         }
-                        else if (emp.PL >= leave.NumberOfDays)
+                        else if (emp.SPL >= leave.NumberOfDays)
                         {
                             t.PaidLeave_Hrs = paidLeaveHrs;                   
                             t.SPL_Hrs = paidLeaveHrs;
@@ -326,7 +326,7 @@ namespace PAY.DataAccess.Repository
                             t.SPL_Hrs = 4;
                             t.UnpaidLeave_Hrs = 4;
                         }
-                        emp.SIL = (emp.SIL != null && leave.NumberOfDays != null ? emp.SIL - leave.NumberOfDays : null);
+                        emp.SPL = (emp.SPL != null && leave.NumberOfDays != null ? emp.SPL - leave.NumberOfDays : null);
                         break;
 
                     // A suspension day is always recorded as 8 unpaid hours.
@@ -581,7 +581,7 @@ namespace PAY.DataAccess.Repository
             }
 
 
-            Context.SaveChangesAsync();
+            Context.SaveChanges();
             return true;
         }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Pay.Interface;
 using Pay.Domain;
 using Pay.Domain.DTOs;
@@ -17,6 +18,11 @@ namespace Pay.Interface.Service
         /// <param name="ptsbPayNo">款項編號</param>
         /// <returns></returns>
         int DeleteDataByKeys(int ptsbPayYear, int ptsbApplyNo, int ptsbYear, int ptsbDecideNo, int ptsbPayNo);
+
+        /// <summary>
+        /// SelectDataWithSearchByPage
+        /// </summary>
+        IEnumerable<tsbPayDTO> SelectDataWithSearchByPage(Dictionary<string, string> pSearchValue, string pORDER, int pPageIndex, int pPageSize, out int pTotalCount);
 
     }
 }

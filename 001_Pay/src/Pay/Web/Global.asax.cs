@@ -1,7 +1,11 @@
+using PAY.DataAccess;
+using System.Configuration;
 using System.Web;
 using System.Web.Http;
 using System.Web.Mvc;
 using System.Web.Routing;
+using Unity;
+using Unity.Injection;
 
 namespace PAY.Web
 {
@@ -9,15 +13,29 @@ namespace PAY.Web
     {
         protected void Application_Start()
         {
+            new EfAutoMapperConfiguration(new Pay.Interface.AutoMapperProfile.tsbPayProfile()).Configure();
+            // The services that the tsbPay pages inject ([Dependency]), each interface mapped to its implementation.
+            var tsbPay = ConfigurationManager.ConnectionStrings["tsbPayConnection"];
+            Core.BaseForm.basePage.Container = new UnityContainer()
+                .RegisterType<Pay.Interface.Repository.ItsbPayRepository, Pay.Repository.tsbPayRepository>(new InjectionConstructor(tsbPay.ConnectionString, tsbPay.ProviderName))
+                .RegisterType<Pay.Interface.Service.ItsbPayService, Pay.Service.tsbPayService>()
+                .RegisterType<codPlanCodeT.Interface.Service.IcodPlanCodeService, codPlanCodeT.Service.codPlanCodeService>()
+                .RegisterType<codDepartNameT.Interface.Service.IcodDepartNameService, codDepartNameT.Service.codDepartNameService>();
             GlobalConfiguration.Configure(config => config.MapHttpAttributeRoutes());
+            // Attribute routes first: an area's conventional route would otherwise take their URLs.
+            RouteTable.Routes.MapMvcAttributeRoutes();
             AreaRegistration.RegisterAllAreas();
             RouteTable.Routes.IgnoreRoute("{resource}.axd/{*pathInfo}");
-            RouteTable.Routes.MapMvcAttributeRoutes();
             RouteTable.Routes.MapRoute(
                 name: "Default",
                 url: "{controller}/{action}/{id}",
                 defaults: new { controller = "Home", action = "Index", id = UrlParameter.Optional },
                 namespaces: new[] { "PAY.Web.Controllers" });
+        }
+
+        protected void Application_BeginRequest()
+        {
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new RequestSynchronizationContext(Context));
         }
     }
 }

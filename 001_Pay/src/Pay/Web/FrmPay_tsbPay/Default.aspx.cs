@@ -13,7 +13,7 @@ using shareFunction01;
 using ToolsFun;
 using System.Text.RegularExpressions;
 using System.Data.SqlClient;
-using Microsoft.Practices.Unity;
+using Unity;
 using Pay.Web.ViewModels.FrmPay_tsbPay;
 using Pay.Domain.DTOs;
 using Core.Model;

@@ -19,7 +19,7 @@ namespace PAY.Web.Areas.Admin.Controllers
     /// disposed per request; none checks the HTTP status, so an error body flows straight into
     /// deserialization.
     /// </summary>
-    [RouteArea("admin")]
+    [RouteArea("Admin")]
     [RoutePrefix("Employee")]
     public class EmployeeController : BaseController
     {

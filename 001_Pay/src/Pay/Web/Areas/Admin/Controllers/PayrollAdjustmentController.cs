@@ -20,9 +20,9 @@ namespace PAY.Web.Areas.Admin.Controllers
     {
         /// <summary>
         /// Builds the adjustment form with employee and payroll account lists and an empty
-        /// adjustment to bind.
+        /// adjustment to bind, for the employee EID when given.
         /// </summary>
-        public async Task<ActionResult> PayAdjustment()
+        public async Task<ActionResult> PayAdjustment(string EID)
         {
             PayAdjustmentViewModel model = new PayAdjustmentViewModel();
             List<Employee> empList = new List<Employee>();
@@ -42,7 +42,7 @@ namespace PAY.Web.Areas.Admin.Controllers
             
             model.EmployeeList = empList;
             model.PayAccountList = PayAccountList;
-            model.PayAdjustment = new PayrollAdjustment();
+            model.PayAdjustment = new PayrollAdjustment() { EmpID = EID };
             return View(model);
         }
         [Route("GetPayAdjustmentList")]

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Linq;
+using MyLibrary;
+
+namespace PayModules
+{
+    /// <summary>
+    /// Runs the modules' SQL through MyLibrary.DataBaseExt, so it joins the caller's
+    /// TransactionScope. Values always travel as parameters: each property of an args object
+    /// becomes the parameter of the same name.
+    /// </summary>
+    internal static class TableRow
+    {
+        public static DataTable Query(string pSQL, object pArgs)
+        {
+            return DataBaseExt.SelectQueryData(pSQL, Parameters(pArgs, "").ToArray());
+        }
+
+        /// <summary>The first cell of the first row, or null when there is none or it is NULL.</summary>
+        public static object Scalar(string pSQL, object pArgs)
+        {
+            DataTable table = Query(pSQL, pArgs);
+            return table.Rows.Count == 0 || table.Rows[0][0] is DBNull ? null : table.Rows[0][0];
+        }
+
+        /// <summary>Inserts the row's properties into the columns of the same names.</summary>
+        public static int Insert(string pTable, object pRow)
+        {
+            string[] cols = Names(pRow);
+            DataBaseExt.SelectQueryData("INSERT INTO " + pTable + " (" + string.Join(", ", cols) + ") VALUES (" + string.Join(", ", cols.Select(c => "@v_" + c)) + ")",
+                Parameters(pRow, "v_").ToArray());
+            return 1;
+        }
+
+        /// <summary>
+        /// Writes the row over the one that pKeys name (a key column's NULL counts as 0), or
+        /// inserts it when there is none. Key columns change when the row carries new values.
+        /// </summary>
+        public static int Save(string pTable, object pRow, object pKeys)
+        {
+            string where = " WHERE " + string.Join(" AND ", Names(pKeys).Select(k => "ISNULL(" + k + ", 0) = @k_" + k));
+            List<SqlParameter> keys = Parameters(pKeys, "k_");
+            if (Convert.ToInt32(DataBaseExt.SelectQueryData("SELECT COUNT(*) FROM " + pTable + where, keys.ToArray()).Rows[0][0]) == 0)
+                return Insert(pTable, pRow);
+            DataBaseExt.SelectQueryData("UPDATE " + pTable + " SET " + string.Join(", ", Names(pRow).Select(c => c + " = @v_" + c)) + where,
+                Parameters(pRow, "v_").Concat(Parameters(pKeys, "k_")).ToArray());
+            return 1;
+        }
+
+        static string[] Names(object pArgs)
+        {
+            return pArgs.GetType().GetProperties().Select(p => p.Name).ToArray();
+        }
+
+        static List<SqlParameter> Parameters(object pArgs, string pPrefix)
+        {
+            if (pArgs == null) return new List<SqlParameter>();
+            return pArgs.GetType().GetProperties().Select(p => new SqlParameter("@" + pPrefix + p.Name, p.GetValue(pArgs, null) ?? DBNull.Value)).ToList();
+        }
+    }
+}

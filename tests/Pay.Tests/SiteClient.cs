@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Pay.Tests
+{
+    /// <summary>
+    /// What a signed-in browser does: sign in on the sign-in page, then post forms and read the
+    /// answers (JSON for the pages' own endpoints).
+    /// </summary>
+    public static class SiteClient
+    {
+        /// <summary>A client whose session is signed in as userName.</summary>
+        public static HttpClient SignIn(this SiteFixture site, string userName)
+        {
+            var client = site.NewClient();
+            Assert.DoesNotContain("Unknown user name.", client.Post("Account/Login", "userName", userName));
+            return client;
+        }
+
+        /// <summary>Posts the fields (name, value, name, value, ...) as a form; returns the body of the answer.</summary>
+        public static string Post(this HttpClient client, string url, params string[] fields)
+        {
+            var form = new List<KeyValuePair<string, string>>();
+            for (int i = 0; i < fields.Length; i += 2) form.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
+            return Body(client.PostAsync(url, new FormUrlEncodedContent(form)).Result, url);
+        }
+
+        /// <summary>
+        /// Posts a WebForms page back as a browser does: the hidden fields of page (__VIEWSTATE,
+        /// __EVENTVALIDATION, ...), then the fields (name, value, ...), e.g. the button pressed.
+        /// </summary>
+        public static string PostBack(this HttpClient client, string url, string page, params string[] fields)
+        {
+            var hidden = Regex.Matches(page, "<input [^>]*type=\"hidden\"[^>]*>").Cast<Match>().SelectMany(input => new[] {
+                Regex.Match(input.Value, "name=\"([^\"]*)\"").Groups[1].Value, WebUtility.HtmlDecode(Regex.Match(input.Value, "value=\"([^\"]*)\"").Groups[1].Value) });
+            return client.Post(url, hidden.Concat(fields).ToArray());
+        }
+
+        public static JToken PostJson(this HttpClient client, string url, params string[] fields)
+        {
+            return JToken.Parse(client.Post(url, fields));
+        }
+
+        /// <summary>Posts value as a JSON body (as the site's controllers call its API); returns the body of the answer.</summary>
+        public static string PostBody(this HttpClient client, string url, object value)
+        {
+            return Body(client.PostAsync(url, new StringContent(JsonConvert.SerializeObject(value), Encoding.UTF8, "application/json")).Result, url);
+        }
+
+        public static string Get(this HttpClient client, string url)
+        {
+            return Body(client.GetAsync(url).Result, url);
+        }
+
+        public static string Body(HttpResponseMessage response, string url)
+        {
+            var body = response.Content.ReadAsStringAsync().Result;
+            Assert.True(response.IsSuccessStatusCode, url + ": " + (int)response.StatusCode + "\n" + body);
+            return body;
+        }
+    }
+}
