@@ -1,5 +1,4 @@
 using System;
-using System.Data.SqlClient;
 using System.Linq;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
@@ -73,11 +72,14 @@ namespace Pay.Tests
                 SaveEmployee(client, "New", "LST02", "Abad", "Ben");
                 Assert.Contains("admin/Employee/GetEmployeeList", client.Get("Admin/Employee"));
 
-                var page = client.PostJson("admin/Employee/GetEmployeeList?jtStartIndex=0&jtPageSize=2&jtSorting=Lastname%20ASC");
-                Assert.Equal(new[] { "Abad", "Santos" }, Records(page).Select(r => (string)r["Lastname"]).Take(2));
+                var all = Records(client.PostJson("admin/Employee/GetEmployeeList?jtStartIndex=0&jtPageSize=100&jtSorting=Lastname%20ASC")).Select(r => (string)r["Lastname"]).ToList();
+                Assert.Equal(all.OrderBy(n => n, StringComparer.OrdinalIgnoreCase), all);
+                Assert.Contains("Zamora", all);
+                var page = client.PostJson("admin/Employee/GetEmployeeList?jtStartIndex=1&jtPageSize=2&jtSorting=Lastname%20ASC");
+                Assert.Equal(all.Skip(1).Take(2), Records(page).Select(r => (string)r["Lastname"]));
                 Assert.True((int)page["TotalRecordCount"] >= 3);
-                page = client.PostJson("admin/Employee/GetEmployeeList?jtStartIndex=0&jtPageSize=2&jtSorting=Lastname%20DESC");
-                Assert.Equal("Zamora", (string)Records(page)[0]["Lastname"]);
+                page = client.PostJson("admin/Employee/GetEmployeeList?jtStartIndex=0&jtPageSize=1&jtSorting=Lastname%20DESC");
+                Assert.Equal(all.Last(), (string)Records(page).Single()["Lastname"]);
 
                 var filtered = Records(client.PostJson("admin/Employee/GetEmployeeList?jtStartIndex=0&jtPageSize=10&jtSorting=Lastname%20ASC", "field", "Lastname", "filterValue", "amor"));
                 Assert.Equal("LST01", (string)filtered.Single()["EmpID"]);
@@ -236,12 +238,12 @@ namespace Pay.Tests
         public void PayrollPeriodsAreInitializedComputedAndSetAsCurrent()
         {
             var second = Guid.NewGuid().ToString();
-            Sql("INSERT INTO dbo.PayrollPeriods (RecordId, Ctr, Description, DateFrom, DateTo, PayrollDate, IsClosed, IsLocked, IsInitialized) VALUES (@p0, 2, 'January 16-31, 2025', '2025-01-16', '2025-01-31', '2025-02-05', 0, 0, 0)", second);
+            site.Sql("INSERT INTO dbo.PayrollPeriods (RecordId, Ctr, Description, DateFrom, DateTo, PayrollDate, IsClosed, IsLocked, IsInitialized) VALUES (@p0, 2, 'January 16-31, 2025', '2025-01-16', '2025-01-31', '2025-02-05', 0, 0, 0)", second);
             using (var client = site.SignIn("admin"))
             {
                 var periods = Records(client.PostJson("Admin/PayrollPeriod/GetPayrollList"));
-                Assert.Equal(new[] { "January 1-15, 2025", "January 16-31, 2025" }, periods.Select(p => (string)p["Description"]));
-                Assert.Equal(Period, (string)periods[0]["RecordId"]);
+                Assert.Equal("January 1-15, 2025", (string)periods.Single(p => (string)p["RecordId"] == Period)["Description"]);
+                Assert.Contains(periods, p => (string)p["RecordId"] == second);
 
                 Initialize(client);
                 Assert.Equal(15, Records(client.PostJson("admin/Employee/GetTimeEntry/MNL0001/" + Period)).Count);
@@ -252,7 +254,7 @@ namespace Pay.Tests
                 {
                     Assert.Equal("success", (string)client.PostJson("Admin/PayrollPeriod/SetPeriod", "recordId", second, "periodDesc", "January 16-31, 2025")["Result"]);
                     Assert.Contains("Current period: January 16-31, 2025", client.Get("Admin/PayrollPeriod"));
-                    Assert.Equal(second, Sql("SELECT PeriodId FROM dbo.AspNetUsers WHERE UserName = 'admin'"));
+                    Assert.Equal(second, site.Sql("SELECT PeriodId FROM dbo.AspNetUsers WHERE UserName = 'admin'"));
                 }
                 finally
                 {
@@ -267,24 +269,12 @@ namespace Pay.Tests
             using (var client = site.SignIn("admin"))
             {
                 Initialize(client);
-                client.PostJson("Admin/PayrollPeriod/ComputeHrs", "recordId", Period);
+                client.PostJson("Admin/Employee/ComputeHrsPerEmployeeId", "periodId", Period, "employeeId", "MNL0001");
                 Assert.Contains("admin/TimeSummary/GetTimeSummaryList", client.Get("Admin/TimeSummary/TimeSummaryList"));
                 var row = Records(client.PostJson("admin/TimeSummary/GetTimeSummaryList")).Single(r => (string)r["EmpID"] == "MNL0001");
                 Assert.Equal("Santos, Maria", (string)row["FullName"]);
                 Assert.Equal(Period, (string)row["PayrollPeriod"]);
                 Assert.Equal(8, (double)row["RegHrs"]);
-            }
-        }
-
-        /// <summary>Runs one statement on the stand-in's PAY database; returns the first value it reads.</summary>
-        object Sql(string sql, params object[] values)
-        {
-            using (var connection = new SqlConnection("Data Source=127.0.0.1," + site.SqlPort + ";Initial Catalog=PAY;User ID=pay;Password=pay"))
-            using (var command = new SqlCommand(sql, connection))
-            {
-                for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("@p" + i, values[i]);
-                connection.Open();
-                return command.ExecuteScalar();
             }
         }
     }

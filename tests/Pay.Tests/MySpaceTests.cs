@@ -25,7 +25,7 @@ namespace Pay.Tests
         {
             this.site = site;
             if (seeded) return;
-            foreach (var e in new[] { new[] { "MSMGR", "Luna", "Rosa", "MGR", null, "msmgr" }, new[] { "MSSTF", "Diaz", "Carlo", "STF", "MSMGR", "msstaff" } })
+            foreach (var e in new[] { new[] { "MSMGR", "Tan", "Rosa", "MGR", null, "msmgr" }, new[] { "MSSTF", "Torres", "Carlo", "STF", "MSMGR", "msstaff" } })
             {
                 Sql("INSERT INTO dbo.Employees (EmpID, Lastname, Firstname, Department, Position, Approver, EmploymentStatus, EmploymentType, ShiftCode, GracePeriod, Restday, Location, VL, DateHired) " +
                     "VALUES (@p0, @p1, @p2, 'FIN', @p3, @p4, 'ACT', 'REG', 'DAY', 15, '6,7', 'CEB', 15, '2023-05-02')", e[0], e[1], e[2], e[3], (object)e[4] ?? DBNull.Value);
@@ -90,7 +90,7 @@ namespace Pay.Tests
             using (var staff = site.SignIn("msstaff"))
             {
                 var profile = staff.Get("MySpace/Employee/EmployeeDetails");
-                foreach (var text in new[] { "<td>MSSTF</td>", "Diaz, Carlo", "<td>Finance</td>", "<td>Staff</td>", "<td>Cebu</td>", "<td>MSMGR</td>", "<td>2023-05-02</td>", "VL 15," })
+                foreach (var text in new[] { "<td>MSSTF</td>", "Torres, Carlo", "<td>Finance</td>", "<td>Staff</td>", "<td>Cebu</td>", "<td>MSMGR</td>", "<td>2023-05-02</td>", "VL 15," })
                     Assert.Contains(text, profile);
             }
         }
@@ -150,7 +150,7 @@ namespace Pay.Tests
                 var lrNo = FileLeave(staff, "2025-02-17", 1, "2025-02-18", 2);
                 Assert.Contains("MySpace/LeaveRequest/GetTeamLeaveRequest", manager.Get("MySpace/LeaveRequest/TeamLeaveRequest"));
                 var request = Records(manager.PostJson("MySpace/LeaveRequest/GetTeamLeaveRequest")).Single(r => (string)r["LeaveRequestNo"] == lrNo);
-                Assert.Equal("Diaz, Carlo", (string)request["FullName"]);
+                Assert.Equal("Torres, Carlo", (string)request["FullName"]);
                 Assert.Equal(1.5, (double)request["NumberOfDays"]);
                 Assert.Empty(Records(staff.PostJson("MySpace/LeaveRequest/GetTeamLeaveRequest")));
 
@@ -187,7 +187,7 @@ namespace Pay.Tests
             {
                 var otNo = FileOvertime(staff, "2025-04-01");
                 Assert.Contains("MySpace/Overtime/GetTeamOvertimeRequest", manager.Get("MySpace/Overtime/TeamOvertimeRequest"));
-                Assert.Equal("Diaz, Carlo", (string)Records(manager.PostJson("MySpace/Overtime/GetTeamOvertimeRequest")).Single(r => (string)r["OTRequestNo"] == otNo)["FullName"]);
+                Assert.Equal("Torres, Carlo", (string)Records(manager.PostJson("MySpace/Overtime/GetTeamOvertimeRequest")).Single(r => (string)r["OTRequestNo"] == otNo)["FullName"]);
                 var detail = manager.PostJson("MySpace/Overtime/GetOvertimeDetails", "otNo", otNo);
                 Assert.Equal(new DateTime(2025, 4, 1), Date(detail["OTDate"]));
 

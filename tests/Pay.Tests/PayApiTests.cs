@@ -23,7 +23,7 @@ namespace Pay.Tests
             string empId = "T" + key, lrNo = "LR" + key, periodId = Guid.NewGuid().ToString();
             Execute("INSERT INTO dbo.PayrollPeriods (RecordId, Ctr, Description, DateFrom, DateTo) VALUES (@Id, 90, @Desc, '2025-03-01', '2025-03-15')",
                 "@Id", new Guid(periodId), "@Desc", "Period " + key);
-            Execute("INSERT INTO dbo.Employees (EmpID, Lastname, Firstname, Position, EmploymentStatus, Restday, Location) VALUES (@EmpID, @Lastname, 'Ana', 'MGR', 'ACT', '6,7', 'MNL')",
+            Execute("INSERT INTO dbo.Employees (EmpID, Lastname, Firstname, Position, EmploymentStatus, ShiftCode, GracePeriod, Restday, Location) VALUES (@EmpID, @Lastname, 'Ana', 'MGR', 'ACT', 'DAY', 15, '6,7', 'MNL')",
                 "@EmpID", empId, "@Lastname", "Cruz" + key);
             Execute("INSERT INTO dbo.AspNetUsers (Id, EmailConfirmed, PhoneNumberConfirmed, TwoFactorEnabled, LockoutEnabled, AccessFailedCount, UserName, EmpID, PeriodId, PeriodDesc) VALUES (@Id, 0, 0, 0, 0, 0, @UserName, @EmpID, @PeriodId, @PeriodDesc)",
                 "@Id", Guid.NewGuid().ToString(), "@UserName", "user" + key, "@EmpID", empId, "@PeriodId", periodId, "@PeriodDesc", "Period " + key);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -38,9 +39,17 @@ namespace Pay.Tests
         /// </summary>
         public static string PostBack(this HttpClient client, string url, string page, params string[] fields)
         {
-            var hidden = Regex.Matches(page, "<input [^>]*type=\"hidden\"[^>]*>").Cast<Match>().SelectMany(input => new[] {
-                Regex.Match(input.Value, "name=\"([^\"]*)\"").Groups[1].Value, WebUtility.HtmlDecode(Regex.Match(input.Value, "value=\"([^\"]*)\"").Groups[1].Value) });
-            return client.Post(url, hidden.Concat(fields).ToArray());
+            return Body(client.PostBackResponse(url, page, fields), url);
+        }
+
+        /// <summary>PostBack's answer as it comes (a file, say).</summary>
+        public static HttpResponseMessage PostBackResponse(this HttpClient client, string url, string page, params string[] fields)
+        {
+            var form = Regex.Matches(page, "<input [^>]*type=\"hidden\"[^>]*>").Cast<Match>().SelectMany(input => new[] {
+                Regex.Match(input.Value, "name=\"([^\"]*)\"").Groups[1].Value, WebUtility.HtmlDecode(Regex.Match(input.Value, "value=\"([^\"]*)\"").Groups[1].Value) }).Concat(fields).ToArray();
+            // Encoded here: FormUrlEncodedContent refuses fields as long as a big view state.
+            var body = string.Join("&", Enumerable.Range(0, form.Length / 2).Select(i => WebUtility.UrlEncode(form[2 * i]) + "=" + WebUtility.UrlEncode(form[2 * i + 1])));
+            return client.PostAsync(url, new StringContent(body, Encoding.UTF8, "application/x-www-form-urlencoded")).Result;
         }
 
         public static JToken PostJson(this HttpClient client, string url, params string[] fields)
@@ -57,6 +66,18 @@ namespace Pay.Tests
         public static string Get(this HttpClient client, string url)
         {
             return Body(client.GetAsync(url).Result, url);
+        }
+
+        /// <summary>Runs one statement on the stand-in's PAY database; returns the first value it reads.</summary>
+        public static object Sql(this SiteFixture site, string sql, params object[] values)
+        {
+            using (var connection = new SqlConnection("Data Source=127.0.0.1," + site.SqlPort + ";Initial Catalog=PAY;User ID=pay;Password=pay"))
+            using (var command = new SqlCommand(sql, connection))
+            {
+                for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("@p" + i, values[i]);
+                connection.Open();
+                return command.ExecuteScalar();
+            }
         }
 
         public static string Body(HttpResponseMessage response, string url)

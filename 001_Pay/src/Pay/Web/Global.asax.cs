@@ -20,7 +20,15 @@ namespace PAY.Web
                 .RegisterType<Pay.Interface.Repository.ItsbPayRepository, Pay.Repository.tsbPayRepository>(new InjectionConstructor(tsbPay.ConnectionString, tsbPay.ProviderName))
                 .RegisterType<Pay.Interface.Service.ItsbPayService, Pay.Service.tsbPayService>()
                 .RegisterType<codPlanCodeT.Interface.Service.IcodPlanCodeService, codPlanCodeT.Service.codPlanCodeService>()
-                .RegisterType<codDepartNameT.Interface.Service.IcodDepartNameService, codDepartNameT.Service.codDepartNameService>();
+                .RegisterType<codDepartNameT.Interface.Service.IcodDepartNameService, codDepartNameT.Service.codDepartNameService>()
+                .RegisterType<codOutlayCodeT.Interface.Service.IcodOutlayCodeService, codOutlayCodeT.Service.codOutlayCodeService>()
+                .RegisterType<codBgtOriginT.Interface.Service.IcodBgtOriginService, codBgtOriginT.Service.codBgtOriginService>()
+                .RegisterType<codAccKindNameT.Interface.Service.IcodAccKindNameService, codAccKindNameT.Service.codAccKindNameService>()
+                .RegisterType<codBizNameT.Interface.Service.IcodBizNameService, codBizNameT.Service.codBizNameService>()
+                .RegisterType<tsbPayT.Interface.Service.ItsbPayService, tsbPayT.Service.tsbPayService>()
+                .RegisterType<tsbPayDtlT.Interface.Service.ItsbPayDtlService, tsbPayDtlT.Service.tsbPayDtlService>()
+                .RegisterType<tsbPayOffsetT.Interface.Service.ItsbPayOffsetService, tsbPayOffsetT.Service.tsbPayOffsetService>()
+                .RegisterType<tsbDecideDtlT.Interface.Service.ItsbDecideDtlService, tsbDecideDtlT.Service.tsbDecideDtlService>();
             GlobalConfiguration.Configure(config => config.MapHttpAttributeRoutes());
             // Attribute routes first: an area's conventional route would otherwise take their URLs.
             RouteTable.Routes.MapMvcAttributeRoutes();

@@ -5,6 +5,22 @@
 <head runat="server">
     <meta charset="utf-8" />
     <title>核銷資料查詢</title>
+    <style type="text/css">
+        .k-window { position: fixed; display: flex; flex-direction: column; background: #fff; border: 1px solid #888; }
+        .k-window-content { flex: 1; } .k-content-frame { width: 100%; height: 100%; border: 0; }
+        .k-overlay { position: fixed; top: 0; left: 0; width: 100%; height: 100%; background: #000; opacity: .3; }
+    </style>
+    <script src="../Scripts/jquery.min.js" type="text/javascript"></script>
+    <script src="../Scripts/kendo/kendo.core.min.js" type="text/javascript"></script>
+    <script src="../Scripts/kendo/kendo.userevents.min.js" type="text/javascript"></script>
+    <script src="../Scripts/kendo/kendo.draganddrop.min.js" type="text/javascript"></script>
+    <script src="../Scripts/kendo/kendo.popup.min.js" type="text/javascript"></script>
+    <script src="../Scripts/kendo/kendo.html.base.min.js" type="text/javascript"></script>
+    <script src="../Scripts/kendo/kendo.html.icon.min.js" type="text/javascript"></script>
+    <script src="../Scripts/kendo/kendo.icons.min.js" type="text/javascript"></script>
+    <script src="../Scripts/kendo/kendo.html.button.min.js" type="text/javascript"></script>
+    <script src="../Scripts/kendo/kendo.window.min.js" type="text/javascript"></script>
+    <script src="MyLibraryJs.js" type="text/javascript"></script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -28,6 +44,13 @@
         <asp:Button ID="btnSearch2" runat="server" Text="依月份及審核篩選" OnClick="btnSearch2_Click" />
         <asp:Button ID="btnSearchClear" runat="server" Text="清除" OnClick="btnSearchClear_Click" />
         <asp:Button ID="btnsetPass" runat="server" Text="審核存檔" OnClientClick="return setPass();" UseSubmitBehavior="false" />
+        <input type="button" value="傳票號碼" onclick="openSelected('showExchNo.aspx')" />
+        <input type="button" value="核銷列印" onclick="openSelected('PayPrint2.aspx')" />
+        <input type="button" value="沖銷列印" onclick="openSelected('PayPrintoffset.aspx')" />
+        <input type="button" value="新增核銷" onclick="openModify('Add')" />
+        <input type="button" value="修改核銷" onclick="openModify('Edit')" />
+        <input type="button" value="刪除核銷" onclick="openModify('Delete&formStatus1=Delete')" />
+        <input type="button" value="檢視核銷" onclick="openModify('Delete')" />
         <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="False" OnRowDataBound="GridView1_RowDataBound">
             <Columns>
                 <asp:TemplateField HeaderText="選取">
@@ -66,21 +89,44 @@
                 div.innerHTML += i == index ? ' <b>' + (i + 1) + '</b>' : ' <a href="' + url + (url.indexOf('?') < 0 ? '?' : '&') + 'pageIndex=' + i + '">' + (i + 1) + '</a>';
         })();
 
-        // Sets or clears the pass flag of each listed payment (row title: year_applyNo_decideNo_payNo_payYear) through ajax02.
+        // Sets or clears the pass flag of each listed payment whose tick or pass date was changed (row title:
+        // year_applyNo_decideNo_payNo_payYear) through ajax02, then shows the list again with its search.
         function setPass() {
             var list = [];
             var rows = document.querySelectorAll('#GridView1 tr[title]');
             for (var i = 0; i < rows.length; i++) {
                 var keys = rows[i].title.split('_');
-                if (keys[3] == '0') continue;
-                list.push({ ApplyNo: keys[1], DecideNo: keys[2], PayNo: keys[3], tsbPayYear: keys[4], IsCheck: String(rows[i].querySelector('input[type=checkbox]').checked), tsbPassDTime: rows[i].querySelector('input[type=text]').value });
+                var check = rows[i].querySelector('input[type=checkbox]'), date = rows[i].querySelector('input[type=text]');
+                if (keys[3] == '0' || (check.checked == check.defaultChecked && date.value == date.defaultValue)) continue;
+                list.push({ ApplyNo: keys[1], DecideNo: keys[2], PayNo: keys[3], tsbPayYear: keys[4], IsCheck: String(check.checked), tsbPassDTime: date.value });
             }
             var xhr = new XMLHttpRequest();
             xhr.open('POST', 'ajax02.aspx');
             xhr.setRequestHeader('Content-Type', 'application/x-www-form-urlencoded');
-            xhr.onload = function () { alert(JSON.parse(xhr.responseText).msg); location.reload(); };
+            xhr.onload = function () { alert(JSON.parse(xhr.responseText).msg); location.href = location.href.replace(/&WIN=0/g, '') + '&WIN=0'; };
             xhr.send('Array=' + encodeURIComponent(JSON.stringify(list)));
             return false;
+        }
+
+        // Opens a page of the selected row with its keys (Keys JSON), under the list's report menu.
+        function openSelected(page) {
+            var row = document.querySelectorAll('#GridView1 tr[title]')[+document.getElementById('divPagination').getAttribute('SelectedIndex')];
+            if (!row) return;
+            var k = row.title.split('_');
+            var keys = { BtsbYear: +k[0], BtsbApplyNo: +k[1], BtsbDecideNo: +k[2], CtsbPayNo: +k[3], CtsbPayYear: +k[4], BtsbPrePayYear: +k[4] };
+            window.open(page + '?MenuID=' + encodeURIComponent(document.getElementById('hdfRptMenuID').value) + '&Keys=' + encodeURIComponent(JSON.stringify(keys)));
+        }
+
+        // Opens Modify in a Kendo window for the selected row: a new payment of its decision (Add), or its payment
+        // to edit, delete or view (view is the read-only Delete mode, without formStatus1=Delete).
+        function openModify(status) {
+            var row = document.querySelectorAll('#GridView1 tr[title]')[+document.getElementById('divPagination').getAttribute('SelectedIndex')];
+            if (!row) return;
+            var k = row.title.split('_');
+            if (status != 'Add' && k[3] == '0') { alert('此筆尚無核銷資料'); return; }
+            var keys = { BtsbYear: +k[0], BtsbApplyNo: +k[1], BtsbDecideNo: +k[2], CtsbPayNo: +k[3], CtsbPayYear: +k[4] };
+            MyLibraryJs.JqPluginExt.fnKendoWindowOpen('Modify', 'Modify.aspx?MenuID=' + encodeURIComponent(document.getElementById('hdfMenuID').value)
+                + '&formStatus=' + status + '&Keys=' + encodeURIComponent(JSON.stringify(keys)), '核銷資料');
         }
     </script>
 </body>

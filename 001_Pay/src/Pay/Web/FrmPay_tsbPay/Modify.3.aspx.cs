@@ -414,7 +414,6 @@ namespace Pay.Web.FrmPay_tsbPay
                         if (UseTriggerCopy.Equals("0"))
                         {
                             
-                            Mapper.CreateMap<tsbPayDtlT.Domain.DTOs.tsbPayDtlDTO, shareFunction01.tsbPayDtlDTO>();
                             var APV_tmpLS_tsbPayDtlDTO = Mapper.Map<List<shareFunction01.tsbPayDtlDTO>>(tmpLS_tsbPayDtlDTO);
 
                             foreach (var tmptsbPayDtlDTO in APV_tmpLS_tsbPayDtlDTO)
@@ -427,7 +426,6 @@ namespace Pay.Web.FrmPay_tsbPay
 
                             if (tmpLS_tsbPayOffsetDTO.Count() > 0)
                             {
-                                Mapper.CreateMap<tsbPayOffsetT.Domain.DTOs.tsbPayOffsetDTO, shareFunction01.tsbPayOffsetDTO>();
                                 var APV_tsbPayOffsetDTO = Mapper.Map<List<shareFunction01.tsbPayOffsetDTO>>(tmpLS_tsbPayOffsetDTO);
                                 foreach (var tmpAPV_tsbPayOffsetDTO in APV_tsbPayOffsetDTO)
                                 {
@@ -862,7 +860,6 @@ namespace Pay.Web.FrmPay_tsbPay
                         {
                             if (tmpLS_tsbPayOffsetDTONew.Count() > 0)
                             {
-                                Mapper.CreateMap<tsbPayOffsetT.Domain.DTOs.tsbPayOffsetDTO, shareFunction01.tsbPayOffsetDTO>();
                                 var APV_tsbPayOffsetDTO = Mapper.Map<List<shareFunction01.tsbPayOffsetDTO>>(tmpLS_tsbPayOffsetDTONew);
                                 foreach (var tmpAPV_tsbPayOffsetDTO in APV_tsbPayOffsetDTO)
                                 {
@@ -1149,6 +1146,7 @@ namespace Pay.Web.FrmPay_tsbPay
                             Exist_Dt = MyLibrary.DataBaseExt.SelectQueryData(Exist_Sql, new SqlParameter[] { new SqlParameter("@acmno", this.Keys.BtsbApplyNo) });
 
                         }
+                        tmpLS_tsbPayDtlDTO = tmpLS_tsbPayDtlDTO2;
 
                         //因啟動trigger再修改時會造成已寫入系統號無法寫入的問題，所以最後直接更新DataTable
                         if (LastPeopleExecuteCommandStr.Length > 0)
@@ -1294,7 +1292,6 @@ namespace Pay.Web.FrmPay_tsbPay
                         // all rewritten offsets.
                         if (UseTriggerCopy == "0")
                         {
-                            Mapper.CreateMap<tsbPayDtlT.Domain.DTOs.tsbPayDtlDTO, shareFunction01.tsbPayDtlDTO>();
                             var APV_tmpLS_tsbPayDtlDTO = Mapper.Map<List<shareFunction01.tsbPayDtlDTO>>(tmpLS_tsbPayDtlDTO2);
                             foreach (var tmptsbPayDtlDTO in APV_tmpLS_tsbPayDtlDTO)
                             {
@@ -1308,7 +1305,6 @@ namespace Pay.Web.FrmPay_tsbPay
                             // are rebuilt for all of them.
                             if (tmpLS_tsbPayOffsetDTONew.Count() > 0)
                             {
-                                Mapper.CreateMap<tsbPayOffsetT.Domain.DTOs.tsbPayOffsetDTO, shareFunction01.tsbPayOffsetDTO>();
                                 var APV_tsbPayOffsetDTO = Mapper.Map<List<shareFunction01.tsbPayOffsetDTO>>(tmpLS_tsbPayOffsetDTONew);
                                 foreach (var tmpAPV_tsbPayOffsetDTO in APV_tsbPayOffsetDTO)
                                 {

@@ -11,12 +11,8 @@ using System.Linq;
 using System.Transactions;
 using System.Web.UI.WebControls;
 using MyLibrary;
-using MyLibrary.Page;
-using MyLibrary.Security;
 using Core.BaseForm;
-using MyClassLibrary.Interface;
-using MyClassLibrary.Base;
-using Microsoft.Practices.Unity;
+using Unity;
 using Pay.Domain.DTOs;
 using Pay.Biz;
 using tsbPayT.Biz;
@@ -252,7 +248,6 @@ namespace Pay.Web.FrmPay_tsbPay
                         if (tmpLS_tsbPayOffsetDTO.Count() > 0)
                         {
                             // AutoMap 物件 to 物件
-                            Mapper.CreateMap<tsbPayOffsetT.Domain.DTOs.tsbPayOffsetDTO, shareFunction01.tsbPayOffsetDTO>();
                             // The tsbPayOffsetT DTO is mapped to the shareFunction01 DTO because
                             // Delete_AP1_APV1 takes its arguments from that type.
                             var _ObjData = Mapper.Map<List<shareFunction01.tsbPayOffsetDTO>>(tmpLS_tsbPayOffsetDTO);
@@ -406,7 +401,6 @@ namespace Pay.Web.FrmPay_tsbPay
                         }
 
                         // AutoMap 物件 to 物件
-                        Mapper.CreateMap<tsbPayDtlT.Domain.DTOs.tsbPayDtlDTO, shareFunction01.tsbPayDtlDTO>();
                         // Delete_AP_APV is called with the mapped pay number, not tsbPayNo,
                         // matching the voucher key used by the accounting-side delete above.
                         var _ObjData = Mapper.Map<List<shareFunction01.tsbPayDtlDTO>>(tmpLS_tsbPayDtlDTO2);

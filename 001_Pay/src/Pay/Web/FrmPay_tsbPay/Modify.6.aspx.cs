@@ -11,8 +11,7 @@ using MyLibrary;
 using Core;
 using Core.BaseForm;
 using Pay.Web.ViewModels.FrmPay_tsbPay;
-using Microsoft.Practices.Unity;
-using Pay.Domain.Entities;
+using Unity;
 using codOutlayCodeT.Interface.Service;
 using ToolsFun;
 

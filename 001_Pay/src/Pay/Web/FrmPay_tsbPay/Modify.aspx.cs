@@ -19,9 +19,8 @@ using DB.SystemData.DAT;
 using DB.sysMenu.DAT;
 using ICSharpCode.SharpZipLib.Zip.Compression;
 using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
-using Microsoft.Practices.Unity;
+using Unity;
 using MyLibrary;
-using MyLibrary.Plugin;
 using Pay.Biz;
 using Pay.Domain.DTOs;
 using Pay.Interface.Service;
@@ -49,9 +48,9 @@ namespace Pay.Web.FrmPay_tsbPay
 
     private Domain.DTOs.tsbPayDTO _tsbPayDTO;
     private List<tsbPayT.Domain.DTOs.tsbPayDTO> tmpLS_tsbPayDTO;
-    private List<tsbPayDtlDTO> tmpLS_tsbPayDtlDTO;
-    private List<tsbPayDtlDTO> tmpLS_tsbPayDtlDTO2;
-    private List<tsbPayOffsetDTO> tmpLS_tsbPayOffsetDTO;
+    private List<tsbPayDtlT.Domain.DTOs.tsbPayDtlDTO> tmpLS_tsbPayDtlDTO;
+    private List<tsbPayDtlT.Domain.DTOs.tsbPayDtlDTO> tmpLS_tsbPayDtlDTO2;
+    private List<tsbPayOffsetT.Domain.DTOs.tsbPayOffsetDTO> tmpLS_tsbPayOffsetDTO;
     private tsbDecideDtlDTO tmptsbDecideDtlDTO;
 
     #endregion
@@ -59,7 +58,7 @@ namespace Pay.Web.FrmPay_tsbPay
     #region Dependency
 
     [Dependency]
-    public ItsbPayService _ItsbPayService { get; set; }
+    public tsbPayT.Interface.Service.ItsbPayService _ItsbPayService { get; set; }
 
     [Dependency]
     public ItsbPayDtlService _ItsbPayDtlService { get; set; }
@@ -355,12 +354,12 @@ namespace Pay.Web.FrmPay_tsbPay
       if (Mod.Equals("2") || Mod.Equals("3"))
       {
         FormView1.SetControlsEnable("ddlCtsbWorkUnitNo", true);
-        FormView1.SetControlsEnable("txttsbWorkUserNo", true);
+        FormView1.SetControlsEnable("txtCtsbWorkUserNo", true);
       }
       else
       {
         FormView1.SetControlsEnable("ddlCtsbWorkUnitNo", false);
-        FormView1.SetControlsEnable("txttsbWorkUserNo", false);
+        FormView1.SetControlsEnable("txtCtsbWorkUserNo", false);
       }
       var IsLastPayment = false;
       if (IsLastPayment) ((CheckBox) FormView1.FindControl("chkIstsbInterest")).Checked = true;

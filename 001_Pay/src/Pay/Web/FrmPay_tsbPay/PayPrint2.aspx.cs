@@ -5,7 +5,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using ToolsFun;
-using MyLibrary.Plugin;
 using Pay.Domain;
 using Pay.Interface.Service;
 using System.Transactions;
@@ -13,11 +12,10 @@ using MyLibrary;
 using System.Data.SqlClient;
 using Pay.Domain.DTOs;
 using System.Data;
-using Microsoft.Practices.Unity;
+using Unity;
 using shareFunction01;
 using tsbDecideDtlT.Domain.DTOs;
 using tsbDecideDtlT.Interface.Service;
-using tsbDecideDtlT.Domain;
 using codPlanCodeT.Interface.Service;
 using codDepartNameT.Interface.Service;
 using codOutlayCodeT.Interface.Service;
@@ -35,7 +33,7 @@ namespace Pay.Web.FrmPay_tsbPay
         public int default_Year = 0;
         #region Object
         [Dependency]
-        public ItsbPayService _ItsbPayService { get; set; }
+        public tsbPayT.Interface.Service.ItsbPayService _ItsbPayService { get; set; }
         [Dependency]
         public ItsbPayDtlService _ItsbPayDtlService { get; set; }
         [Dependency]

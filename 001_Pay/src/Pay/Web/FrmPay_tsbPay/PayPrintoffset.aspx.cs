@@ -6,16 +6,13 @@ using System.Collections.Generic;
 using System.Linq;
 using ToolsFun;
 using Core.BaseForm;
-using Core.ExceptionExt;
 using MyLibrary;
-using MyLibrary.Plugin;
-using Microsoft.Practices.Unity;
+using Unity;
 using Pay.Interface.Service;
 using Pay.Domain.DTOs;
 using shareFunction01;
 using Pay.Domain;
 using codOutlayCodeT.Domain.DTOs;
-using MyLibrary.Web.UI;
 using codOutlayCodeT.Interface.Service;
 using tsbInspectT.Domain.DTOs;
 using Pay.Biz;
@@ -350,9 +347,9 @@ namespace Pay.Web.FrmPay_tsbPay
                 {
                     string tempFileName = "ReportPay01";
 
-                    // The file name depends on the clicking button's ClientID. "btnExcel" produces
-                    // the plain name, and any other button adds a "P" suffix.
-                    if (((Button)sender).ClientID.ToString() == "btnExcel")
+                    // The file name depends on the clicking button's ID. "btnExcel" produces the
+                    // plain name, and any other button adds a "P" suffix.
+                    if (((Button)sender).ID == "btnExcel")
 
                         ShowExcelObj.ShowExcel(dtExcel, tempFileName + ".xls", null, true, null, true, null, 1, 0, "1", null, null, null);
                     else
@@ -390,7 +387,7 @@ namespace Pay.Web.FrmPay_tsbPay
 
 
                     mRow["AtsbApplyWordNum"] = tmpinfo1.AtsbApplyWordNum;
-                    mRow["BtsbWorkUnitNo"] = DepParNameFormat(tmpinfo1.BtsbWorkUnitNo);
+                    mRow["BtsbWorkUnitNo"] = DepParNameFormat(tmpinfo1.CtsbWorkUnitNo);
                     if (AIsTransfer > 0)
                     {
                         mRow["tsbPlanCode"] = getPlanCodeLevel(tmpinfo1.AtsbPlanCode, DBConver.ToInt(tmpinfo1.AtsbBgtYear), 1);
@@ -432,7 +429,7 @@ namespace Pay.Web.FrmPay_tsbPay
                 {
                     string tempFileName = "ReportPay02";
 
-                    if (((Button)sender).ClientID.ToString() == "btnExcel")
+                    if (((Button)sender).ID == "btnExcel")
                         ShowExcelObj.ShowExcel(dtExcel, tempFileName + ".xls", null, true, null, true, null, 1, 0, "1", null, null, null);
                     else
                         ShowExcelObj.ShowExcel(dtExcel, tempFileName + "P.xls", null, true, null, true, null, 1, 0, "1", null, null, null);

@@ -9,7 +9,7 @@ using Newtonsoft.Json;
 using System.Linq.Expressions;
 using System.Data;
 using tsbDecideDtlT.Domain.DTOs;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Pay.Web.FrmPay_tsbPay
 {

@@ -4,16 +4,7 @@
 <%@ Import Namespace="Pay.Domain.DTOs" %>
 
 <asp:Content ID="content1" runat="server" ContentPlaceHolderID="head">
-    <link rel="stylesheet" type="text/css" href="/Scripts/kendoui.2016.3.914/styles/kendo.common.min.css" />
-    <link rel="stylesheet" type="text/css" href="/Scripts/kendoui.2016.3.914/styles/kendo.blueopal.min.css" />
-
-    <script src="/Scripts/jquery-2.0.0.min.js" type="text/javascript"></script>
-    <script src="/Scripts/jquery.json.js" type="text/javascript"></script>
-    <script src="/Scripts/kendoui.2016.3.914/js/kendo.core.min.js" type="text/javascript"></script>
-
-    <script src="/Scripts/NumberExt.js" type="text/javascript"></script>
-    <script src="/Scripts/StringExt.js" type="text/javascript"></script>
-    <script src="/Scripts/DateTimeExt.js" type="text/javascript"></script>
+    <script src="/Scripts/jquery.min.js" type="text/javascript"></script>
 
 
     <style type="text/css">
@@ -27,7 +18,11 @@
         }
     </style>
 
-    <script type="text/javascript"></script>
+    <script type="text/javascript">
+        $(function () { $('#Copy-to-All').change(function () { $('.Copy-to-Members input').prop('checked', this.checked); }); });
+        // Ticks the row whose amount is being typed when the amount is above zero.
+        function CheckSubmited() { var box = event.target; $(box).closest('tr').find('.Copy-to-Members input').prop('checked', +box.value.replace(/,/g, '') > 0); }
+    </script>
 </asp:Content>
 
 <asp:Content ID="content2" runat="server" ContentPlaceHolderID="MainContent">
@@ -60,7 +55,7 @@
                 <asp:TemplateField>
                     <HeaderTemplate><input type="checkbox" id="Copy-to-All" /></HeaderTemplate>
                     <ItemTemplate>
-                        <input type="checkbox" class="Copy-to-Members" name="Select" data-name="Select" />
+                        <asp:CheckBox ID="chkSelect" runat="server" CssClass="Copy-to-Members" />
                     </ItemTemplate>
                     <ItemStyle HorizontalAlign="center" Width="64px" />
                 </asp:TemplateField>

@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using ToolsFun;
 using DB.sysMenu.DAT;
 using MyLibrary;
-using MyLibrary.Plugin;
 using System.Data;
 using Pay.Biz;
 using Pay.DAT;
