@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.Linq;
 using codDepartNameT.Domain.DTOs;
 using codDepartNameT.Interface.Service;
 using MyLibrary;
+using shareFunction01;
 
 namespace codDepartNameT.Domain.DTOs
 {
@@ -32,8 +31,7 @@ namespace codDepartNameT.Service
     {
         public IEnumerable<codDepartNameDTO> SelectAllData()
         {
-            DataTable table = DataBaseExt.SelectQueryData("SELECT dptCode, dptName FROM codDepartName ORDER BY dptCode");
-            return table.Rows.Cast<DataRow>().Select(r => new codDepartNameDTO { dptCode = r["dptCode"] as string, dptName = r["dptName"] as string }).ToList();
+            return DataBaseExt.SelectQueryData("SELECT dptCode, dptName FROM codDepartName ORDER BY dptCode").ToList<codDepartNameDTO>();
         }
     }
 }

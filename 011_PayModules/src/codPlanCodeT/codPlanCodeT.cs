@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.Linq;
 using codPlanCodeT.Domain.DTOs;
 using codPlanCodeT.Interface.Service;
 using MyLibrary;
+using shareFunction01;
 
 namespace codPlanCodeT.Domain.DTOs
 {
@@ -38,15 +37,7 @@ namespace codPlanCodeT.Service
     {
         public IEnumerable<codPlanCodeDTO> SelectAllData()
         {
-            DataTable table = DataBaseExt.SelectQueryData("SELECT codCodeVer, plnPlanCode, plnPlanName, plnLevel, plnLevelEnd FROM codPlanCode ORDER BY codCodeVer, plnPlanCode");
-            return table.Rows.Cast<DataRow>().Select(r => new codPlanCodeDTO
-            {
-                codCodeVer = DBConver.ToInt(r["codCodeVer"]),
-                plnPlanCode = r["plnPlanCode"] as string,
-                plnPlanName = r["plnPlanName"] as string,
-                plnLevel = DBConver.ToInt(r["plnLevel"]),
-                plnLevelEnd = DBConver.ToInt(r["plnLevelEnd"])
-            }).ToList();
+            return DataBaseExt.SelectQueryData("SELECT codCodeVer, plnPlanCode, plnPlanName, plnLevel, plnLevelEnd FROM codPlanCode ORDER BY codCodeVer, plnPlanCode").ToList<codPlanCodeDTO>();
         }
     }
 }
