@@ -4,7 +4,7 @@
 -- Year 114; application 1 is a plain case, application 3 carries application 2 over.
 
 INSERT INTO tsbApply (tsbYear, tsbApplyNo, tsbTrustSubsidyName, tsbKindNum, tsbPlanCode, tsbBgtYear, tsbBgtMonth, tsbApplyWordNum, tsbLastApplyWordNum, tsbMarkDate, tsbWorkUnitNo, tsbWorkUserNo, tsbMoney, tsbMemo, tsbPassFlag, tsbPassDTime, IsTransfer, IsInterest)
-VALUES (114, 1, N'社區照顧關懷據點', 'Case', '0201', 114, 1, '11400001', NULL, '2025-01-06', '21', N'user1', 150000, N'委辦補助', '1', '2025-01-07', '2', '0');
+VALUES (114, 1, N'社區照顧關懷據點', 'Case', '0201', 114, 1, '11400001', NULL, '2025-01-06', '21', N'user1', 150000, N'委辦補助', '1', '2025-01-07', '0', '0');
 INSERT INTO tsbApply (tsbYear, tsbApplyNo, tsbTrustSubsidyName, tsbKindNum, tsbPlanCode, tsbBgtYear, tsbBgtMonth, tsbApplyWordNum, tsbLastApplyWordNum, tsbMarkDate, tsbWorkUnitNo, tsbWorkUserNo, tsbMoney, tsbMemo, tsbPassFlag, tsbPassDTime, IsTransfer, IsInterest)
 VALUES (114, 2, N'資訊系統維護', 'Case', '0102', 114, 2, '11400002', NULL, '2025-02-03', '10', N'user1', 80000, N'維護合約', '1', '2025-02-04', '2', '0');
 INSERT INTO tsbApply (tsbYear, tsbApplyNo, tsbTrustSubsidyName, tsbKindNum, tsbPlanCode, tsbBgtYear, tsbBgtMonth, tsbApplyWordNum, tsbLastApplyWordNum, tsbMarkDate, tsbWorkUnitNo, tsbWorkUserNo, tsbMoney, tsbMemo, tsbPassFlag, tsbPassDTime, IsTransfer, IsInterest)

@@ -272,8 +272,7 @@ namespace Pay.Web.FrmPay_tsbPay
 
                     }
 
-                    // The built URL is HTML-encoded before it is set on the link.
-                    lnkSelect.NavigateUrl = Server.HtmlEncode(sSelectedIndexURL);
+                    lnkSelect.NavigateUrl = sSelectedIndexURL;
 
                 }
                 // The row at the selected index is marked "V".
