@@ -50,6 +50,14 @@ namespace PayModules
             return 1;
         }
 
+        /// <summary>The WHERE condition on one payment's five keys, with PaymentKeys' parameters.</summary>
+        public const string PaymentWhere = " WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNo AND tsbDecideNo = @tsbDecideNo AND tsbPayYear = @tsbPayYear AND tsbPayNo = @tsbPayNo";
+
+        public static object PaymentKeys(int pYear, int pApplyNo, int pDecideNo, int pPayYear, int pPayNo)
+        {
+            return new { tsbYear = pYear, tsbApplyNo = pApplyNo, tsbDecideNo = pDecideNo, tsbPayYear = pPayYear, tsbPayNo = pPayNo };
+        }
+
         static string[] Names(object pArgs)
         {
             return pArgs.GetType().GetProperties().Select(p => p.Name).ToArray();

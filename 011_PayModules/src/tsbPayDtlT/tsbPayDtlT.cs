@@ -96,8 +96,8 @@ namespace tsbPayDtlT.Biz
         /// </summary>
         public void Del_tsbPayDtl(int ptsbYear, int ptsbApplyNo, int ptsbDecideNo, int ptsbPayYear, int ptsbPayNo)
         {
-            TableRow.Query("DELETE FROM tsbPayDtl WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNo AND tsbDecideNo = @tsbDecideNo AND tsbPayYear = @tsbPayYear AND tsbPayNo = @tsbPayNo",
-                Keys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo));
+            TableRow.Query("DELETE FROM tsbPayDtl" + TableRow.PaymentWhere,
+                TableRow.PaymentKeys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo));
         }
 
         /// <summary>
@@ -106,17 +106,12 @@ namespace tsbPayDtlT.Biz
         /// </summary>
         public void Del_tsbPayDtl_NoTrigger(int ptsbYear, int ptsbApplyNo, int ptsbDecideNo, int ptsbPayYear, int ptsbPayNo)
         {
-            DataTable lines = TableRow.Query("SELECT tsbApplySeq, tsbDecideSeq, tsbPayNoMapping FROM tsbPayDtl WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNo AND tsbDecideNo = @tsbDecideNo AND tsbPayYear = @tsbPayYear AND tsbPayNo = @tsbPayNo",
-                Keys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo));
+            DataTable lines = TableRow.Query("SELECT tsbApplySeq, tsbDecideSeq, tsbPayNoMapping FROM tsbPayDtl" + TableRow.PaymentWhere,
+                TableRow.PaymentKeys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo));
             foreach (DataRow line in lines.Rows)
                 shareFunction01.fun08.Delete_AP_APV(ptsbYear, ptsbApplyNo, DBConver.ToInt(line["tsbApplySeq"]), ptsbDecideNo, DBConver.ToInt(line["tsbDecideSeq"]), ptsbPayYear,
                     line["tsbPayNoMapping"] is DBNull ? (int?)null : DBConver.ToInt(line["tsbPayNoMapping"]));
             Del_tsbPayDtl(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo);
-        }
-
-        static object Keys(int pYear, int pApplyNo, int pDecideNo, int pPayYear, int pPayNo)
-        {
-            return new { tsbYear = pYear, tsbApplyNo = pApplyNo, tsbDecideNo = pDecideNo, tsbPayYear = pPayYear, tsbPayNo = pPayNo };
         }
     }
 }

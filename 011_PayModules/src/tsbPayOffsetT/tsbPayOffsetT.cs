@@ -103,8 +103,8 @@ namespace tsbPayOffsetT.Biz
         /// </summary>
         public void Del_tsbPayOffsetDtl(int ptsbYear, int ptsbApplyNo, int ptsbDecideNo, int ptsbPayYear, int ptsbPayNo)
         {
-            TableRow.Query("DELETE FROM tsbPayOffset WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNo AND tsbDecideNo = @tsbDecideNo AND tsbPayYear = @tsbPayYear AND tsbPayNo = @tsbPayNo",
-                Keys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo));
+            TableRow.Query("DELETE FROM tsbPayOffset" + TableRow.PaymentWhere,
+                TableRow.PaymentKeys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo));
         }
 
         /// <summary>
@@ -113,17 +113,12 @@ namespace tsbPayOffsetT.Biz
         /// </summary>
         public void Del_tsbPayOffsetDtl_NoTrigger(int ptsbYear, int ptsbApplyNo, int ptsbDecideNo, int ptsbPayYear, int ptsbPayNo)
         {
-            DataTable offsets = TableRow.Query("SELECT tsbApplySeq, tsbDecideSeq, tsbPrePayYear, tsbPrePayNo, tsbApplyNoPre FROM tsbPayOffset WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNo AND tsbDecideNo = @tsbDecideNo AND tsbPayYear = @tsbPayYear AND tsbPayNo = @tsbPayNo AND tsbPrePayNo <> 0",
-                Keys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo));
+            DataTable offsets = TableRow.Query("SELECT tsbApplySeq, tsbDecideSeq, tsbPrePayYear, tsbPrePayNo, tsbApplyNoPre FROM tsbPayOffset" + TableRow.PaymentWhere + " AND tsbPrePayNo <> 0",
+                TableRow.PaymentKeys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo));
             foreach (DataRow offset in offsets.Rows)
                 shareFunction01.fun08.Delete_AP1_APV1(ptsbYear, ptsbApplyNo, DBConver.ToInt(offset["tsbApplyNoPre"]), ptsbDecideNo, ptsbPayYear, ptsbPayNo,
                     DBConver.ToInt(offset["tsbApplySeq"]), DBConver.ToInt(offset["tsbDecideSeq"]), DBConver.ToInt(offset["tsbPrePayNo"]), DBConver.ToInt(offset["tsbPrePayYear"]));
             Del_tsbPayOffsetDtl(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo);
-        }
-
-        static object Keys(int pYear, int pApplyNo, int pDecideNo, int pPayYear, int pPayNo)
-        {
-            return new { tsbYear = pYear, tsbApplyNo = pApplyNo, tsbDecideNo = pDecideNo, tsbPayYear = pPayYear, tsbPayNo = pPayNo };
         }
     }
 }

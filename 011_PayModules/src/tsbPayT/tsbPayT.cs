@@ -76,8 +76,8 @@ namespace tsbPayT.Service
 
         public int DeleteDataByKeys(int ptsbPayYear, int ptsbApplyNo, int ptsbYear, int ptsbDecideNo, int ptsbPayNo)
         {
-            var keys = new { tsbYear = ptsbYear, tsbApplyNo = ptsbApplyNo, tsbDecideNo = ptsbDecideNo, tsbPayYear = ptsbPayYear, tsbPayNo = ptsbPayNo };
-            const string where = " FROM tsbPay WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNo AND tsbDecideNo = @tsbDecideNo AND tsbPayYear = @tsbPayYear AND tsbPayNo = @tsbPayNo";
+            var keys = TableRow.PaymentKeys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo);
+            const string where = " FROM tsbPay" + TableRow.PaymentWhere;
             int rows = DBConver.ToInt(TableRow.Scalar("SELECT COUNT(*)" + where, keys));
             TableRow.Query("DELETE" + where, keys);
             return rows;
@@ -102,8 +102,8 @@ namespace tsbPayT.Biz
         /// <summary>True when exactly one payment holds this number, as after a good insert.</summary>
         public bool ChekMaxPayNo(int ptsbYear, int ptsbApplyNo, int ptsbDecideNo, int ptsbPayYear, int ptsbPayNo)
         {
-            return DBConver.ToInt(TableRow.Scalar("SELECT COUNT(*) FROM tsbPay WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNo AND tsbDecideNo = @tsbDecideNo AND tsbPayYear = @tsbPayYear AND tsbPayNo = @tsbPayNo",
-                new { tsbYear = ptsbYear, tsbApplyNo = ptsbApplyNo, tsbDecideNo = ptsbDecideNo, tsbPayYear = ptsbPayYear, tsbPayNo = ptsbPayNo })) == 1;
+            return DBConver.ToInt(TableRow.Scalar("SELECT COUNT(*) FROM tsbPay" + TableRow.PaymentWhere,
+                TableRow.PaymentKeys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo))) == 1;
         }
     }
 }
