@@ -12,6 +12,8 @@ namespace Pay.Repository
     /// <summary>
     /// Repository for tsbPay rows, keyed by tsbYear, tsbApplyNo, tsbDecideNo, tsbPayYear and
     /// tsbPayNo.
+    /// Payment rows are keyed by tsbYear, tsbApplyNo, tsbDecideNo, tsbPayYear and tsbPayNo. The
+    /// select, delete and update SQL each filter on all five keys.
     /// </summary>
     public class tsbPayRepository : GenericADORepository<tsbPay>, ItsbPayRepository, IDisposable
     {
@@ -33,6 +35,8 @@ namespace Pay.Repository
         {
             // Each key filter is skipped when its parameter is NULL, so any subset of the five key
             // columns narrows the list, and all NULL returns the whole table in key order.
+            // Each "OR @x IS NULL" clause makes a filter optional: a key bound as null matches all
+            // rows. For example, binding only @tsbYear lists every payment of that year.
             string vstrSQL = @"
 SELECT TOP 100 PERCENT *
     FROM tsbPay A
@@ -57,6 +61,9 @@ AND (A.tsbPayNo = @tsbPayNo OR @tsbPayNo IS NULL)
         {
             // Only cases whose application and decision both carry tsbPassFlag '1' and whose
             // tsbKindNum is 'Case' are returned.
+            // The approved filters sit on A and B only, and tsbPay is left joined. So a passed
+            // decision with no payment still gives one row whose C columns are all null, and a
+            // decision with three payments gives three rows.
             string vstrSQL = @"
 -- 路徑 NORVIREX\Pay.Repository\tsbPayRepository.cs
 SELECT
@@ -135,6 +142,8 @@ AND B.tsbPassFlag = '1' ";
 
             // The extension adds the caller's extra select, filter and order parts to this base
             // query, which already ends in a WHERE clause.
+            // The fixed WHERE ends without a trailing AND, so any pWHERE from the caller is joined
+            // onto these conditions by SelectExtension.
             return vstrSQL.SelectExtension(pSELECT, pWHERE, pORDER);
         }
 
@@ -145,6 +154,8 @@ AND B.tsbPassFlag = '1' ";
         {
             // Parameter names must match the tsbPay property names, including the tspPayMonth and
             // tspPayDay spelling.
+            // Column and parameter lists must stay in the same order. The month and day columns
+            // use the tsp prefix, which the update SQL and the joined select both use as well.
             string vstrSQL = @"
 INSERT INTO tsbPay
     ( tsbYear,
@@ -208,6 +219,9 @@ VALUES
             // With every key parameter NULL each predicate is true, so this deletes every row in
             // tsbPay; callers must bind at least one key, normally all five, to remove a single
             // payment.
+            // Every key filter matches all rows when its parameter is null, so a delete with all
+            // five keys null removes every row in tsbPay. Bind each key that should narrow the
+            // delete.
             string vstrSQL = @"
 DELETE A
     FROM tsbPay A
@@ -231,6 +245,9 @@ AND (A.tsbPayNo = @tsbPayNo OR @tsbPayNo IS NULL)
             // The key columns are both set from and matched on the same parameters, so a key
             // column cannot be changed through this statement; with all keys NULL every row is
             // overwritten.
+            // The WHERE reuses the SET parameters, so a key column can only be changed to the
+            // value it is also matched on. A null key both widens the match and writes null into
+            // that column.
             string vstrSQL = @"
 UPDATE A
     SET tsbYear = @tsbYear,

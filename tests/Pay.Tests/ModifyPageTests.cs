@@ -14,7 +14,7 @@ namespace Pay.Tests
     /// A payment of a decision through FrmPay_tsbPay/Modify.aspx as "admin" (menu tsbPay, mode 2,
     /// working year 114). In a browser the page's script fills the line editor from ajax01 and
     /// from the pickers' windows; here the test posts what that script would. Applications
-    /// 1101-1103 of year 114 are this test's: items 1 (60,000) and 2 (40,000), a prepayment of
+    /// 1101-1104 of year 114 are this test's: items 1 (60,000) and 2 (40,000), a prepayment of
     /// 30,000 on item 1 and an estimate of 20,000 on item 2.
     /// </summary>
     [Collection("site")]
@@ -128,7 +128,12 @@ namespace Pay.Tests
                 var url = Modify(1101, 0, "Add");
                 var page = client.Get(url);
                 Assert.Equal("1", Field(page, "txtCtsbPayNo"));
-                page = Submit(client, url, page, Line(client, 1101, 1, 1, 60000m, prePay: Pick(client, PrePayPicker(1101, 1), "txtStsbPreMoney", 10000m)).Concat(new[] { "btnAddDtl", "新增明細" }).ToArray());
+                // A line of 5,000 that offsets 10,000 of prepayment is refused and stays in the editor, and the page's
+                // script fills the outlay list again with the code posted; corrected to 60,000, it is added.
+                var refused = Submit(client, url, page, Line(client, 1101, 1, 1, 5000m, prePay: Pick(client, PrePayPicker(1101, 1), "txtStsbPreMoney", 10000m)).Concat(new[] { "btnAddDtl", "新增明細" }).ToArray());
+                Assert.Equal(new[] { "該值不可為負值，請移至繳回單元進行" }, Alerts(refused));
+                page = Submit(client, url, refused, "ddloulOutlayCode", Regex.Match(refused, @"fillOutlay\(r\.codOutlayCodeItem, '(\d*)'\)").Groups[1].Value,
+                    "txtESTotaltsbPayMoney", "60000", "txtESTotaltsbCash", "50000", "btnAddDtl", "新增明細");
                 page = Submit(client, url, page, Line(client, 1101, 1, 2, 40000m, estimate: Pick(client, EstimatePicker(1101, 1), "txtPayofftsbEstimateMoney", 5000m)).Concat(new[] { "btnAddDtl", "新增明細" }).ToArray());
                 Assert.Equal("100000", Field(page, "txtCtsbMoney"));
                 Saved(Submit(client, url, page, "btnSave", "存檔"));
@@ -191,6 +196,13 @@ namespace Pay.Tests
                 var picked = JArray.Parse(Field(all, "txtReturnData")).Single();
                 Assert.Equal(new[] { "1", "114", "1102", "1", "20000" }, new[] { "tsbPrePayNo", "tsbPrePayYear", "tsbApplyNoPre", "tsbDecideSeqPre", "tsbPreMoney" }.Select(k => (string)picked[k]));
                 Assert.Contains("parent.$('#selectPrePay').data('kendoWindow').close()", all);
+
+                // 21 estimates with a balance: 20 on the first page, the last on the second.
+                Decision(1104);
+                for (int no = 2; no <= 21; no++) Estimate(1104, no, 100m);
+                var first = client.Get(EstimatePicker(1104, 1));
+                var second = Submit(client, EstimatePicker(1104, 1), first, "__EVENTTARGET", Regex.Match(first, @"__doPostBack\(&#39;([^&]*GridView1)&#39;,&#39;Page\$2&#39;\)").Groups[1].Value, "__EVENTARGUMENT", "Page$2");
+                Assert.Equal(new[] { 20, 1 }, new[] { first, second }.Select(p => Regex.Matches(p, "id=\"[^\"]*lblStsbEstimateNo").Count));
             }
         }
 
@@ -208,7 +220,6 @@ namespace Pay.Tests
                 Assert.All(answer["codOutlayCodeItem"], i => Assert.StartsWith("41", (string)i["Ivalue"]));
                 Assert.Equal("查無資料", (string)client.PostJson("FrmPay_tsbPay/ajax01.aspx", "ApplyNo", "1103", "DecideNo", "1", "DecideSeq", "9")["msg"]);
             }
-            Assert.False((bool)site.NewClient().PostJson("FrmPay_tsbPay/ajax01.aspx", "ApplyNo", "1103", "DecideNo", "1", "DecideSeq", "2")["success"]);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Data.SqlClient;
 using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
@@ -27,9 +26,9 @@ namespace Pay.Tests
             if (seeded) return;
             foreach (var e in new[] { new[] { "MSMGR", "Tan", "Rosa", "MGR", null, "msmgr" }, new[] { "MSSTF", "Torres", "Carlo", "STF", "MSMGR", "msstaff" } })
             {
-                Sql("INSERT INTO dbo.Employees (EmpID, Lastname, Firstname, Department, Position, Approver, EmploymentStatus, EmploymentType, ShiftCode, GracePeriod, Restday, Location, VL, DateHired) " +
+                site.Sql("INSERT INTO dbo.Employees (EmpID, Lastname, Firstname, Department, Position, Approver, EmploymentStatus, EmploymentType, ShiftCode, GracePeriod, Restday, Location, VL, DateHired) " +
                     "VALUES (@p0, @p1, @p2, 'FIN', @p3, @p4, 'ACT', 'REG', 'DAY', 15, '6,7', 'CEB', 15, '2023-05-02')", e[0], e[1], e[2], e[3], (object)e[4] ?? DBNull.Value);
-                Sql("INSERT INTO dbo.AspNetUsers (Id, EmailConfirmed, PhoneNumberConfirmed, TwoFactorEnabled, LockoutEnabled, AccessFailedCount, UserName, EmpID, PeriodId, PeriodDesc) " +
+                site.Sql("INSERT INTO dbo.AspNetUsers (Id, EmailConfirmed, PhoneNumberConfirmed, TwoFactorEnabled, LockoutEnabled, AccessFailedCount, UserName, EmpID, PeriodId, PeriodDesc) " +
                     "VALUES (@p0, 0, 0, 0, 0, 0, @p1, @p2, @p3, 'February 3-5, 2025')", Guid.NewGuid().ToString(), e[5], e[0], Period);
             }
             seeded = true;
@@ -120,7 +119,7 @@ namespace Pay.Tests
                 var form = staff.Get("MySpace/LeaveRequest");
                 Assert.Contains("(\"6,7\"", form);
                 var types = (JArray)staff.PostJson("MySpace/LeaveRequest/GetLeaveType");
-                Assert.Equal("[Select]", (string)types[0]["Code"]);
+                Assert.Equal("[Select]", (string)types.Last()["Code"]);
                 Assert.Contains(types, t => (string)t["Code"] == "VL");
                 Assert.Equal(new[] { "0", "1", "2", "3" }, ((JArray)staff.PostJson("MySpace/LeaveRequest/GetDayCount")).Select(c => (string)c["Code"]));
                 // Only holidays of the employee's location (or of all) fall in the range.
@@ -159,6 +158,34 @@ namespace Pay.Tests
                 foreach (var day in (JArray)manager.PostJson("MySpace/LeaveRequest/GetLeaveRequestDetail", "lrNo", lrNo))
                     Assert.Equal(new object[] { 1, "MSMGR", "Enjoy the trip" }, new object[] { (int)day["IsApproved"], (string)day["ApprovedBy"], (string)day["ApprovalNote"] });
                 Assert.DoesNotContain(Records(manager.PostJson("MySpace/LeaveRequest/GetTeamLeaveRequest")), r => (string)r["LeaveRequestNo"] == lrNo);
+            }
+        }
+
+        [Fact]
+        public void ComputeCountsOnlyTheApprovedLeaveOfThePeriod()
+        {
+            const string period = "5b0e1f3c-7d2a-4e69-8c41-2a9f6d0b3e15";
+            using (var admin = site.SignIn("admin"))
+            using (var staff = site.SignIn("msstaff"))
+            using (var manager = site.SignIn("msmgr"))
+            {
+                // A leave on 20 January is approved; the one on the 21st is still pending.
+                var approved = FileLeave(staff, "2025-01-20", 1);
+                FileLeave(staff, "2025-01-21", 1);
+                manager.PostJson("MySpace/LeaveRequest/SaveApproval", "lrNo", approved, "note", "ok", "approval", "1");
+                site.Sql("INSERT INTO dbo.PayrollPeriods (RecordId, Ctr, Description, DateFrom, DateTo, IsClosed, IsLocked, IsInitialized) VALUES (@p0, 51, 'January 20-21, 2025', '2025-01-20', '2025-01-21', 0, 0, 0)", new Guid(period));
+                try { admin.PostJson("Admin/PayrollPeriod/InitializePeriod", "recordId", period); }
+                finally { site.Sql("DELETE FROM dbo.PayrollPeriods WHERE RecordId = @p0", new Guid(period)); }
+
+                // Computing takes the approved day from the VL balance, which the profile test reads: it is put back.
+                try
+                {
+                    Assert.Equal("true", (string)admin.PostJson("Admin/Employee/ComputeHrsPerEmployeeId", "periodId", period, "employeeId", "MSSTF"));
+                    var cards = Records(admin.PostJson("admin/Employee/GetTimeEntry/MSSTF/" + period));
+                    Assert.Equal(new object[] { "VL", 8.0, null, null }, new object[] { (string)cards[0]["DayType"], (double?)cards[0]["PaidLeave_Hrs"], (string)cards[1]["DayType"], (double?)cards[1]["PaidLeave_Hrs"] });
+                    Assert.Equal(14.0, Convert.ToDouble(site.Sql("SELECT VL FROM dbo.Employees WHERE EmpID = 'MSSTF'")));
+                }
+                finally { site.Sql("UPDATE dbo.Employees SET VL = 15 WHERE EmpID = 'MSSTF'"); }
             }
         }
 
@@ -205,8 +232,8 @@ namespace Pay.Tests
             {
                 Assert.Equal("SUCCESS", (string)staff.PostJson("MySpace/Time/SaveTimeRecord", "logType", "IN", "t", "2025-02-10 08:10:00", "dte", "2025-02-10")["success"]);
                 staff.PostJson("MySpace/Time/SaveTimeRecord", "logType", "OUT", "t", "2025-02-10 17:45:00", "dte", "2025-02-10");
-                Assert.Equal(new DateTime(2025, 2, 10, 8, 10, 0), Sql("SELECT TimeIn FROM dbo.TimeEntries WHERE EmpID = 'MSSTF' AND Date = '2025-02-10'"));
-                Assert.Equal(new DateTime(2025, 2, 10, 17, 45, 0), Sql("SELECT TimeOut FROM dbo.TimeEntries WHERE EmpID = 'MSSTF' AND Date = '2025-02-10'"));
+                Assert.Equal(new DateTime(2025, 2, 10, 8, 10, 0), site.Sql("SELECT TimeIn FROM dbo.TimeEntries WHERE EmpID = 'MSSTF' AND Date = '2025-02-10'"));
+                Assert.Equal(new DateTime(2025, 2, 10, 17, 45, 0), site.Sql("SELECT TimeOut FROM dbo.TimeEntries WHERE EmpID = 'MSSTF' AND Date = '2025-02-10'"));
             }
         }
 
@@ -219,9 +246,9 @@ namespace Pay.Tests
                 staff.PostJson("MySpace/Time/SaveTimeRecord", "logType", "IN", "t", "2025-02-04 08:00:00", "dte", "2025-02-04");
                 staff.PostJson("MySpace/Time/SaveTimeRecord", "logType", "OUT", "t", "2025-02-04 17:30:00", "dte", "2025-02-04");
                 // The period exists while the admin initializes it; other tests list the periods.
-                Sql("INSERT INTO dbo.PayrollPeriods (RecordId, Ctr, Description, DateFrom, DateTo, IsClosed, IsLocked, IsInitialized) VALUES (@p0, 50, 'February 3-5, 2025', '2025-02-03', '2025-02-05', 0, 0, 0)", new Guid(Period));
+                site.Sql("INSERT INTO dbo.PayrollPeriods (RecordId, Ctr, Description, DateFrom, DateTo, IsClosed, IsLocked, IsInitialized) VALUES (@p0, 50, 'February 3-5, 2025', '2025-02-03', '2025-02-05', 0, 0, 0)", new Guid(Period));
                 try { admin.PostJson("Admin/PayrollPeriod/InitializePeriod", "recordId", Period); }
-                finally { Sql("DELETE FROM dbo.PayrollPeriods WHERE RecordId = @p0", new Guid(Period)); }
+                finally { site.Sql("DELETE FROM dbo.PayrollPeriods WHERE RecordId = @p0", new Guid(Period)); }
                 admin.PostJson("Admin/Employee/ComputeHrsPerEmployeeId", "periodId", Period, "employeeId", "MSSTF");
 
                 Assert.Contains("February 3-5, 2025 (MSSTF)", staff.Get("MySpace/Time/TimeEntry"));
@@ -233,18 +260,6 @@ namespace Pay.Tests
                 var summary = staff.PostJson("myspace/Time/GetTimeSummaryPerEmployeeId");
                 Assert.Equal("MSSTF", (string)summary["EmpID"]);
                 Assert.Equal(8, (double)summary["RegHrs"]);
-            }
-        }
-
-        /// <summary>Runs one statement on the stand-in's PAY database; returns the first value it reads.</summary>
-        object Sql(string sql, params object[] values)
-        {
-            using (var connection = new SqlConnection("Data Source=127.0.0.1," + site.SqlPort + ";Initial Catalog=PAY;User ID=pay;Password=pay"))
-            using (var command = new SqlCommand(sql, connection))
-            {
-                for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("@p" + i, values[i]);
-                connection.Open();
-                return command.ExecuteScalar();
             }
         }
     }

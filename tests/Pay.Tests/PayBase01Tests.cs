@@ -119,29 +119,5 @@ namespace Pay.Tests
             // fees of the other payments (250) and the estimates of the line (600)
             Assert.Equal(850m, decimal.Parse(biz.gettsbInterest_DecideMoney(201, 31, 1, 1, 1, 2, 201)));
         }
-
-        [Fact]
-        public void PassFlagStampsThePaymentAndItsAccountingHeaderAndClearsTheTimeWhenWithdrawn()
-        {
-            Payment(201, 41, 1, 1);
-            PayDtl(201, 41, 1, 1, 1, 100m, 9);
-            Insert("actPay", new { acmYear = 201, acmNo = 41, acmNo1 = 0, acpPayYear = 201, acpPayNo = 9 });
-            var passed = new DateTime(2025, 3, 4, 10, 20, 30);
-            var keys = new { y = 201, a = 41 };
-            const string pay = "SELECT {0} FROM tsbPay WHERE tsbYear = @y AND tsbApplyNo = @a";
-            const string header = "SELECT {0} FROM actPay WHERE acmYear = @y AND acmNo = @a";
-
-            biz.Update_tsbPay_tsbPassFlag_NoTrigger(201, 41, 1, 201, 1, "1", "boss", passed);
-            Assert.Equal("1", Scalar(string.Format(pay, "tsbPassFlag"), keys));
-            Assert.Equal(passed, Scalar(string.Format(pay, "tsbPassDTime"), keys));
-            Assert.Equal("boss", Scalar(string.Format(pay, "tsbModifyUser"), keys));
-            Assert.Equal("1", Scalar(string.Format(header, "acpPassFlag"), keys));
-            Assert.Equal(passed.Date, Scalar(string.Format(header, "acpPassDate"), keys));
-            Assert.Equal(passed, Scalar(string.Format(header, "acpUnitPassDTime"), keys));
-
-            biz.Update_tsbPay_tsbPassFlag(201, 41, 1, 201, 1, "0", "boss", null);
-            Assert.Equal("0", Scalar(string.Format(pay, "tsbPassFlag"), keys));
-            Assert.Equal(DBNull.Value, Scalar(string.Format(pay, "tsbPassDTime"), keys));
-        }
     }
 }

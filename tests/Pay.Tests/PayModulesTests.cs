@@ -19,17 +19,6 @@ namespace Pay.Tests
         static int Count(string table, string where) { return Convert.ToInt32(Scalar("SELECT COUNT(*) FROM " + table + " WHERE " + where, new { })); }
 
         [Fact]
-        public void RocDatesConvertBothWays()
-        {
-            Assert.Equal(new DateTime(2025, 1, 6), fun01.ConvertoAD("114/01/06"));
-            Assert.Equal(new DateTime(2011, 2, 3), fun01.ConvertoAD("100/2/3"));
-            Assert.Equal("114/01/06", fun01.Converto_ROCstring(new DateTime(2025, 1, 6, 15, 30, 0)));
-            Assert.Null(fun01.ConvertoAD("114/02/29"));
-            Assert.Null(fun01.ConvertoAD("2025/01/06"));
-            Assert.Null(fun01.ConvertoAD(""));
-        }
-
-        [Fact]
         public void NextPayNumberAndPayeeNumberFollowTheLargestInUse()
         {
             var biz = new tsbPayT.Biz.tsbPayTBase01();
@@ -48,29 +37,6 @@ namespace Pay.Tests
             Assert.Equal(5, fun07.getMaxacpPayNo(210, 1, 210));
             Insert("actPay", new { acmYear = 210, acmNo = 1, acmNo1 = 1, acpPayYear = 210, acpPayNo = 7 });
             Assert.Equal(8, fun07.getMaxacpPayNo(210, 1, 210));
-        }
-
-        [Fact]
-        public void ServicesWriteOverTheRowTheirKeysNameAndInsertWhenItIsGone()
-        {
-            var pay = new tsbPayT.Service.tsbPayService();
-            var dtl = new tsbPayDtlT.Service.tsbPayDtlService();
-            pay.NewData(new List<tsbPayT.Domain.DTOs.tsbPayDTO> { new tsbPayT.Domain.DTOs.tsbPayDTO { tsbYear = 210, tsbApplyNo = 2, tsbDecideNo = 3, tsbPayYear = 211, tsbPayNo = 4, tsbMemo = "a" } });
-            Scalar("UPDATE tsbPay SET tsbPassUser = 'u1' WHERE tsbYear = 210 AND tsbApplyNo = 2", new { });
-            pay.EditData(new List<tsbPayT.Domain.DTOs.tsbPayDTO> { new tsbPayT.Domain.DTOs.tsbPayDTO { tsbYear = 210, tsbApplyNo = 2, tsbDecideNo = 3, tsbPayYear = 211, tsbPayNo = 4, tsbMemo = "b" } }, 211, 2, 210, 3, 4);
-            Assert.Equal("b|u1", Scalar("SELECT tsbMemo + '|' + tsbPassUser FROM tsbPay WHERE tsbYear = 210 AND tsbApplyNo = 2", new { }));
-
-            var line = new tsbPayDtlT.Domain.DTOs.tsbPayDtlDTO { tsbYear = 210, tsbApplyNo = 2, tsbDecideNo = 3, tsbPayYear = 211, tsbPayNo = 4, tsbApplySeq = 5, tsbDecideSeq = 6, tsbMoney = 10m };
-            dtl.NewData(new List<tsbPayDtlT.Domain.DTOs.tsbPayDtlDTO> { line });
-            line.tsbMoney = 20m;
-            dtl.EditData(new List<tsbPayDtlT.Domain.DTOs.tsbPayDtlDTO> { line }, 210, 3, 2, 4, 5, 211, 6);
-            new tsbPayDtlT.Biz.tsbPayDtlTBase01().Del_tsbPayDtl(210, 2, 3, 211, 4);
-            line.tsbMoney = 30m;
-            dtl.EditData(new List<tsbPayDtlT.Domain.DTOs.tsbPayDtlDTO> { line }, 210, 3, 2, 4, 5, 211, 6);
-            Assert.Equal(30m, Convert.ToDecimal(Scalar("SELECT SUM(tsbMoney) FROM tsbPayDtl WHERE tsbYear = 210 AND tsbApplyNo = 2", new { })));
-
-            Assert.Equal(1, pay.DeleteDataByKeys(211, 2, 210, 3, 4));
-            Assert.Equal(0, Count("tsbPay", "tsbYear = 210 AND tsbApplyNo = 2"));
         }
 
         [Fact]

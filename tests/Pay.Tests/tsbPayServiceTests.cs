@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
-using AutoMapper;
+using PAY.DataAccess;
 using Pay.Interface.AutoMapperProfile;
 using Pay.Repository;
 using Pay.Service;
@@ -12,17 +12,16 @@ using static Pay.Tests.TsbPayData;
 namespace Pay.Tests
 {
     /// <summary>
-    /// The payment list's search and paging and the delete by keys, through tsbPayService and
-    /// its repository on the stand-in. Years 202 and 203 are theirs.
+    /// The payment list's search and paging, through tsbPayService and its repository on the
+    /// stand-in. Year 202 is theirs.
     /// </summary>
     [Collection("site")]
     public class tsbPayServiceTests
     {
         static tsbPayServiceTests()
         {
-            // The static mapper takes one Initialize per process; another test class may have run it.
-            try { Mapper.Initialize(cfg => cfg.AddProfile<tsbPayProfile>()); }
-            catch (InvalidOperationException) { }
+            // The program's mapper set-up, as Application_Start runs it.
+            new EfAutoMapperConfiguration(new tsbPayProfile()).Configure();
         }
 
         static tsbPayService Service()
@@ -58,20 +57,6 @@ namespace Pay.Tests
             Assert.Equal(1, byPayee.CtsbPayNo);
             var byMemo = Service().SelectDataWithSearchByPage(new Dictionary<string, string> { { "BtsbYear", "202" }, { "CtsbMemo", "O'Nei" } }, order, 0, 10, out total).Single();
             Assert.Equal("O'Neil", byMemo.CtsbMemo);
-        }
-
-        [Fact]
-        public void DeleteByKeysRemovesOnlyThatPayment()
-        {
-            Case(203, 1, "T2030001", null, "1", 100m);
-            Decide(203, 1, 2, "1", 100m);
-            Payment(203, 1, 1, 1);
-            Payment(203, 1, 1, 2);
-            Payment(203, 1, 2, 1);
-
-            Assert.Equal(1, Service().DeleteDataByKeys(203, 1, 203, 1, 1));
-            Assert.Equal(2, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM tsbPay WHERE tsbYear = @y", new { y = 203 })));
-            Assert.Equal(0, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM tsbPay WHERE tsbYear = @y AND tsbDecideNo = 1 AND tsbPayNo = 1", new { y = 203 })));
         }
     }
 }

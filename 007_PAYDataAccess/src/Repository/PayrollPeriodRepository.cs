@@ -108,7 +108,7 @@ namespace PAY.DataAccess.Repository
                     }
 
                     //Check if leave
-                    var leaveDtl = Context.LeaveRequests.Where(a=>a.LeaveDate == dateToday && a.EmpId == emp.EmpID).FirstOrDefault();
+                    var leaveDtl = Context.LeaveRequests.Where(a=>a.LeaveDate == dateToday && a.IsApproved == 1 && a.EmpId == emp.EmpID).FirstOrDefault();
 
                     // Leave is checked last, so it replaces any work, rest day or holiday type set
                     // above.

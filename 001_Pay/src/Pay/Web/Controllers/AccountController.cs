@@ -26,7 +26,8 @@ namespace PAY.Web.Controllers
         [HttpPost]
         public async Task<ActionResult> Login(string userName)
         {
-            AppUserModel user;
+            AppUserModel user = null;
+            if (!string.IsNullOrWhiteSpace(userName))
             using (var client = httpClient())
             {
                 var response = await client.GetAsync("api/AppUser/GetUserByUserName/" + Uri.EscapeDataString(userName ?? string.Empty));

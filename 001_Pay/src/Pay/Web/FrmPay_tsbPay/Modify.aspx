@@ -125,8 +125,7 @@
             if (!seq) return;
             $.getJSON('ajax01.aspx', { ApplyNo: field('txtAtsbApplyNo'), DecideNo: field('txtBtsbDecideNo'), DecideSeq: seq }, function (r) {
                 if (!r.success) { alert(r.msg); return; }
-                var d = r.tsbDecideDtlDTO, outlay = $('#ddloulOutlayCode').empty();
-                $.each(r.codOutlayCodeItem || [], function () { outlay.append($('<option/>', { value: this.Ivalue, text: this.IText })); });
+                var d = r.tsbDecideDtlDTO;
                 var pay = $('[id$=txtCtsbPayNo]');
                 var line = row || { StsbYear: d.tsbYear, StsbApplyNo: d.tsbApplyNo, StsbDecideNo: d.tsbDecideNo, StsbPayYear: pay.attr('data-payyear'), StsbPayNo: pay.val(),
                     StsbApplySeq: d.tsbApplySeq, StsbDecideSeq: d.tsbDecideSeq, StsbPayeeNo: d.tsbPayeeNo, StsbPayeeName: d.tsbPayeeName, StsbOutlayCode: d.tsbOutlayCode,
@@ -135,7 +134,7 @@
                 field('ddlApplyDtlData', line.StsbDecideSeq);
                 field('txtEtsbPayeeNo', line.StsbPayeeNo); field('txtEtsbPayeeName', line.StsbPayeeName);
                 field('txtEDectsbMoney', d.tsbMoney); field('txtESTotaltsbPayMoney', line.STotaltsbPayMoney);
-                outlay.val(line.StsbOutlayCode);
+                fillOutlay(r.codOutlayCodeItem, line.StsbOutlayCode);
                 field('ddlEcodAccKindName', d.tsbAccKind); field('ddlEcodBgtOrigin', d.tsbBgtSourceCode); field('ddlEcodDepartName', d.tsbBgtDepCode); field('ddlcodBiz', d.tsbBizCode);
                 field('txtEtsbtemp', line.Stsbtemp); field('txtEtsbGroupNo', line.StsbGroupNo);
                 $('[id$=chkEStsbFinalKind]').prop('checked', line.StsbFinalKind == '1');
@@ -143,6 +142,21 @@
                 calcLine();
             });
         }
+
+        function fillOutlay(codes, value) {
+            var outlay = $('#ddloulOutlayCode').empty();
+            $.each(codes || [], function () { outlay.append($('<option/>', { value: this.Ivalue, text: this.IText })); });
+            outlay.val(value);
+        }
+
+        // A postback keeps the line in the editor but not the outlay codes only this script adds:
+        // fill them again from ajax01, with the code that was posted selected.
+        $(function () {
+            var seq = field('txtEStsbDecideSeq');
+            if (seq) $.getJSON('ajax01.aspx', { ApplyNo: field('txtEStsbApplyNo'), DecideNo: field('txtEStsbDecideNo'), DecideSeq: seq }, function (r) {
+                if (r.success) fillOutlay(r.codOutlayCodeItem, '<%= HttpUtility.JavaScriptStringEncode(Request.Form[ddloulOutlayCode.UniqueID]) %>');
+            });
+        });
 
         // Fee = line money less the estimates offset; cash = line money less the prepayments offset.
         function calcLine() {

@@ -23,7 +23,7 @@
                     <asp:ListItem Value="支出憑證黏存單" Selected="True" />
                     <asp:ListItem Value="黏存單Log" />
                 </asp:RadioButtonList>
-                <asp:Button ID="btnExcel" runat="server" Text="匯出Excel" OnClick="btnExcel_Click" />
+                <asp:Button ID="btnExcel" runat="server" ClientIDMode="Static" Text="匯出Excel" OnClick="btnExcel_Click" />
             </ItemTemplate>
         </asp:FormView>
     </form>

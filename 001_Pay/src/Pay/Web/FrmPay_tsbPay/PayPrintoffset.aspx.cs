@@ -347,9 +347,9 @@ namespace Pay.Web.FrmPay_tsbPay
                 {
                     string tempFileName = "ReportPay01";
 
-                    // The file name depends on the clicking button's ID. "btnExcel" produces the
-                    // plain name, and any other button adds a "P" suffix.
-                    if (((Button)sender).ID == "btnExcel")
+                    // The file name depends on the clicking button's ClientID. "btnExcel" produces
+                    // the plain name, and any other button adds a "P" suffix.
+                    if (((Button)sender).ClientID.ToString() == "btnExcel")
 
                         ShowExcelObj.ShowExcel(dtExcel, tempFileName + ".xls", null, true, null, true, null, 1, 0, "1", null, null, null);
                     else
@@ -429,7 +429,7 @@ namespace Pay.Web.FrmPay_tsbPay
                 {
                     string tempFileName = "ReportPay02";
 
-                    if (((Button)sender).ID == "btnExcel")
+                    if (((Button)sender).ClientID.ToString() == "btnExcel")
                         ShowExcelObj.ShowExcel(dtExcel, tempFileName + ".xls", null, true, null, true, null, 1, 0, "1", null, null, null);
                     else
                         ShowExcelObj.ShowExcel(dtExcel, tempFileName + "P.xls", null, true, null, true, null, 1, 0, "1", null, null, null);

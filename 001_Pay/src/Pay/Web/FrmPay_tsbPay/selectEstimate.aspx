@@ -50,7 +50,7 @@
         <!--隱藏欄位-->
         <input type="hidden" id="hdfMenuID" runat="server" />
         <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="False" AllowPaging="True" AllowSorting="True"
-            PageSize="20" Width="100%">
+            PageSize="20" Width="100%" OnPageIndexChanging="GridView1_PageIndexChanging">
             <Columns>
                 <asp:TemplateField>
                     <HeaderTemplate><input type="checkbox" id="Copy-to-All" /></HeaderTemplate>

@@ -410,5 +410,12 @@ setTimeout(function(){
             BindGridData();
         }
 
+        protected void GridView1_PageIndexChanging(object sender, GridViewPageEventArgs e)
+        {
+            GridView1.PageIndex = e.NewPageIndex;
+            ReLoad();
+            BindGridData();
+        }
+
     }
 }

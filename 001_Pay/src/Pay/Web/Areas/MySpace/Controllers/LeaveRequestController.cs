@@ -99,7 +99,7 @@ namespace PAY.Web.Areas.MySpace.Controllers
             lookup = new Lookup();
             lookup.Code = "[Select]";
             lookup.Description = "[Select]";
-            leaveType.Insert(0, lookup);
+            leaveType.Add(lookup);
 
             return Json(leaveType);
         }
