@@ -1,6 +1,5 @@
 // Stands in for SQL Server: one client session that runs T-SQL batches, stored procedures and transactions
 // on the SQLite file of its database, and writes the answers as TDS tokens.
-using System.Collections.Concurrent;
 using Microsoft.Data.Sqlite;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 
@@ -10,22 +9,18 @@ sealed class Frame
 {
     public readonly Dictionary<string, (SqlType T, object V)> Vars = new(StringComparer.OrdinalIgnoreCase);
     public readonly Dictionary<string, string> Tables = new(StringComparer.OrdinalIgnoreCase);
-    public long? Return; public bool Returned, Break, Continue;
+    public long? Return; public bool Returned;
 }
 
 sealed record Arg(string Name, object Value, SqlType Type, bool Output, bool Default = false);
 
 sealed class Session : IDisposable
 {
-    public const string Version = "Microsoft SQL Server 2012 - 11.0.2100.60 (X64) (stand-in on SQLite)";
-    static int spids = 50; static long trans;
+    static long trans;
     static readonly object createLock = new();
-    static readonly ConcurrentDictionary<string, TSqlScript> parsed = new();
-    public readonly int Spid = Interlocked.Increment(ref spids);
-    public readonly string Db, DataDir;
+    public readonly string Db;
     public readonly Tokens Out = new();
-    public long RowCount, TranId; public object Identity; public int TranCount; public bool NoCount;
-    public SqlError LastError;
+    public long RowCount, TranId; public int TranCount; public bool NoCount;
     SqliteConnection conn;
     Frame F = new();
     int depth, tempN;
@@ -34,7 +29,6 @@ sealed class Session : IDisposable
     public Session(string dataDir, string db)
     {
         db = string.IsNullOrEmpty(db) ? "master" : db;
-        DataDir = dataDir;
         lock (createLock)
         {
             var path = Directory.GetFiles(dataDir, "*.db").FirstOrDefault(f => Path.GetFileNameWithoutExtension(f).Equals(db, StringComparison.OrdinalIgnoreCase))
@@ -52,8 +46,6 @@ sealed class Session : IDisposable
 
     public static bool Exists(string dataDir, string db) =>
         Directory.GetFiles(dataDir, "*.db").Any(f => Path.GetFileNameWithoutExtension(f).Equals(db, StringComparison.OrdinalIgnoreCase));
-
-    public List<string> Databases() => Directory.GetFiles(DataDir, "*.db").Select(Path.GetFileNameWithoutExtension).Order().ToList();
 
     // ---- entry points ----
     public void Batch(string text)
@@ -93,7 +85,6 @@ sealed class Session : IDisposable
     public void Fail(Exception ex, string text)
     {
         var e = ToSqlError(ex);
-        LastError = e;
         Console.Error.WriteLine($"error {e.Number}: {e.Message}\n  in: {text.Trim()}" + (e == ex || ex is SqliteException ? "" : "\n" + ex));
         Out.Error(e.Number, e.Class, e.Message);
         Out.Done(depth == 0 ? Tokens.DONE : Tokens.DONEINPROC, 3, 0, 0);
@@ -125,11 +116,8 @@ sealed class Session : IDisposable
     // ---- statements ----
     static TSqlScript Parse(string sql)
     {
-        if (parsed.TryGetValue(sql, out var s)) return s;
         var f = (TSqlScript)new TSql160Parser(true).Parse(new StringReader(sql), out var errs);
         if (errs.Count > 0) throw new SqlError(102, $"Incorrect syntax (line {errs[0].Line}): {errs[0].Message}", 15);
-        if (parsed.Count > 5000) parsed.Clear();
-        if (sql.Length < 20000) parsed[sql] = f;
         return f;
     }
 
@@ -137,7 +125,7 @@ sealed class Session : IDisposable
     {
         foreach (var s in list)
         {
-            if (F.Returned || F.Break || F.Continue) return;
+            if (F.Returned) return;
             Run(s);
         }
     }
@@ -151,16 +139,6 @@ sealed class Session : IDisposable
             case IfStatement i:
                 if (Test(i.Predicate)) Run(i.ThenStatement); else if (i.ElseStatement != null) Run(i.ElseStatement);
                 return;
-            case WhileStatement w:
-                while (!F.Returned && Test(w.Predicate))
-                {
-                    Run(w.Statement);
-                    F.Continue = false;
-                    if (F.Break) { F.Break = false; break; }
-                }
-                return;
-            case BreakStatement: F.Break = true; return;
-            case ContinueStatement: F.Continue = true; return;
             case ReturnStatement r:
                 F.Return = r.Expression == null ? 0 : (long?)Conv.To(Scalar(r.Expression, out var rt), SqlType.Int, rt) ?? 0;
                 F.Returned = true;
@@ -196,26 +174,7 @@ sealed class Session : IDisposable
                 return;
             }
             case SelectStatement s: Select(s, tr); return;
-            case InsertStatement i:
-            {
-                var sql = tr.Insert(i.InsertSpecification, out var table, out var ret, out var into);
-                if (ret == null) RowCount = Exec(sql, tr.Args);
-                else
-                {
-                    var rows = Query(sql, tr.Args);
-                    RowCount = rows.Count;
-                    if (into != null)
-                        foreach (var row in rows)
-                        {
-                            var t2 = new Translator(this);
-                            Exec($"INSERT INTO {Translator.Q(into)} VALUES ({string.Join(", ", row.Select(t2.Bind))})", t2.Args);
-                        }
-                    else Result(ret, rows);
-                }
-                if (RowCount > 0 && Columns(table).Any(c => c.Identity)) Identity = Query("SELECT last_insert_rowid()", null)[0][0];
-                Done(0xC3, RowCount);
-                return;
-            }
+            case InsertStatement i: RowCount = Exec(tr.Insert(i.InsertSpecification, out _), tr.Args); Done(0xC3, RowCount); return;
             case UpdateStatement u: RowCount = Exec(tr.Update(u.UpdateSpecification, out _), tr.Args); Done(0xC5, RowCount); return;
             case DeleteStatement d: RowCount = Exec(tr.Delete(d.DeleteSpecification, out _), tr.Args); Done(0xC4, RowCount); return;
             case CreateTableStatement c:
@@ -224,92 +183,20 @@ sealed class Session : IDisposable
                 Exec(tr.CreateTable(name, c.Definition, name.StartsWith('#')));
                 return;
             }
-            case AlterTableAddTableElementStatement a:
-                foreach (var c in a.Definition.ColumnDefinitions)
-                {
-                    var sql = tr.CreateTable("x", new TableDefinition { ColumnDefinitions = { c } }, false);
-                    Exec($"ALTER TABLE {Translator.Q(a.SchemaObjectName.BaseIdentifier.Value)} ADD COLUMN {sql[(sql.IndexOf('(') + 1)..^1]}");
-                }
-                foreach (var k in a.Definition.TableConstraints)
-                    if (k is UniqueConstraintDefinition u)
-                        Exec($"CREATE UNIQUE INDEX {Translator.Q(a.SchemaObjectName.BaseIdentifier.Value + "_" + (u.ConstraintIdentifier?.Value ?? "pk"))} ON {Translator.Q(a.SchemaObjectName.BaseIdentifier.Value)} ({string.Join(", ", u.Columns.Select(x => Translator.Q(x.Column.MultiPartIdentifier[^1].Value)))})");
-                    else if (k is not (ForeignKeyConstraintDefinition or CheckConstraintDefinition)) throw Translator.Unsupported(k);
-                return;
-            case AlterTableConstraintModificationStatement or DropIndexStatement or SetIdentityInsertStatement or UseStatement
+            case AlterTableConstraintModificationStatement or DropIndexStatement or UseStatement
                 or SetTransactionIsolationLevelStatement or SetCommandStatement or SetRowCountStatement: return;
-            case CreateIndexStatement ci:
-            {
-                var t = ci.OnName.BaseIdentifier.Value;
-                Exec($"CREATE {(ci.Unique ? "UNIQUE " : "")}INDEX {Translator.Q(t + "_" + ci.Name.Value)} ON {Translator.Q(t)} ({string.Join(", ", ci.Columns.Select(x => Translator.Q(x.Column.MultiPartIdentifier[^1].Value)))})");
-                return;
-            }
-            case DropTableStatement d:
-                foreach (var o in d.Objects) Exec($"DROP TABLE {(d.IsIfExists ? "IF EXISTS " : "")}{Translator.Q(o.BaseIdentifier.Value)}");
-                return;
-            case DropViewStatement d:
-                foreach (var o in d.Objects) Exec($"DROP VIEW {(d.IsIfExists ? "IF EXISTS " : "")}{Translator.Q(o.BaseIdentifier.Value)}");
-                return;
-            case TruncateTableStatement t:
-                Exec($"DELETE FROM {Translator.Q(t.TableName.BaseIdentifier.Value)}");
-                return;
-            case CreateViewStatement v:
-            {
-                var sql = tr.Query(v.SelectStatement.QueryExpression, null, out _);
-                if (tr.Args.Count > 0) throw Translator.Unsupported(v);
-                Exec($"CREATE VIEW {Translator.Q(v.SchemaObjectName.BaseIdentifier.Value)} AS {sql}");
-                return;
-            }
             case ProcedureStatementBody p:
                 tr.Bind(p.ProcedureReference.Name.BaseIdentifier.Value);
                 tr.Bind(Translator.Text(p));
                 Exec("INSERT OR REPLACE INTO __procs (name, def) VALUES (@a0, @a1)", tr.Args);
                 return;
-            case DropProcedureStatement d:
-                foreach (var o in d.Objects) Exec("DELETE FROM __procs WHERE name = @a0", new() { ["@a0"] = o.BaseIdentifier.Value });
-                return;
             case ExecuteStatement e: Execute(e.ExecuteSpecification); return;
-            case CreateDatabaseStatement c:
-                if (Exists(DataDir, c.DatabaseName.Value)) throw new SqlError(1801, $"Database '{c.DatabaseName.Value}' already exists. Choose a different database name.");
-                new Session(DataDir, c.DatabaseName.Value).Dispose();
-                return;
             case BeginTransactionStatement: Begin(); return;
             case CommitTransactionStatement: Commit(); return;
             case RollbackTransactionStatement: Rollback(); return;
             case PredicateSetStatement p:
                 if (p.Options.HasFlag(SetOptions.NoCount)) NoCount = p.IsOn;
                 return;
-            case PrintStatement p: Out.Info((string)Conv.To(Scalar(p.Expression, out var pt), SqlType.NVarChar, pt)); return;
-            case RaiseErrorStatement r:
-            {
-                var msg = (string)Conv.To(Scalar(r.FirstParameter, out var mt), SqlType.NVarChar, mt);
-                var sev = (int)(long)Conv.To(Scalar(r.SecondParameter, out var sevt), SqlType.Int, sevt);
-                foreach (var a in r.OptionalParameters)
-                {
-                    var v = Conv.To(Scalar(a, out var at), SqlType.NVarChar, at);
-                    var i = msg.IndexOf('%');
-                    if (i >= 0) msg = msg[..i] + v + msg[Math.Min(msg.Length, i + 2)..];
-                }
-                if (sev <= 10) Out.Info(msg); else throw new SqlError(50000, msg, sev);
-                return;
-            }
-            case ThrowStatement t:
-                if (t.ErrorNumber == null) throw LastError ?? new SqlError(10704, "To rethrow an error, a THROW statement must be used inside a CATCH block.");
-                throw new SqlError((int)(long)Conv.To(Scalar(t.ErrorNumber, out var nt), SqlType.Int, nt), (string)Conv.To(Scalar(t.Message, out var tt), SqlType.NVarChar, tt));
-            case TryCatchStatement tc:
-                try { RunList(tc.TryStatements.Statements); }
-                catch (Exception ex) when (ex is SqlError or SqliteException)
-                {
-                    LastError = ToSqlError(ex);
-                    RunList(tc.CatchStatements.Statements);
-                }
-                return;
-            case BackupDatabaseStatement b:
-            {
-                var file = (string)Conv.To(Scalar(b.Devices[0].PhysicalDevice, out var ft), SqlType.NVarChar, ft);
-                File.Delete(file);
-                Exec("VACUUM INTO @a0", new() { ["@a0"] = file });
-                return;
-            }
         }
         throw Translator.Unsupported(st);
     }
@@ -368,12 +255,6 @@ sealed class Session : IDisposable
     // ---- procedures ----
     void Execute(ExecuteSpecification spec)
     {
-        if (spec.ExecutableEntity is ExecutableStringList sl)
-        {
-            var sql = string.Concat(sl.Strings.Select(x => (string)Conv.To(Scalar(x, out var xt), SqlType.NVarChar, xt)));
-            Call("sp_executesql", new List<Arg> { new(null, sql, SqlType.NVarChar, false) }, out _);
-            return;
-        }
         var p = spec.ExecutableEntity as ExecutableProcedureReference ?? throw Translator.Unsupported(spec);
         var name = p.ProcedureReference.ProcedureReference.Name.BaseIdentifier.Value;
         var args = p.Parameters.Select(x =>
@@ -466,7 +347,7 @@ sealed class Session : IDisposable
         if (!keepTransaction && TranCount > 0) { TranCount = 0; Exec("ROLLBACK"); }
         foreach (var r in Query("SELECT name FROM sqlite_temp_master WHERE type = 'table'", null)) Exec($"DROP TABLE temp.{Translator.Q((string)r[0])}");
         colCache.Clear();
-        NoCount = false; LastError = null; F = new Frame();
+        NoCount = false; F = new Frame();
     }
 
     // ---- catalog and SQLite ----
@@ -479,17 +360,9 @@ sealed class Session : IDisposable
     public List<Col> Columns(string name)
     {
         if (colCache.TryGetValue(name, out var c)) return c;
-        var rows = Query("SELECT name, type, pk FROM pragma_table_info(@a0)", new() { ["@a0"] = name });
+        var rows = Query("SELECT name, type FROM pragma_table_info(@a0)", new() { ["@a0"] = name });
         if (rows.Count == 0) return null;
-        return colCache[name] = rows.Select(r => new Col((string)r[0], SqlType.Parse((string)r[1]), (string)r[1] == "INTEGER" && (long)r[2] == 1)).ToList();
-    }
-
-    public long? ObjectId(string name)
-    {
-        var n = name.Split('.')[^1].Trim('[', ']');
-        var a = new Dictionary<string, object> { ["@a0"] = n };
-        return Query("SELECT rowid FROM sqlite_master WHERE name = @a0 COLLATE NOCASE AND type IN ('table','view') UNION ALL SELECT rowid + 1000000 FROM __procs WHERE name = @a0" +
-                     " UNION ALL SELECT rowid + 2000000 FROM sqlite_temp_master WHERE name = @a0", a).FirstOrDefault()?[0] as long?;
+        return colCache[name] = rows.Select(r => new Col((string)r[0], SqlType.Parse((string)r[1]))).ToList();
     }
 
     SqliteCommand Cmd(string sql, Dictionary<string, object> args)

@@ -229,21 +229,13 @@ static class Conv
     };
     static System.DateTime D(object v) => Date(v, SqlType.OfValue(v) ?? SqlType.DateTime, SqlType.DateTime);
     static string K(System.DateTime d) => d.ToString(DateFmt, Inv);
-    static long Part(string p, System.DateTime d) => p switch
-    {
-        "year" => d.Year, "quarter" => (d.Month + 2) / 3, "month" => d.Month, "dayofyear" => d.DayOfYear, "day" => d.Day,
-        "week" => (d.DayOfYear + (int)new System.DateTime(d.Year, 1, 1).DayOfWeek - 1) / 7 + 1, "weekday" => (int)d.DayOfWeek + 1,
-        "hour" => d.Hour, "minute" => d.Minute, "second" => d.Second, _ => d.Millisecond,
-    };
 
     public static void Register(SqliteConnection c)
     {
         c.CreateCollation("CI", (a, b) => string.Compare(a.TrimEnd(' '), b.TrimEnd(' '), StringComparison.OrdinalIgnoreCase));
         c.CreateFunction("tsql_conv", (object v, string dst, string src, long style) => To(v, SqlType.Parse(dst), SqlType.Parse(src), (int)style), true);
         c.CreateFunction<string>("getdate", () => K(System.DateTime.Now), false);
-        c.CreateFunction<string>("getutcdate", () => K(System.DateTime.UtcNow), false);
         c.CreateFunction<string>("newid", () => System.Guid.NewGuid().ToString("D").ToUpperInvariant(), false);
-        c.CreateFunction("datepart", (string p, object d) => d == null ? (long?)null : Part(DatePart(p), D(d)), true);
         c.CreateFunction("dateadd", (string p, long n, object d) =>
         {
             if (d == null) return null;
@@ -255,33 +247,5 @@ static class Conv
                 "millisecond" => x.AddMilliseconds(n), _ => x.AddDays(n),
             });
         }, true);
-        c.CreateFunction("datediff", (string p, object a, object b) =>
-        {
-            if (a == null || b == null) return (long?)null;
-            var x = D(a); var y = D(b);
-            return DatePart(p) switch
-            {
-                "year" => y.Year - x.Year, "quarter" => (y.Year - x.Year) * 4 + (y.Month - 1) / 3 - (x.Month - 1) / 3,
-                "month" => (y.Year - x.Year) * 12 + y.Month - x.Month,
-                "week" => ((long)(y.Date - x.Date).TotalDays + (int)x.DayOfWeek - (int)y.DayOfWeek) / 7,
-                "hour" => (long)(y.Date - x.Date).TotalHours + y.Hour - x.Hour,
-                "minute" => (long)(new System.DateTime(y.Year, y.Month, y.Day, y.Hour, y.Minute, 0) - new System.DateTime(x.Year, x.Month, x.Day, x.Hour, x.Minute, 0)).TotalMinutes,
-                "second" => (long)(y.AddTicks(-(y.Ticks % TimeSpan.TicksPerSecond)) - x.AddTicks(-(x.Ticks % TimeSpan.TicksPerSecond))).TotalSeconds,
-                "millisecond" => (long)(y - x).TotalMilliseconds,
-                _ => (long)(y.Date - x.Date).TotalDays,
-            };
-        }, true);
-        c.CreateFunction("eomonth", (object d) => d == null ? null : K(new System.DateTime(D(d).Year, D(d).Month, 1).AddMonths(1).AddDays(-1)), true);
-        c.CreateFunction("charindex", (string f, string s, long start) =>
-            f == null || s == null ? (long?)null : s.IndexOf(f, (int)Math.Clamp(start - 1, 0, s.Length), StringComparison.OrdinalIgnoreCase) + 1, true);
-        c.CreateFunction("tsql_left", (string s, long n) => s?[..(int)Math.Clamp(n, 0, s.Length)], true);
-        c.CreateFunction("tsql_right", (string s, long n) => s?[^(int)Math.Clamp(n, 0, s.Length)..], true);
-        c.CreateFunction("replicate", (string s, long n) => s == null ? null : string.Concat(Enumerable.Repeat(s, (int)Math.Max(n, 0))), true);
-        c.CreateFunction("space", (long n) => new string(' ', (int)Math.Max(n, 0)), true);
-        c.CreateFunction("concat", (object[] a) => string.Concat(a.Select(x => x is DBNull ? "" : System.Convert.ToString(x, Inv))), true);
-        c.CreateFunction("tsql_floor", (double? d) => d == null ? (double?)null : Math.Floor(d.Value), true);
-        c.CreateFunction("tsql_ceiling", (double? d) => d == null ? (double?)null : Math.Ceiling(d.Value), true);
-        c.CreateFunction("tsql_power", (double? a, double? b) => a == null || b == null ? (double?)null : Math.Pow(a.Value, b.Value), true);
-        c.CreateFunction("isnumeric", (object v) => v is long or double || v is string s && double.TryParse(s, NumberStyles.Float, Inv, out _) ? 1L : 0L, true);
     }
 }

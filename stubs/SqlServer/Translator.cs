@@ -6,8 +6,8 @@ namespace SqlServer;
 
 sealed class Col
 {
-    public string Name; public SqlType Type; public bool Identity;
-    public Col(string name, SqlType type, bool identity = false) { Name = name; Type = type; Identity = identity; }
+    public string Name; public SqlType Type;
+    public Col(string name, SqlType type) { Name = name; Type = type; }
 }
 sealed class Src { public string Alias, Table; public List<Col> Cols; }
 sealed class Scope { public readonly List<Src> Srcs = new(); public Scope Outer; }
@@ -16,7 +16,6 @@ sealed class Translator
 {
     readonly Session S;
     public readonly Dictionary<string, object> Args = new();
-    readonly Dictionary<string, List<Col>> ctes = new(StringComparer.OrdinalIgnoreCase);
     public Translator(Session s) { S = s; }
 
     public static string Q(string id) => "\"" + id.Replace("\"", "\"\"") + "\"";
@@ -29,23 +28,9 @@ sealed class Translator
     // ---- queries ----
     public string Select(SelectStatement s, out List<Col> cols, List<(string, AssignmentKind)> assigns = null)
     {
-        var with = Ctes(s.WithCtesAndXmlNamespaces);
+        if (s.WithCtesAndXmlNamespaces != null) throw Unsupported(s.WithCtesAndXmlNamespaces);
         if (s.Into != null) throw Unsupported(s.Into);
-        return with + Query(s.QueryExpression, null, out cols, assigns);
-    }
-
-    string Ctes(WithCtesAndXmlNamespaces w)
-    {
-        if (w == null) return "";
-        var parts = new List<string>();
-        foreach (var c in w.CommonTableExpressions)
-        {
-            var q = Query(c.QueryExpression, null, out var cols);
-            for (int i = 0; i < c.Columns.Count && i < cols.Count; i++) cols[i] = new Col(c.Columns[i].Value, cols[i].Type);
-            ctes[c.ExpressionName.Value] = cols;
-            parts.Add($"{Q(c.ExpressionName.Value)}({string.Join(", ", cols.Select(x => Q(x.Name)))}) AS ({q})");
-        }
-        return "WITH " + string.Join(", ", parts) + " ";
+        return Query(s.QueryExpression, null, out cols, assigns);
     }
 
     public string Query(QueryExpression q, Scope outer, out List<Col> cols, List<(string, AssignmentKind)> assigns = null, bool positional = false)
@@ -55,20 +40,6 @@ sealed class Translator
             case QuerySpecification s: return Spec(s, outer, out cols, assigns, positional);
             case QueryParenthesisExpression p when p.OrderByClause == null && p.OffsetClause == null:
                 return Query(p.QueryExpression, outer, out cols, assigns, positional);
-            case BinaryQueryExpression b:
-                var l = Query(b.FirstQueryExpression, outer, out cols, null, positional);
-                var r = Query(b.SecondQueryExpression, outer, out var rc);
-                for (int i = 0; i < cols.Count && i < rc.Count; i++) cols[i] = new Col(cols[i].Name, SqlType.Higher(cols[i].Type, rc[i].Type));
-                var op = b.BinaryQueryExpressionType switch
-                {
-                    BinaryQueryExpressionType.Union => b.All ? "UNION ALL" : "UNION",
-                    BinaryQueryExpressionType.Except => "EXCEPT", _ => "INTERSECT",
-                };
-                var sql = $"SELECT * FROM ({l}) {op} SELECT * FROM ({r})";
-                if (b.OrderByClause == null && b.OffsetClause == null) return sql;
-                var sc = new Scope { Outer = outer };
-                sc.Srcs.Add(new Src { Alias = "u", Cols = cols });
-                return $"SELECT * FROM ({sql}) AS \"u\"" + OrderBy(b.OrderByClause, sc, cols) + Limit(null, b.OffsetClause, sc);
         }
         throw Unsupported(q);
     }
@@ -142,13 +113,7 @@ sealed class Translator
                 var name = n.SchemaObject.BaseIdentifier.Value;
                 var schema = n.SchemaObject.SchemaIdentifier?.Value;
                 var alias = n.Alias?.Value ?? name;
-                if (Eq(schema, "INFORMATION_SCHEMA") || Eq(schema, "sys"))
-                {
-                    var (sql, vc) = SysView(schema, name) ?? throw new SqlError(208, $"Invalid object name '{schema}.{name}'.");
-                    sc.Srcs.Add(new Src { Alias = alias, Table = name, Cols = vc });
-                    return $"({sql}) AS {Q(alias)}";
-                }
-                var cols = ctes.TryGetValue(name, out var cc) ? cc : S.Columns(name)
+                var cols = S.Columns(name)
                     ?? throw new SqlError(208, $"Invalid object name '{(schema == null ? "" : schema + ".")}{name}'.");
                 sc.Srcs.Add(new Src { Alias = alias, Table = name, Cols = cols });
                 return $"{Q(name)} AS {Q(alias)}";
@@ -190,34 +155,6 @@ sealed class Translator
         throw Unsupported(t);
     }
 
-    (string, List<Col>)? SysView(string schema, string name)
-    {
-        var s = SqlType.Parse("nvarchar(128)");
-        List<Col> C(params string[] n) => n.Select(x => new Col(x.TrimEnd('#'), x.EndsWith('#') ? SqlType.Int : s)).ToList();
-        const string tables = "SELECT name, type, rowid AS id FROM sqlite_master WHERE type IN ('table','view') AND name NOT LIKE 'sqlite%' AND name <> '__procs'";
-        const string objects = tables + " UNION ALL SELECT name, 'procedure', rowid + 1000000 FROM __procs";
-        var db = Bind(S.Db);
-        switch ((schema.ToLowerInvariant(), name.ToLowerInvariant()))
-        {
-            case ("information_schema", "tables"):
-                return ($"SELECT {db} AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, name AS TABLE_NAME, CASE type WHEN 'view' THEN 'VIEW' ELSE 'BASE TABLE' END AS TABLE_TYPE FROM ({tables})",
-                    C("TABLE_CATALOG", "TABLE_SCHEMA", "TABLE_NAME", "TABLE_TYPE"));
-            case ("information_schema", "columns"):
-                return ($"SELECT {db} AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, m.name AS TABLE_NAME, p.name AS COLUMN_NAME, p.cid + 1 AS ORDINAL_POSITION, CASE p.\"notnull\" WHEN 0 THEN 'YES' ELSE 'NO' END AS IS_NULLABLE, lower(p.type) AS DATA_TYPE FROM ({tables}) m JOIN pragma_table_info(m.name) p",
-                    C("TABLE_CATALOG", "TABLE_SCHEMA", "TABLE_NAME", "COLUMN_NAME", "ORDINAL_POSITION#", "IS_NULLABLE", "DATA_TYPE"));
-            case ("information_schema", "routines"):
-                return ($"SELECT {db} AS ROUTINE_CATALOG, 'dbo' AS ROUTINE_SCHEMA, name AS ROUTINE_NAME, 'PROCEDURE' AS ROUTINE_TYPE FROM __procs",
-                    C("ROUTINE_CATALOG", "ROUTINE_SCHEMA", "ROUTINE_NAME", "ROUTINE_TYPE"));
-            case ("sys", "databases"):
-                return (string.Join(" UNION ALL ", S.Databases().Select((d, i) => $"SELECT {Bind(d)} AS name, {i + 5} AS database_id")), C("name", "database_id#"));
-            case ("sys", "objects" or "tables" or "views" or "procedures"):
-                var filter = name.ToLowerInvariant() switch { "tables" => " WHERE type = 'table'", "views" => " WHERE type = 'view'", "procedures" => " WHERE type = 'procedure'", _ => "" };
-                return ($"SELECT name, id AS object_id, 1 AS schema_id, CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' ELSE 'P' END AS type FROM ({objects}){filter}",
-                    C("name", "object_id#", "schema_id#", "type"));
-        }
-        return null;
-    }
-
     // ---- expressions ----
     public string Expr(ScalarExpression e, Scope sc, out SqlType t)
     {
@@ -239,7 +176,6 @@ sealed class Translator
             case StringLiteral s: t = new SqlType(s.IsNational ? "nvarchar" : "varchar", Math.Max(1, s.Value.Length)); return "'" + s.Value.Replace("'", "''") + "'";
             case BinaryLiteral b: t = SqlType.VarBinary; var hex = b.Value[2..]; return "X'" + (hex.Length % 2 == 1 ? "0" : "") + hex + "'";
             case VariableReference v: { var (vt, val) = S.Var(v.Name); t = vt; return Bind(val); }
-            case GlobalVariableExpression g: return Global(g.Name, out t);
             case ColumnReferenceExpression c: return Column(c, sc, out t);
             case ParenthesisExpression p: return "(" + Expr(p.Expression, sc, out t) + ")";
             case UnaryExpression u:
@@ -249,8 +185,6 @@ sealed class Translator
             }
             case BinaryExpression b: return Binary(b, sc, out t);
             case FunctionCall f: return Func(f, sc, out t);
-            case LeftFunctionCall l: t = SqlType.NVarChar; return $"tsql_left({AsText(l.Parameters[0], sc)}, {Expr(l.Parameters[1], sc, out _)})";
-            case RightFunctionCall r: t = SqlType.NVarChar; return $"tsql_right({AsText(r.Parameters[0], sc)}, {Expr(r.Parameters[1], sc, out _)})";
             case CastCall c: return Cast(c.Parameter, c.DataType, null, sc, out t);
             case ConvertCall c: return Cast(c.Parameter, c.DataType, c.Style, sc, out t);
             case ScalarSubquery q: { var x = Query(q.QueryExpression, sc, out var cols); t = cols.FirstOrDefault()?.Type; return "(" + x + ")"; }
@@ -262,7 +196,6 @@ sealed class Translator
                 return "coalesce(" + string.Join(", ", xs.Select(x => Coerce(x.Item1, x.xt, tt))) + ")";
             }
             case NullIfExpression n: return $"nullif({Expr(n.FirstExpression, sc, out t)}, {Expr(n.SecondExpression, sc, out _)})";
-            case IIfCall i: return Case(new[] { (Bool(i.Predicate, sc), i.ThenExpression) }, i.ElseExpression, sc, out t);
             case SearchedCaseExpression c:
                 return Case(c.WhenClauses.Select(w => (Bool(w.WhenExpression, sc), w.ThenExpression)).ToList(), c.ElseExpression, sc, out t);
             case SimpleCaseExpression c:
@@ -270,9 +203,6 @@ sealed class Translator
                 var inp = Expr(c.InputExpression, sc, out var it);
                 return Case(c.WhenClauses.Select(w => { var x = Expr(w.WhenExpression, sc, out var wt); return (Cmp(inp, it, "=", x, wt), w.ThenExpression); }).ToList(), c.ElseExpression, sc, out t);
             }
-            case ParameterlessCall p:
-                if (p.ParameterlessCallType == ParameterlessCallType.CurrentTimestamp) { t = SqlType.DateTime; return "getdate()"; }
-                t = SqlType.NVarChar; return "'dbo'";
         }
         throw Unsupported(e);
     }
@@ -284,23 +214,6 @@ sealed class Translator
         t = thens.Aggregate(et, (a, x) => SqlType.Higher(a, x.tt));
         var rt = t;
         return "CASE" + string.Concat(whens.Select((w, i) => $" WHEN {w.when} THEN {Coerce(thens[i].Item1, thens[i].tt, rt)}")) + $" ELSE {Coerce(e, et, rt)} END";
-    }
-
-    string Global(string name, out SqlType t)
-    {
-        t = SqlType.Int;
-        switch (name.ToLowerInvariant())
-        {
-            case "@@rowcount": return Bind(S.RowCount);
-            case "@@trancount": return Bind((long)S.TranCount);
-            case "@@identity": t = new SqlType("numeric", 38); return Bind(S.Identity);
-            case "@@spid": return Bind((long)S.Spid);
-            case "@@error": return Bind((long)(S.LastError?.Number ?? 0));
-            case "@@fetch_status": return Bind(-1L);
-            case "@@version": t = SqlType.NVarChar; return Bind(Session.Version);
-            case "@@servername": t = SqlType.NVarChar; return Bind("localhost");
-        }
-        throw new SqlError(50000, $"The SQL Server stand-in does not support {name}.");
     }
 
     string Column(ColumnReferenceExpression c, Scope sc, out SqlType t)
@@ -323,7 +236,7 @@ sealed class Translator
         throw new SqlError(qual == null ? 207 : 4104, qual == null ? $"Invalid column name '{name}'." : $"The multi-part identifier \"{string.Join(".", ids.Select(i => i.Value))}\" could not be bound.");
     }
 
-    static readonly HashSet<string> Conc = new() { "ltrim", "rtrim", "upper", "lower", "trim" };
+    static readonly HashSet<string> Conc = new() { "ltrim", "lower" };
     string Func(FunctionCall f, Scope sc, out SqlType t)
     {
         var n = f.FunctionName.Value.ToLowerInvariant();
@@ -341,33 +254,9 @@ sealed class Translator
                 t ??= bt;
                 return $"ifnull({a}, {Coerce(b, bt, t)})";
             }
-            case "getdate" or "sysdatetime": t = SqlType.DateTime; return "getdate()";
-            case "getutcdate" or "sysutcdatetime": t = SqlType.DateTime; return "getutcdate()";
-            case "newid" or "newsequentialid": t = SqlType.Guid; return "newid()";
-            case "len": return $"length(rtrim({AsText(p[0], sc)}))";
-            case "datalength": return $"length(CAST({A(0)} AS BLOB))";
+            case "getdate": t = SqlType.DateTime; return "getdate()";
+            case "newid": t = SqlType.Guid; return "newid()";
             case var _ when Conc.Contains(n): t = SqlType.NVarChar; return $"{n}({AsText(p[0], sc)})";
-            case "replace": t = SqlType.NVarChar; return $"replace({AsText(p[0], sc)}, {AsText(p[1], sc)}, {AsText(p[2], sc)})";
-            case "substring": t = SqlType.NVarChar; return $"substr({AsText(p[0], sc)}, {A(1)}, {A(2)})";
-            case "charindex": return $"charindex({AsText(p[0], sc)}, {AsText(p[1], sc)}, {(p.Count > 2 ? A(2) : "1")})";
-            case "replicate": t = SqlType.NVarChar; return $"replicate({AsText(p[0], sc)}, {A(1)})";
-            case "space": t = SqlType.NVarChar; return $"space({A(0)})";
-            case "concat": t = SqlType.NVarChar; return "concat(" + string.Join(", ", p.Select(x => AsText(x, sc))) + ")";
-            case "abs" or "sign": return $"{n}({Expr(p[0], sc, out t)})";
-            case "round": return $"round({Expr(p[0], sc, out t)}, {A(1)})";
-            case "floor" or "ceiling": return $"tsql_{n}({Expr(p[0], sc, out t)})";
-            case "power": return $"tsql_power({Expr(p[0], sc, out t)}, {A(1)})";
-            case "isnumeric": return $"isnumeric({A(0)})";
-            case "year" or "month" or "day": return $"datepart('{n}', {A(0)})";
-            case "datepart": return $"datepart('{Text(p[0]).Trim('\'')}', {A(1)})";
-            case "datediff": return $"datediff('{Text(p[0]).Trim('\'')}', {A(1)}, {A(2)})";
-            case "dateadd":
-            {
-                var d = Expr(p[2], sc, out t);
-                if (t == null || !t.IsDate) t = SqlType.DateTime;
-                return $"tsql_conv(dateadd('{Text(p[0]).Trim('\'')}', {A(1)}, {d}), '{t}', 'datetime2', 0)";
-            }
-            case "eomonth": t = new SqlType("date"); return $"eomonth({A(0)})";
             case "count" or "count_big":
                 if (n == "count_big") t = SqlType.BigInt;
                 return $"count({distinct}{(p[0] is ColumnReferenceExpression { ColumnType: ColumnType.Wildcard } ? "*" : A(0))}){over}";
@@ -380,33 +269,10 @@ sealed class Translator
                     : at.Name is "money" or "smallmoney" ? SqlType.Money : SqlType.Float;
                 return $"{n}({distinct}{a}){over}";
             }
-            case "row_number" or "rank" or "dense_rank": t = SqlType.BigInt; return $"{n}(){over}";
-            case "scope_identity" or "ident_current": t = new SqlType("numeric", 38); return Bind(S.Identity);
-            case "object_id": return Bind(S.ObjectId(Literal(p[0])));
-            case "db_name": t = SqlType.NVarChar; return Bind(S.Db);
-            case "db_id": { var i = S.Databases().FindIndex(d => Eq(d, p.Count == 0 ? S.Db : Literal(p[0]))); return Bind(i < 0 ? null : i + 5L); }
-            case "serverproperty":
-            {
-                var prop = Literal(p[0]);
-                if (Eq(prop, "EngineEdition")) return "3";
-                t = SqlType.NVarChar;
-                return Bind(Eq(prop, "ProductVersion") ? "11.0.2100.60" : Eq(prop, "Edition") ? "Developer Edition (64-bit)" : Eq(prop, "ProductLevel") ? "RTM" : Eq(prop, "ServerName") || Eq(prop, "MachineName") ? "localhost" : null);
-            }
-            case "user_name" or "suser_sname" or "suser_name" or "host_name" or "app_name" or "schema_name": t = SqlType.NVarChar; return "'dbo'";
-            case "error_message": t = SqlType.NVarChar; return Bind(S.LastError?.Message);
-            case "error_number": return Bind((long?)S.LastError?.Number);
-            case "error_severity": return Bind((long?)S.LastError?.Class);
-            case "error_state" or "error_line": return Bind(S.LastError == null ? null : 1L);
+            case "row_number": t = SqlType.BigInt; return $"{n}(){over}";
         }
         throw Unsupported(f);
     }
-
-    string Literal(ScalarExpression e) => e switch
-    {
-        StringLiteral s => s.Value,
-        VariableReference v => S.Var(v.Name).V?.ToString(),
-        _ => throw Unsupported(e),
-    };
 
     string Over(OverClause o, Scope sc)
     {
@@ -545,11 +411,12 @@ sealed class Translator
         throw Unsupported(t);
     }
 
-    public string Insert(InsertSpecification ins, out string table, out List<Col> returning, out string into)
+    public string Insert(InsertSpecification ins, out string table)
     {
+        if (ins.OutputClause != null || ins.OutputIntoClause != null) throw Unsupported(ins);
         var (name, tcols, _) = Target(ins.Target);
         table = name;
-        var cols = ins.Columns.Count == 0 ? tcols.Where(c => !c.Identity).ToList()
+        var cols = ins.Columns.Count == 0 ? tcols
             : ins.Columns.Select(c => Find(tcols, c.MultiPartIdentifier[^1].Value)).ToList();
         string src;
         switch (ins.InsertSource)
@@ -566,28 +433,10 @@ sealed class Translator
                 break;
             default: throw Unsupported(ins.InsertSource);
         }
-        var sql = $"INSERT INTO {Q(name)} ({string.Join(", ", cols.Select(c => Q(c.Name)))}) {src}";
-        return sql + Returning(ins.OutputClause, ins.OutputIntoClause, tcols, out returning, out into);
+        return $"INSERT INTO {Q(name)} ({string.Join(", ", cols.Select(c => Q(c.Name)))}) {src}";
     }
 
     static Col Find(List<Col> cols, string name) => cols.FirstOrDefault(c => Eq(c.Name, name)) ?? throw new SqlError(207, $"Invalid column name '{name}'.");
-
-    string Returning(OutputClause o, OutputIntoClause oi, List<Col> tcols, out List<Col> cols, out string into)
-    {
-        cols = null; into = null;
-        var sel = o?.SelectColumns ?? oi?.SelectColumns;
-        if (sel == null) return "";
-        if (oi != null) into = oi.IntoTable is VariableTableReference v ? S.TableVar(v.Variable.Name) : Target(oi.IntoTable).table;
-        var items = new List<string>(); cols = new List<Col>();
-        foreach (var s in sel)
-            if (s is SelectScalarExpression { Expression: ColumnReferenceExpression c } se && c.MultiPartIdentifier.Count == 2)
-            {
-                var col = Find(tcols, c.MultiPartIdentifier[1].Value);
-                items.Add(Q(col.Name)); cols.Add(new Col(se.ColumnName?.Value ?? col.Name, col.Type));
-            }
-            else throw Unsupported(s);
-        return " RETURNING " + string.Join(", ", items);
-    }
 
     public string Update(UpdateSpecification u, out string table)
     {
@@ -642,24 +491,22 @@ sealed class Translator
     public string CreateTable(string name, TableDefinition def, bool temp)
     {
         var items = new List<string>();
-        var ident = def.ColumnDefinitions.FirstOrDefault(c => c.IdentityOptions != null)?.ColumnIdentifier.Value;
         foreach (var c in def.ColumnDefinitions)
         {
-            if (c.DataType == null) throw Unsupported(c);
+            if (c.DataType == null || c.IdentityOptions != null) throw Unsupported(c);
             var t = TypeOf(c.DataType);
-            var s = Q(c.ColumnIdentifier.Value) + " " + (c.ColumnIdentifier.Value == ident ? "INTEGER PRIMARY KEY AUTOINCREMENT" : t.ToString().Replace("(max)", "(-1)"));
+            var s = Q(c.ColumnIdentifier.Value) + " " + t.ToString().Replace("(max)", "(-1)");
             if (t.IsString || t.Name == "uniqueidentifier") s += " COLLATE CI";
             foreach (var k in c.Constraints)
                 if (k is NullableConstraintDefinition { Nullable: false }) s += " NOT NULL";
-                else if (k is UniqueConstraintDefinition u && c.ColumnIdentifier.Value != ident) s += u.IsPrimaryKey && ident == null ? " PRIMARY KEY" : " UNIQUE";
+                else if (k is UniqueConstraintDefinition u) s += u.IsPrimaryKey ? " PRIMARY KEY" : " UNIQUE";
             if (c.DefaultConstraint != null) s += $" DEFAULT ({Coerce(Expr(c.DefaultConstraint.Expression, null, out var dt), dt, t)})";
             items.Add(s);
         }
         foreach (var k in def.TableConstraints.OfType<UniqueConstraintDefinition>())
         {
             var cs = k.Columns.Select(c => c.Column.MultiPartIdentifier[^1].Value).ToList();
-            if (cs.Count == 1 && cs[0] == ident) continue;
-            items.Add((k.IsPrimaryKey && ident == null ? "PRIMARY KEY (" : "UNIQUE (") + string.Join(", ", cs.Select(Q)) + ")");
+            items.Add((k.IsPrimaryKey ? "PRIMARY KEY (" : "UNIQUE (") + string.Join(", ", cs.Select(Q)) + ")");
         }
         if (Args.Count > 0) throw new SqlError(50000, "The SQL Server stand-in takes no variables in a table definition.");
         return $"CREATE {(temp ? "TEMP " : "")}TABLE {Q(name)} ({string.Join(", ", items)})";
