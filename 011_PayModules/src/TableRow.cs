@@ -35,19 +35,31 @@ namespace PayModules
             return 1;
         }
 
+        /// <summary>Inserts each row; returns how many.</summary>
+        public static int Insert(string pTable, IEnumerable<object> pRows)
+        {
+            return pRows.Sum(row => Insert(pTable, row));
+        }
+
         /// <summary>
-        /// Writes the row over the one that pKeys name (a key column's NULL counts as 0), or
-        /// inserts it when there is none. Key columns change when the row carries new values.
+        /// Writes each row over the one that pKeys name (a key column's NULL counts as 0), or
+        /// inserts it when there is none; returns how many. Key columns change when the row
+        /// carries new values.
         /// </summary>
-        public static int Save(string pTable, object pRow, object pKeys)
+        public static int Save(string pTable, IEnumerable<object> pRows, object pKeys)
         {
             string where = " WHERE " + string.Join(" AND ", Names(pKeys).Select(k => "ISNULL(" + k + ", 0) = @k_" + k));
-            List<SqlParameter> keys = Parameters(pKeys, "k_");
-            if (Convert.ToInt32(DataBaseExt.SelectQueryData("SELECT COUNT(*) FROM " + pTable + where, keys.ToArray()).Rows[0][0]) == 0)
-                return Insert(pTable, pRow);
-            DataBaseExt.SelectQueryData("UPDATE " + pTable + " SET " + string.Join(", ", Names(pRow).Select(c => c + " = @v_" + c)) + where,
-                Parameters(pRow, "v_").Concat(Parameters(pKeys, "k_")).ToArray());
-            return 1;
+            int rows = 0;
+            foreach (object row in pRows)
+            {
+                if (Convert.ToInt32(DataBaseExt.SelectQueryData("SELECT COUNT(*) FROM " + pTable + where, Parameters(pKeys, "k_").ToArray()).Rows[0][0]) == 0)
+                    Insert(pTable, row);
+                else
+                    DataBaseExt.SelectQueryData("UPDATE " + pTable + " SET " + string.Join(", ", Names(row).Select(c => c + " = @v_" + c)) + where,
+                        Parameters(row, "v_").Concat(Parameters(pKeys, "k_")).ToArray());
+                rows++;
+            }
+            return rows;
         }
 
         /// <summary>The WHERE condition on one payment's five keys, with PaymentKeys' parameters.</summary>

@@ -67,21 +67,16 @@ namespace tsbPayDtlT.Service
     {
         public int NewData(List<tsbPayDtlDTO> pDataModels)
         {
-            int rows = 0;
-            foreach (tsbPayDtlDTO item in pDataModels) rows += TableRow.Insert("tsbPayDtl", item);
-            return rows;
+            return TableRow.Insert("tsbPayDtl", pDataModels);
         }
 
         public int EditData(List<tsbPayDtlDTO> pDataModels, int ptsbYearOld, int ptsbDecideNoOld, int ptsbApplyNoOld, int ptsbPayNoOld, int ptsbApplySeqOld, int ptsbPayYearOld, int ptsbDecideSeqOld)
         {
-            int rows = 0;
-            foreach (tsbPayDtlDTO item in pDataModels)
-                rows += TableRow.Save("tsbPayDtl", item, new
-                {
-                    tsbYear = ptsbYearOld, tsbApplyNo = ptsbApplyNoOld, tsbDecideNo = ptsbDecideNoOld, tsbPayYear = ptsbPayYearOld, tsbPayNo = ptsbPayNoOld,
-                    tsbApplySeq = ptsbApplySeqOld, tsbDecideSeq = ptsbDecideSeqOld
-                });
-            return rows;
+            return TableRow.Save("tsbPayDtl", pDataModels, new
+            {
+                tsbYear = ptsbYearOld, tsbApplyNo = ptsbApplyNoOld, tsbDecideNo = ptsbDecideNoOld, tsbPayYear = ptsbPayYearOld, tsbPayNo = ptsbPayNoOld,
+                tsbApplySeq = ptsbApplySeqOld, tsbDecideSeq = ptsbDecideSeqOld
+            });
         }
     }
 }

@@ -69,26 +69,21 @@ namespace tsbPayOffsetT.Service
     {
         public int NewData(List<tsbPayOffsetDTO> pDataModels)
         {
-            int rows = 0;
-            foreach (tsbPayOffsetDTO item in pDataModels) rows += TableRow.Insert("tsbPayOffset", item);
-            return rows;
+            return TableRow.Insert("tsbPayOffset", pDataModels);
         }
 
         public int EditData(List<tsbPayOffsetDTO> pDataModels, int ptsbYearOld, int ptsbApplyNoOld, int ptsbDecideNoOld, int ptsbPayYearOld, int ptsbPayNoOld,
             int ptsbApplySeqOld, int ptsbDecideSeqOld, int ptsbEstimateNoOld, int ptsbApplyNoEstOld, int ptsbApplySeqEstOld, int ptsbDecideSeqEstOld,
             int ptsbPrePayNoOld, int ptsbPrePayYearOld, int ptsbApplyNoPreOld, int ptsbApplySeqPreOld, int ptsbDecideSeqPreOld)
         {
-            int rows = 0;
-            foreach (tsbPayOffsetDTO item in pDataModels)
-                rows += TableRow.Save("tsbPayOffset", item, new
-                {
-                    tsbYear = ptsbYearOld, tsbApplyNo = ptsbApplyNoOld, tsbDecideNo = ptsbDecideNoOld, tsbPayYear = ptsbPayYearOld, tsbPayNo = ptsbPayNoOld,
-                    tsbApplySeq = ptsbApplySeqOld, tsbDecideSeq = ptsbDecideSeqOld, tsbEstimateNo = ptsbEstimateNoOld,
-                    tsbApplyNoEst = ptsbApplyNoEstOld, tsbApplySeqEst = ptsbApplySeqEstOld, tsbDecideSeqEst = ptsbDecideSeqEstOld,
-                    tsbPrePayNo = ptsbPrePayNoOld, tsbPrePayYear = ptsbPrePayYearOld,
-                    tsbApplyNoPre = ptsbApplyNoPreOld, tsbApplySeqPre = ptsbApplySeqPreOld, tsbDecideSeqPre = ptsbDecideSeqPreOld
-                });
-            return rows;
+            return TableRow.Save("tsbPayOffset", pDataModels, new
+            {
+                tsbYear = ptsbYearOld, tsbApplyNo = ptsbApplyNoOld, tsbDecideNo = ptsbDecideNoOld, tsbPayYear = ptsbPayYearOld, tsbPayNo = ptsbPayNoOld,
+                tsbApplySeq = ptsbApplySeqOld, tsbDecideSeq = ptsbDecideSeqOld, tsbEstimateNo = ptsbEstimateNoOld,
+                tsbApplyNoEst = ptsbApplyNoEstOld, tsbApplySeqEst = ptsbApplySeqEstOld, tsbDecideSeqEst = ptsbDecideSeqEstOld,
+                tsbPrePayNo = ptsbPrePayNoOld, tsbPrePayYear = ptsbPrePayYearOld,
+                tsbApplyNoPre = ptsbApplyNoPreOld, tsbApplySeqPre = ptsbApplySeqPreOld, tsbDecideSeqPre = ptsbDecideSeqPreOld
+            });
         }
     }
 }

@@ -61,17 +61,12 @@ namespace tsbPayT.Service
     {
         public int NewData(List<tsbPayDTO> pDataModels)
         {
-            int rows = 0;
-            foreach (tsbPayDTO item in pDataModels) rows += TableRow.Insert("tsbPay", item);
-            return rows;
+            return TableRow.Insert("tsbPay", pDataModels);
         }
 
         public int EditData(List<tsbPayDTO> pDataModels, int ptsbPayYearOld, int ptsbApplyNoOld, int ptsbYearOld, int ptsbDecideNoOld, int ptsbPayNoOld)
         {
-            int rows = 0;
-            foreach (tsbPayDTO item in pDataModels)
-                rows += TableRow.Save("tsbPay", item, new { tsbYear = ptsbYearOld, tsbApplyNo = ptsbApplyNoOld, tsbDecideNo = ptsbDecideNoOld, tsbPayYear = ptsbPayYearOld, tsbPayNo = ptsbPayNoOld });
-            return rows;
+            return TableRow.Save("tsbPay", pDataModels, new { tsbYear = ptsbYearOld, tsbApplyNo = ptsbApplyNoOld, tsbDecideNo = ptsbDecideNoOld, tsbPayYear = ptsbPayYearOld, tsbPayNo = ptsbPayNoOld });
         }
 
         public int DeleteDataByKeys(int ptsbPayYear, int ptsbApplyNo, int ptsbYear, int ptsbDecideNo, int ptsbPayNo)

@@ -30,7 +30,7 @@ namespace PAY.Web.Controllers
             if (!string.IsNullOrWhiteSpace(userName))
             using (var client = httpClient())
             {
-                var response = await client.GetAsync("api/AppUser/GetUserByUserName/" + Uri.EscapeDataString(userName ?? string.Empty));
+                var response = await client.GetAsync("api/AppUser/GetUserByUserName/" + Uri.EscapeDataString(userName));
                 user = JsonConvert.DeserializeObject<AppUserModel>(response.Content.ReadAsStringAsync().Result);
             }
             if (user == null || user.Id == null)
