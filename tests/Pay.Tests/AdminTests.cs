@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static Pay.Tests.SiteClient;
 
 namespace Pay.Tests
 {
@@ -17,12 +18,6 @@ namespace Pay.Tests
         static bool initialized;
         readonly SiteFixture site;
         public AdminTests(SiteFixture site) { this.site = site; }
-
-        static JArray Records(JToken answer)
-        {
-            Assert.Equal("OK", (string)answer["Result"]);
-            return (JArray)answer["Records"];
-        }
 
         /// <summary>
         /// Once a run: MNL0001 clocks 08:00-17:00 on 2 January (through the API, as the MySpace

@@ -19,12 +19,7 @@ namespace Pay.Tests
         public DefaultPageTests(SiteFixture site) { this.site = site; }
 
         /// <summary>Each listed row's cells as text: select link, word number, pay no, plan, name, unit, memo, money.</summary>
-        static string[][] Rows(string page)
-        {
-            return Regex.Matches(page, "<tr title=\"[^\"]*\">(.*?)</tr>", RegexOptions.Singleline).Cast<Match>()
-                .Select(row => Regex.Matches(row.Groups[1].Value, "<td>(.*?)</td>", RegexOptions.Singleline).Cast<Match>()
-                    .Select(cell => WebUtility.HtmlDecode(Regex.Replace(cell.Groups[1].Value, "<[^>]*>", "")).Trim()).ToArray()).ToArray();
-        }
+        static string[][] Rows(string page) { return SiteClient.Grid(page, "GridView1"); }
 
         [Fact]
         public void ListSearchesByWordNumberAndUnitPagesAndSelects()

@@ -76,13 +76,7 @@ namespace Pay.Tests
         static string[] Alerts(string page) { return Regex.Matches(page, "alert\\(\"([^\"]*)\"\\)").Cast<Match>().Select(m => Regex.Unescape(m.Groups[1].Value)).ToArray(); }
 
         /// <summary>The rows of the page's GridView1 as text, cells joined with "|".</summary>
-        static string[] Grid(string page)
-        {
-            var grid = Regex.Match(page, "<table[^>]*id=\"[^\"]*GridView1\".*?</table>", RegexOptions.Singleline).Value;
-            return Regex.Matches(grid, "<tr[^>]*>(.*?)</tr>", RegexOptions.Singleline).Cast<Match>().Skip(1)
-                .Select(r => string.Join("|", Regex.Matches(r.Groups[1].Value, "<td[^>]*>(.*?)</td>", RegexOptions.Singleline).Cast<Match>()
-                    .Select(c => WebUtility.HtmlDecode(Regex.Replace(c.Groups[1].Value, "<[^>]*>", "")).Trim()))).ToArray();
-        }
+        static string[] Grid(string page) { return SiteClient.Grid(page, "GridView1").Select(r => string.Join("|", r)).ToArray(); }
 
         /// <summary>Ticks a picker's first row, enters the amount and presses 確定; the page that comes back.</summary>
         static string Pick(HttpClient client, string url, string amountBox, decimal amount)

@@ -4,6 +4,7 @@ using System.Net.Http;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static Pay.Tests.SiteClient;
 
 namespace Pay.Tests
 {
@@ -32,12 +33,6 @@ namespace Pay.Tests
                     "VALUES (@p0, 0, 0, 0, 0, 0, @p1, @p2, @p3, 'February 3-5, 2025')", Guid.NewGuid().ToString(), e[5], e[0], Period);
             }
             seeded = true;
-        }
-
-        static JArray Records(JToken answer)
-        {
-            Assert.Equal("OK", (string)answer["Result"]);
-            return (JArray)answer["Records"];
         }
 
         static DateTime Date(JToken value) { return ((DateTime)value).ToLocalTime(); }

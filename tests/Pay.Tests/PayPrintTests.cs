@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using Xunit;
+using static Pay.Tests.SiteClient;
 using static Pay.Tests.TsbPayData;
 
 namespace Pay.Tests
@@ -49,15 +50,6 @@ namespace Pay.Tests
         static string Open(string page, int applyNo, int payNo)
         {
             return Pages + page + "?MenuID=tsbPayPrint&Keys=" + WebUtility.UrlEncode(JsonConvert.SerializeObject(new { BtsbYear = 114, BtsbApplyNo = applyNo, BtsbDecideNo = 1, CtsbPayNo = payNo, CtsbPayYear = 114, BtsbPrePayYear = 114 }));
-        }
-
-        /// <summary>The data rows of the grid's table as cell texts.</summary>
-        static string[][] Grid(string page, string id)
-        {
-            var table = Regex.Match(page, "<table[^>]*id=\"" + id + "\".*?</table>", RegexOptions.Singleline).Value;
-            return Regex.Matches(table, "<tr>(.*?)</tr>", RegexOptions.Singleline).Cast<Match>().Skip(1)
-                .Select(row => Regex.Matches(row.Groups[1].Value, "<td>(.*?)</td>", RegexOptions.Singleline).Cast<Match>()
-                    .Select(cell => WebUtility.HtmlDecode(cell.Groups[1].Value).Trim()).ToArray()).ToArray();
         }
 
         static string[] Options(string page, string id)

@@ -80,6 +80,22 @@ namespace Pay.Tests
             }
         }
 
+        /// <summary>A jTable answer's records, once its Result is "OK".</summary>
+        public static JArray Records(JToken answer)
+        {
+            Assert.Equal("OK", (string)answer["Result"]);
+            return (JArray)answer["Records"];
+        }
+
+        /// <summary>The data rows of the table whose id ends with id, each as its cells' text.</summary>
+        public static string[][] Grid(string page, string id)
+        {
+            var table = Regex.Match(page, "<table[^>]*id=\"[^\"]*" + id + "\".*?</table>", RegexOptions.Singleline).Value;
+            return Regex.Matches(table, "<tr[^>]*>(.*?)</tr>", RegexOptions.Singleline).Cast<Match>().Skip(1)
+                .Select(row => Regex.Matches(row.Groups[1].Value, "<td[^>]*>(.*?)</td>", RegexOptions.Singleline).Cast<Match>()
+                    .Select(cell => WebUtility.HtmlDecode(Regex.Replace(cell.Groups[1].Value, "<[^>]*>", "")).Trim()).ToArray()).ToArray();
+        }
+
         public static string Body(HttpResponseMessage response, string url)
         {
             var body = response.Content.ReadAsStringAsync().Result;
