@@ -16,14 +16,19 @@ namespace Core
         static readonly Dictionary<string, DbConnection> shared = new Dictionary<string, DbConnection>();
 
         /// <summary>
-        /// An open connection; pOwned tells whether the caller closes it (no ambient transaction)
-        /// or the transaction does.
+        /// Runs pAction on an open connection: the one the ambient transaction shares, else a new
+        /// one that is closed afterwards.
         /// </summary>
-        public static DbConnection Open(Func<DbConnection> pCreate, string pConnectionString, out bool pOwned)
+        public static TResult Run<TResult>(Func<DbConnection> pCreate, string pConnectionString, Func<DbConnection, TResult> pAction)
         {
             Transaction tx = Transaction.Current;
-            pOwned = tx == null;
-            if (pOwned) return Open(pCreate, pConnectionString);
+            if (tx == null)
+                using (DbConnection conn = Open(pCreate, pConnectionString)) return pAction(conn);
+            return pAction(Shared(tx, pCreate, pConnectionString));
+        }
+
+        static DbConnection Shared(Transaction tx, Func<DbConnection> pCreate, string pConnectionString)
+        {
             string key = tx.TransactionInformation.LocalIdentifier + "|" + pConnectionString;
             lock (shared)
             {

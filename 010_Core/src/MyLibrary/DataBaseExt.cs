@@ -20,12 +20,10 @@ namespace MyLibrary
         /// </summary>
         public static DataTable SelectQueryData(string pSQL, params SqlParameter[] pParameters)
         {
-            DataTable table = new DataTable();
-            bool owned;
-            SqlConnection conn = (SqlConnection)TransactionConnection.Open(() => new SqlConnection(), ConfigurationManager.ConnectionStrings[ConnectionName].ConnectionString, out owned);
-            try
+            return TransactionConnection.Run(() => new SqlConnection(), ConfigurationManager.ConnectionStrings[ConnectionName].ConnectionString, conn =>
             {
-                using (SqlCommand cmd = new SqlCommand(pSQL, conn))
+                DataTable table = new DataTable();
+                using (SqlCommand cmd = new SqlCommand(pSQL, (SqlConnection)conn))
                 {
                     foreach (SqlParameter p in pParameters ?? new SqlParameter[0])
                     {
@@ -35,12 +33,8 @@ namespace MyLibrary
                     new SqlDataAdapter(cmd).Fill(table);
                     cmd.Parameters.Clear();
                 }
-            }
-            finally
-            {
-                if (owned) conn.Dispose();
-            }
-            return table;
+                return table;
+            });
         }
     }
 }

@@ -59,9 +59,7 @@ namespace Core.Repository
 
         TResult Run<TResult>(string pSQL, T pDataModel, Func<DbCommand, TResult> pAction)
         {
-            bool owned;
-            DbConnection conn = TransactionConnection.Open(factory.CreateConnection, connectionString, out owned);
-            try
+            return TransactionConnection.Run(factory.CreateConnection, connectionString, conn =>
             {
                 using (DbCommand cmd = conn.CreateCommand())
                 {
@@ -76,11 +74,7 @@ namespace Core.Repository
                     }
                     return pAction(cmd);
                 }
-            }
-            finally
-            {
-                if (owned) conn.Dispose();
-            }
+            });
         }
 
         List<T> Read(DbCommand pCommand)
