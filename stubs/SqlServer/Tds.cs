@@ -20,7 +20,6 @@ sealed class Tokens
 
     public void Done(byte token, int status, int cmd, long count) { w.Write(token); w.Write((ushort)status); w.Write((ushort)cmd); w.Write(count); }
     public void Error(int number, int cls, string msg) => Msg(0xAA, number, cls, msg);
-    public void Info(string msg) => Msg(0xAB, 0, 0, msg);
     void Msg(byte token, int number, int cls, string msg) => Wrap(token, t =>
     {
         t.w.Write(number); t.w.Write((byte)1); t.w.Write((byte)cls);
