@@ -90,14 +90,14 @@ namespace Pay.Tests
         /// The line editor's fields as the page's script sets them for decision item seq (from
         /// ajax01) of payment payNo, with the offsets that the pickers gave (their answer pages).
         /// </summary>
-        static string[] Line(HttpClient client, int applyNo, int payNo, int seq, decimal money, string prePay = null, string estimate = null, bool final = false)
+        static string[] Line(HttpClient client, int applyNo, int payNo, int seq, decimal money, string prePay = null, string estimate = null, bool final = false, string payeeName = null)
         {
             var d = client.PostJson("FrmPay_tsbPay/ajax01.aspx", "ApplyNo", applyNo.ToString(), "DecideNo", "1", "DecideSeq", seq.ToString())["tsbDecideDtlDTO"];
             decimal pre = prePay == null ? 0 : decimal.Parse(Field(prePay, "txtTotaltsbPreMoney")), est = estimate == null ? 0 : decimal.Parse(Field(estimate, "txtTotaltsbEstimateMoney"));
             var fields = new[] {
                 "txtEStsbYear", "114", "txtEStsbApplyNo", applyNo.ToString(), "txtEStsbDecideNo", "1", "txtEStsbPayYear", "114", "txtEStsbPayNo", payNo.ToString(),
                 "txtEStsbApplySeq", (string)d["tsbApplySeq"], "txtEStsbDecideSeq", seq.ToString(), "ddlApplyDtlData", seq.ToString(),
-                "txtEtsbPayeeNo", (string)d["tsbPayeeNo"], "txtEtsbPayeeName", (string)d["tsbPayeeName"], "ddloulOutlayCode", (string)d["tsbOutlayCode"], "txtESTotaltsbPayMoney", money.ToString(),
+                "txtEtsbPayeeNo", (string)d["tsbPayeeNo"], "txtEtsbPayeeName", payeeName ?? (string)d["tsbPayeeName"], "ddloulOutlayCode", (string)d["tsbOutlayCode"], "txtESTotaltsbPayMoney", money.ToString(),
                 "txtselectPrepayData", prePay == null ? "" : Field(prePay, "txtReturnData"), "txtESTotaltsbPreMoney", pre.ToString(), "txtESTotaltsbCash", (money - pre).ToString(),
                 "txtEselectEstimateData", estimate == null ? "" : Field(estimate, "txtReturnData"), "txtESTotaltsbEstimateMoney", est.ToString(), "txtESTotaltsbFee", (money - est).ToString() };
             return final ? fields.Concat(new[] { "chkEStsbFinalKind", "on" }).ToArray() : fields;
@@ -128,9 +128,11 @@ namespace Pay.Tests
                 Assert.Equal(new[] { "該值不可為負值，請移至繳回單元進行" }, Alerts(refused));
                 page = Submit(client, url, refused, "ddloulOutlayCode", Regex.Match(refused, @"fillOutlay\(r\.codOutlayCodeItem, '(\d*)'\)").Groups[1].Value,
                     "txtESTotaltsbPayMoney", "60000", "txtESTotaltsbCash", "50000", "btnAddDtl", "新增明細");
-                page = Submit(client, url, page, Line(client, 1101, 1, 2, 40000m, estimate: Pick(client, EstimatePicker(1101, 1), "txtPayofftsbEstimateMoney", 5000m)).Concat(new[] { "btnAddDtl", "新增明細" }).ToArray());
+                // The payee name entered on the line goes with its estimate offset too.
+                page = Submit(client, url, page, Line(client, 1101, 1, 2, 40000m, estimate: Pick(client, EstimatePicker(1101, 1), "txtPayofftsbEstimateMoney", 5000m), payeeName: "Payee 2 Branch").Concat(new[] { "btnAddDtl", "新增明細" }).ToArray());
                 Assert.Equal("100000", Field(page, "txtCtsbMoney"));
                 Saved(Submit(client, url, page, "btnSave", "存檔"));
+                Assert.Equal("Payee 2 Branch", Scalar("SELECT tsbPayeeName FROM tsbPayOffset WHERE tsbYear = 114 AND tsbApplyNo = 1101 AND tsbEstimateNo = 1", new { }));
                 Assert.Equal(2, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM actPayVisa WHERE acmYear = 114 AND acmNo = 1101", new { })));
 
                 // Viewing is the read-only Delete mode without formStatus1: no save or delete, the lines with their offsets.
@@ -146,11 +148,16 @@ namespace Pay.Tests
                 url = Modify(1101, 1, "Edit");
                 page = client.Get(url);
                 Assert.Contains("核銷資料修改作業", page);
-                var settle = Submit(client, url, page, Line(client, 1101, 1, 2, 40000m, estimate: Pick(client, EstimatePicker(1101, 1), "txtPayofftsbEstimateMoney", 5000m), final: true).Concat(new[] { "btnModifyDtl", "修改明細" }).ToArray());
+                var settle = Submit(client, url, page, Line(client, 1101, 1, 2, 40000m, estimate: Pick(client, EstimatePicker(1101, 1), "txtPayofftsbEstimateMoney", 5000m), final: true, payeeName: "Payee 2 Office").Concat(new[] { "btnModifyDtl", "修改明細" }).ToArray());
                 Assert.Contains("項次2結清：預撥款尚有1,000元未沖抵或繳回", Alerts(Submit(client, url, settle, "btnSave", "存檔")).Single());
-                page = Submit(client, url, page, Line(client, 1101, 1, 1, 50000m, prePay: Pick(client, PrePayPicker(1101, 1), "txtStsbPreMoney", 25000m)).Concat(new[] { "btnModifyDtl", "修改明細" }).ToArray());
+                // Once that 1,000 is returned, item 2 settles with the save: its estimate offset takes the payee entered, and
+                // its voucher line the settling adjustment (40,000 approved - 40,000 paid - 1,000 returned), though it is not the last saved.
+                Insert("tsbReceipt", new { tsbYear = 114, tsbApplyNo = 1101, tsbApplySeq = 2, tsbDecideNo = 1, tsbDecideSeq = 2, tsbPrePayYear = 114, tsbPrePayNo = 2, tsbPayYear = 0, tsbPayNo = 0, tsbReceiveSeq = 1, tsbReceiveMoney = 1000m });
+                page = Submit(client, url, settle, Line(client, 1101, 1, 1, 50000m, prePay: Pick(client, PrePayPicker(1101, 1), "txtStsbPreMoney", 25000m)).Concat(new[] { "btnModifyDtl", "修改明細" }).ToArray());
                 Saved(Submit(client, url, page, "btnSave", "存檔"));
-                Assert.Equal(new[] { "1|選取|1|Payee 1|41|50,000|0|25,000|50,000|25,000|0", "2|選取|2|Payee 2|41|40,000|5,000|0|35,000|40,000|0" }, Grid(client.Get(Modify(1101, 1, "Delete"))));
+                Assert.Equal(new[] { "1|選取|1|Payee 1|41|50,000|0|25,000|50,000|25,000|0", "2|選取|2|Payee 2 Office|41|40,000|5,000|0|35,000|40,000|1" }, Grid(client.Get(Modify(1101, 1, "Delete"))));
+                Assert.Equal("Payee 2 Office", Scalar("SELECT tsbPayeeName FROM tsbPayOffset WHERE tsbYear = 114 AND tsbApplyNo = 1101 AND tsbEstimateNo = 1", new { }));
+                Assert.Equal(-1000m, Convert.ToDecimal(Scalar("SELECT acvAdjustMoney FROM actPayVisa WHERE acmYear = 114 AND acmNo = 1101 AND acmNo2 = 2", new { })));
                 Assert.Equal(90000m, Convert.ToDecimal(Scalar("SELECT tsbMoney FROM tsbPay WHERE tsbYear = 114 AND tsbApplyNo = 1101 AND tsbPayNo = 1", new { })));
 
                 url = Modify(1101, 1, "Delete") + "&formStatus1=Delete";

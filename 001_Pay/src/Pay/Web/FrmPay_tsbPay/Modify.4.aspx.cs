@@ -114,12 +114,11 @@ namespace Pay.Web.FrmPay_tsbPay
                             }
                                     
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
-                            // An error here only raises an alert and is not rethrown. The outer
-                            // scope then carries on with the local deletions and can still
-                            // complete.
-                            JavaScriptExt.Alert(ex.Message);
+                            // An error here is rethrown, so the outer catch shows it and the local
+                            // deletions roll back, as a posting failure blocks the save.
+                            throw;
                         }
                         finally
                         {
@@ -562,7 +561,7 @@ namespace Pay.Web.FrmPay_tsbPay
                     }
 
                     //若為部分付款，則一併將應付款金額還原
-                    new tsbDecideDtlT.Biz.tsbDecideDtlTBase01().Update_tsbMoneyByDtl(_filterSource2.FirstOrDefault().BtsbYear, _filterSource2.FirstOrDefault().BtsbApplyNo, _filterSource2.FirstOrDefault().BtsbDecideNo);
+                    new tsbDecideDtlT.Biz.tsbDecideDtlTBase01().Update_tsbMoneyByDtl(Keys.BtsbYear, Keys.BtsbApplyNo, Keys.BtsbDecideNo);
 
                     // The success message and the parent page reload are registered as startup
                     // script before Complete. The 50 ms delay lets the alert show before the

@@ -110,6 +110,8 @@ namespace Pay.Web.FrmPay_tsbPay
                     tmpModify02DTO.DtsbPayeeName = dr1["tsbPayeeName"].ToString();
                     if (tmpDI["EtsbPayeeNo"].ToString().Length > 0 && tmpDI["EtsbPayeeName"].ToString().Length > 0)
                     {
+                        tmpModify02DTO.DtsbPayeeNo = tmpDI["EtsbPayeeNo"].ToString();
+                        tmpModify02DTO.DtsbPayeeName = tmpDI["EtsbPayeeName"].ToString();
                     }
 
                     tmpModify02DTO.DtsbPlanCode = dr1["tsbPlanCode"].ToString();

@@ -139,6 +139,8 @@ namespace Pay.Web.FrmPay_tsbPay
                     newPayModify02DTOForRow.DtsbPayeeName = dr["tsbPayeeName"].ToString();
                     if (tmpDI["EtsbPayeeNo"].ToString().Length > 0 && tmpDI["EtsbPayeeName"].ToString().Length > 0)
                     {
+                        newPayModify02DTOForRow.DtsbPayeeNo = tmpDI["EtsbPayeeNo"].ToString(); // 受款人代碼</br>6
+                        newPayModify02DTOForRow.DtsbPayeeName = tmpDI["EtsbPayeeName"].ToString(); // 受款人姓名</br>68
                     }
 
                     // 估列
@@ -167,6 +169,8 @@ namespace Pay.Web.FrmPay_tsbPay
                     newPayModify02DTOForRow.BtsbMoney = ConverMoney(tmpDI["ESTotaltsbPayMoney"].ToString());
                     newPayModify02DTOForRow.Btsbtemp = tmpDI["Etsbtemp"].ToString();
                     newPayModify02DTOForRow.BtsbGroupNo = tmpDI["EtsbGroupNo"].ToString();
+                    newPayModify02DTOForRow.BtsbPayeeName = tmpDI["EtsbPayeeName"].ToString();
+                    newPayModify02DTOForRow.BtsbPayeeNo = tmpDI["EtsbPayeeNo"].ToString();
                     LSBtsbDtl.Add(newPayModify02DTOForRow);
                 }
 
@@ -264,6 +268,8 @@ namespace Pay.Web.FrmPay_tsbPay
                     newPayModify02DTOForRow.BtsbMoney = ConverMoney(tmpDI["ESTotaltsbPayMoney"].ToString());
                     newPayModify02DTOForRow.Btsbtemp = tmpDI["Etsbtemp"].ToString();
                     newPayModify02DTOForRow.BtsbGroupNo = tmpDI["EtsbGroupNo"].ToString();
+                    newPayModify02DTOForRow.BtsbPayeeName = tmpDI["EtsbPayeeName"].ToString();
+                    newPayModify02DTOForRow.BtsbPayeeNo = tmpDI["EtsbPayeeNo"].ToString();
                     LSBtsbPrePay.Add(newPayModify02DTOForRow);
                 }
 
@@ -479,10 +485,10 @@ namespace Pay.Web.FrmPay_tsbPay
             }
 
             // The name is looked up by both year and code, so a code missing for that year finds
-            // no entry.
+            // no entry and is shown without a name.
             codOutlayCodeT.Domain.DTOs.codOutlayCodeDTO ds = this.tmpLS_codOutlayCode.Where(x => x.codCodeVer == tmpSelectYear &&
                           x.oulOutlayCode == tsbOutlayCode).FirstOrDefault();
-            return tsbOutlayCode + " " + ds.oulOutlayName;
+            return tsbOutlayCode + " " + ds?.oulOutlayName;
         }
 
 
