@@ -9,7 +9,7 @@ namespace Pay.Tests
     /// <summary>
     /// The payment list (FrmPay_tsbPay/Default.aspx) as "admin" uses it: the menu "tsbPay" gives
     /// mode 2 (every unit), the working year is 114 (the year of admin's payroll period).
-    /// Applications 901-912 of year 114 are this test's.
+    /// Applications 901-913 of year 114 are this test's.
     /// </summary>
     [Collection("site")]
     public class DefaultPageTests
@@ -30,8 +30,16 @@ namespace Pay.Tests
                 Insert("tsbDecide", new { tsbYear = 114, tsbApplyNo = 900 + n, tsbDecideNo = 1, tsbWorkUnitNo = n % 4 == 0 ? "14" : "21", tsbMoney = 1000m * n, tsbPassFlag = "1" });
                 Insert("tsbPay", new { tsbYear = 114, tsbApplyNo = 900 + n, tsbDecideNo = 1, tsbPayYear = 114, tsbPayNo = 1, tsbMemo = "Memo " + n, tsbMoney = 100m * n, tsbPassFlag = "0" });
             }
+            Case(114, 913, "DEN0913");
+            Scalar("UPDATE tsbDecide SET tsbWorkUnitNo = 'ADM' WHERE tsbYear = 114 AND tsbApplyNo = 913", new { });
+            Payment(114, 913, 1, 1);
             using (var client = site.SignIn("admin"))
             {
+                // A menu without rights shows only its message, not even the rows of admin's own unit (ADM: 913).
+                var refused = client.Get("FrmPay_tsbPay/Default.aspx?MenuID=none");
+                Assert.Contains("您沒有權限進入此單元******", refused);
+                Assert.Empty(Rows(refused));
+
                 var page = client.PostBack(Url, client.Get(Url), "txtAtsbApplyWordNum", "DEF09", "btnSearch", "查詢");
                 Assert.Contains("ItemsCount=\"12\"", page);
                 Assert.Equal(Enumerable.Range(3, 10).Reverse().Select(n => "DEF09" + n.ToString("00")), Rows(page).Select(r => r[1]));
@@ -45,6 +53,11 @@ namespace Pay.Tests
 
                 page = client.PostBack(Url, page, "txtAtsbApplyWordNum", "DEF09", "ddlCtsbWorkUnitNo", "14", "btnSearch", "查詢");
                 Assert.Equal(new[] { "DEF0912", "DEF0908", "DEF0904" }, Rows(page).Select(r => r[1]));
+
+                // A search from an address with two-digit indexes links to the rows of its first page.
+                var far = Url + "&pageIndex=12&selectedIndex=12";
+                link = WebUtility.HtmlDecode(Regex.Match(client.PostBack(far, client.Get(far), "txtAtsbApplyWordNum", "DEF09", "btnSearch", "查詢"), "href=\"([^\"]*selectedIndex[^\"]*)\"").Groups[1].Value);
+                Assert.EndsWith("pageIndex=0&selectedIndex=0", link);
             }
         }
     }

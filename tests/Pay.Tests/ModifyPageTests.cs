@@ -190,6 +190,9 @@ namespace Pay.Tests
                 var picked = JArray.Parse(Field(all, "txtReturnData")).Single();
                 Assert.Equal(new[] { "1", "114", "1102", "1", "20000" }, new[] { "tsbPrePayNo", "tsbPrePayYear", "tsbApplyNoPre", "tsbDecideSeqPre", "tsbPreMoney" }.Select(k => (string)picked[k]));
                 Assert.Contains("parent.$('#selectPrePay').data('kendoWindow').close()", all);
+                // An estimate comes back with its own item keys (item 2), also as the Est keys.
+                var estimate = JArray.Parse(Field(Pick(client, EstimatePicker(1102, 1), "txtPayofftsbEstimateMoney", 100m), "txtReturnData")).Single();
+                Assert.Equal(new[] { "1", "2", "2", "1102", "2", "2" }, new[] { "tsbEstimateNo", "tsbApplySeq", "tsbDecideSeq", "tsbApplyNoEst", "tsbApplySeqEst", "tsbDecideSeqEst" }.Select(k => (string)estimate[k]));
 
                 // 21 estimates with a balance: 20 on the first page, the last on the second.
                 Decision(1104);

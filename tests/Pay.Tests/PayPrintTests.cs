@@ -108,6 +108,17 @@ namespace Pay.Tests
                 var url = Open("PayPrintoffset.aspx", 961, 2);
                 sheet = Export(client, url, client.Get(url), "支出憑證黏存單", "ReportPay01.xls");
                 Assert.Equal(new[] { "PRT00961|補助計畫|委辦補助|獎補助費|對國內團體之捐助|200|核銷二| 就地審計案件  沖應付費用" }, sheet);
+
+                // Opened without keys there is no payment to show.
+                Assert.Empty(Options(client.Get(Pages + "PayPrintoffset.aspx?MenuID=tsbPayPrint"), "ddlPayoffset"));
+
+                // 963 has no mark date yet, and no code table entry for its plan (0301) or outlay (51): the codes stand for the names.
+                Insert("tsbApply", new { tsbYear = 114, tsbApplyNo = 963, tsbApplyWordNum = "PRT00963", tsbKindNum = "Case", tsbPlanCode = "0301", tsbBgtYear = 114, tsbPassFlag = "1" });
+                Decide(114, 963, 1, "1", 100m);
+                Payment(114, 963, 1, 1, "核銷三");
+                Insert("tsbPayDtl", new { tsbYear = 114, tsbApplyNo = 963, tsbDecideNo = 1, tsbPayYear = 114, tsbPayNo = 1, tsbApplySeq = 1, tsbDecideSeq = 1, tsbOutlayYear = 114, tsbOutlayCode = "51", tsbMoney = 100m });
+                url = Open("PayPrintoffset.aspx", 963, 1);
+                Assert.Equal(new[] { "PRT00963||301|301|51|51|100|核銷三||100|114" }, Export(client, url, client.Get(url), "黏存單Log", "ReportPay02.xls"));
             }
         }
 

@@ -134,10 +134,11 @@ namespace Pay.Web.FrmPay_tsbPay
             using (var da = new ShareTable.DAO.sysMenuBaseDAO())
                 Mod = da.checkMenu(menuID, UserNo);
 
-            // A user with no rights only gets a message here. The rest of the load still runs.
+            // A user with no rights gets a message and the page stops here, as on the other pages.
             if (string.IsNullOrWhiteSpace(Mod))
             {
                 ToolsFun.WebMsgFun.Show("您沒有權限進入此單元******。");
+                Response.End();
             }
             hdfMenuID.Value = menuID;
             #region 頁面設定
@@ -161,7 +162,9 @@ namespace Pay.Web.FrmPay_tsbPay
             {
               // The report menu ID is read once, on first load, and kept in a hidden field for the
               // client.
-              string RptMenuID  = new ShareTable.DAO.sysMenuBaseDAO().getMenuMode(menuID, "RptMenuID");
+              string RptMenuID;
+              using (var da = new ShareTable.DAO.sysMenuBaseDAO())
+                  RptMenuID = da.getMenuMode(menuID, "RptMenuID");
               hdfRptMenuID.Value = RptMenuID;
                
 
@@ -244,9 +247,8 @@ namespace Pay.Web.FrmPay_tsbPay
                 HyperLink lnkSelect = (HyperLink)gvRow.FindControl("hlkSelect");
                 if (lnkSelect != null)
                 {
-                    // The lazy pattern matches "selectedIndex=" plus only one following character,
-                    // so only that character is replaced by the row index.
-                    var regMatch = new Regex(@"selectedIndex=.+?");
+                    // The whole value of "selectedIndex=" is replaced by the row index.
+                    var regMatch = new Regex(@"selectedIndex=[^&]*");
                     if (regMatch.IsMatch(lastURL))
                     {
                         sSelectedIndexURL = regMatch.Replace(lastURL.Replace("&WIN=0", ""), "selectedIndex=" + e.Row.RowIndex);
@@ -266,7 +268,7 @@ namespace Pay.Web.FrmPay_tsbPay
                     // On the first page, any pageIndex in the link is forced to 0.
                     if (this.PageBar.PageIndex == 0)
                     {
-                        var regMatch2 = new Regex(@"pageIndex=.+?");
+                        var regMatch2 = new Regex(@"pageIndex=[^&]*");
                         if (regMatch2.IsMatch(sSelectedIndexURL))
                             sSelectedIndexURL = regMatch2.Replace(sSelectedIndexURL, "pageIndex=0");
 

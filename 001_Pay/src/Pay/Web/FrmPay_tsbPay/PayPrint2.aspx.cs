@@ -142,7 +142,7 @@ namespace Pay.Web.FrmPay_tsbPay
             if (!IsPostBack)
             {
                 this.ReLoad(Keys);
-                if (!string.IsNullOrEmpty(PayModify01DTO.FirstOrDefault().AtsbApplyWordNum))
+                if (!string.IsNullOrEmpty(PayModify01DTO.FirstOrDefault()?.AtsbApplyWordNum))
                     (FormView1.FindControl("lbltsbApplyWordNum") as Label).Text = PayModify01DTO.FirstOrDefault().AtsbApplyWordNum;
                 //ddlPayDtl
                 foreach (var d in tmpLS_PayModify02DTO)
@@ -160,7 +160,7 @@ namespace Pay.Web.FrmPay_tsbPay
                         ddlList.Items.Add(mylist);
                     }
                 }
-                if (!string.IsNullOrEmpty(PayModify01DTO.FirstOrDefault().AtsbApplyWordNum))
+                if (!string.IsNullOrEmpty(PayModify01DTO.FirstOrDefault()?.AtsbApplyWordNum))
                 {
                     (FormView1.FindControl("lbltsbApplyWordNum") as Label).Text = PayModify01DTO.FirstOrDefault().AtsbApplyWordNum;
                     lbltsbYear.Text = PayModify01DTO.FirstOrDefault().AtsbYear.ToString();

@@ -115,8 +115,9 @@ namespace Pay.Web.FrmPay_tsbPay
                     {
                         String[] wkRate = mList["mnuMode"].ToString().Split('&');
                         // Only the first '&' segment that contains "mod" is used, and Mod becomes
-                        // the text after its first '='. For example, "a=1&mod=E" gives "E".
-                        string wkmod = wkRate.Where(x => x.Contains("mod")).ToList()[0];
+                        // the text after its first '='. For example, "a=1&mod=E" gives "E". With no
+                        // such segment Mod stays unset.
+                        string wkmod = wkRate.Where(x => x.Contains("mod")).FirstOrDefault() ?? "";
                         if (wkmod.Length > 0)
                             Mod = wkmod.Split('=')[1].ToString();
                     }
@@ -177,9 +178,9 @@ namespace Pay.Web.FrmPay_tsbPay
                     }
                 }
 
-                // The header labels are filled only when the first application row has a word
-                // number.
-                if (!string.IsNullOrEmpty(PayModify01DTO.FirstOrDefault().AtsbApplyWordNum))
+                // The header labels are filled only when there is an application row and the first
+                // one has a word number.
+                if (!string.IsNullOrEmpty(PayModify01DTO.FirstOrDefault()?.AtsbApplyWordNum))
                 {
                     Label lbltsbApplyWordNum = this.FormView1.FindControl("lbltsbApplyWordNum") as Label;
                     lbltsbApplyWordNum.Text = PayModify01DTO.FirstOrDefault().AtsbApplyWordNum;
@@ -413,13 +414,16 @@ namespace Pay.Web.FrmPay_tsbPay
 
                     // The date is written in the Taiwan calendar, using the last day of the mark
                     // date's month. For example, 2023-02-10 gives year 112 and month 2, so it
-                    // prints "112年2月28日".
-                    System.Globalization.TaiwanCalendar cal = new System.Globalization.TaiwanCalendar();
-                    int Cyear = cal.GetYear(Convert.ToDateTime(tmpinfo1.AtsbMarkDate));
-                    int Cmonth = cal.GetMonth(Convert.ToDateTime(tmpinfo1.AtsbMarkDate));
-                    int day = cal.GetDaysInMonth(Cyear, Cmonth);
+                    // prints "112年2月28日". An application with no mark date yet leaves it blank.
+                    if (tmpinfo1.AtsbMarkDate != null)
+                    {
+                        System.Globalization.TaiwanCalendar cal = new System.Globalization.TaiwanCalendar();
+                        int Cyear = cal.GetYear(Convert.ToDateTime(tmpinfo1.AtsbMarkDate));
+                        int Cmonth = cal.GetMonth(Convert.ToDateTime(tmpinfo1.AtsbMarkDate));
+                        int day = cal.GetDaysInMonth(Cyear, Cmonth);
 
-                    mRow["CtsbMarkDate"] = Cyear + "年" + Cmonth + "月" + day + "日";
+                        mRow["CtsbMarkDate"] = Cyear + "年" + Cmonth + "月" + day + "日";
+                    }
                     mRow["TotalMoney"] = Money.ToString();
                     mRow["AtsbYear"] = tmpinfo1.CtsbYear;
 
@@ -439,8 +443,9 @@ namespace Pay.Web.FrmPay_tsbPay
         }
 
         /// <summary>
-        /// This returns the outlay name whose code exactly matches for the given code year. An
-        /// empty code shows an alert and returns "".
+        /// This returns the outlay name whose code exactly matches for the given code year, or the
+        /// code itself when the code table has no such entry. An empty code shows an alert and
+        /// returns "".
         /// </summary>
         public string OutlayFormat(string tsbOutlayCode, int tmptsbYear)
         {
@@ -454,7 +459,7 @@ namespace Pay.Web.FrmPay_tsbPay
                 if (tmpLS_codOutlayCode == null)
                     tmpLS_codOutlayCode = _codOutlayCodeService.SelectAllData().ToList();
                 var codOutlayCode = tmpLS_codOutlayCode.Where(x => x.codCodeVer == tmptsbYear && x.oulOutlayCode == tsbOutlayCode).FirstOrDefault();
-                return codOutlayCode.oulOutlayName;
+                return codOutlayCode != null ? codOutlayCode.oulOutlayName : tsbOutlayCode;
             }
         }
 
@@ -471,16 +476,18 @@ namespace Pay.Web.FrmPay_tsbPay
                     tmpLS_codOutlayCode = _codOutlayCodeService.SelectAllData().ToList();
 
                 // A table row matches when the given code starts with that row's code at the
-                // requested level. A year of 0 falls back to the session's default year.
+                // requested level. A year of 0 falls back to the session's default year. With no
+                // matching row the code itself is returned.
                 var codOutlayCode = tmpLS_codOutlayCode.Where(x => x.codCodeVer == (tmpoulYear != 0 ? tmpoulYear : int.Parse(Session["default_Year"].ToString())) && tsbOutlayCode.Contains(x.oulOutlayCode) && tsbOutlayCode.StartsWith(x.oulOutlayCode) && x.oulLevel == tmpLevel).FirstOrDefault();
-                return codOutlayCode.oulOutlayName;
+                return codOutlayCode != null ? codOutlayCode.oulOutlayName : tsbOutlayCode;
             }
 
          
         }
         /// <summary>
-        /// This returns the plan name whose code exactly matches for the given year. An empty code
-        /// returns "" without an alert, unlike the other lookups.
+        /// This returns the plan name whose code exactly matches for the given year, or the code
+        /// itself when the code table has no such entry. An empty code returns "" without an
+        /// alert, unlike the other lookups.
         /// </summary>
         public string PlanCodeFormat(string tsbPlanCode, int tmpYear)
         {
@@ -492,7 +499,7 @@ namespace Pay.Web.FrmPay_tsbPay
                     tmpLS_codPlanCodeDTO = _codePlanCodeService.SelectAllData().ToList();
 
                 var codplanCode = tmpLS_codPlanCodeDTO.Where(x=>x.plnPlanCode==tsbPlanCode && x.codCodeVer == tmpYear).FirstOrDefault();
-                return codplanCode.plnPlanName;
+                return codplanCode != null ? codplanCode.plnPlanName : tsbPlanCode;
             }
         }
 
@@ -509,9 +516,9 @@ namespace Pay.Web.FrmPay_tsbPay
                     tmpLS_codPlanCodeDTO = _codePlanCodeService.SelectAllData().ToList();
 
                 // This matches plan codes by prefix at the requested level. A year of 0 means the
-                // session default year.
+                // session default year. With no matching row the code itself is returned.
                 var planCode = tmpLS_codPlanCodeDTO.Where(x => x.codCodeVer == (tmpplanYear != 0 ? tmpplanYear : int.Parse(Session["default_Year"].ToString())) && tsbPlanCode.Contains(x.plnPlanCode) && tsbPlanCode.StartsWith(x.plnPlanCode) && x.plnLevel == tmpLevel).FirstOrDefault();
-                return planCode.plnPlanName;
+                return planCode != null ? planCode.plnPlanName : tsbPlanCode;
             } 
         }
 

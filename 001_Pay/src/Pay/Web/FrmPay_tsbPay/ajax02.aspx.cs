@@ -87,6 +87,7 @@ namespace Pay.Web.FrmPay_tsbPay
                 {
                     foreach (var item in tmpLSDTO)
                     {
+                        tmpProdData = false;
                         if ((DBConver.ToInt(item.AtsbProdVisaKind) + DBConver.ToInt(item.AisEtcPayment)) == 0)
                         {
                             tmpProdData = true;

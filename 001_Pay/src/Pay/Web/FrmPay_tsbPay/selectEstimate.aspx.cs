@@ -184,10 +184,10 @@ namespace Pay.Web.FrmPay_tsbPay
                 if (rtnData["Select"].ToString().ToLower().Equals("true"))
                 {
                     Decimal tsbEstimateMoney = DBConver.ToDecimal(rtnData["PayofftsbEstimateMoney"]);
-                    // A selected row with zero, or with text DBConver.ToDecimal turns into zero,
-                    // stops the whole submission: nothing is returned and the window stays open.
-                    // Negative amounts are not rejected by this check.
-                    if (tsbEstimateMoney == 0)
+                    // A selected row with zero or less, or with text DBConver.ToDecimal turns into
+                    // zero, stops the whole submission: nothing is returned and the window stays
+                    // open.
+                    if (tsbEstimateMoney <= 0)
                     {
                         JavaScriptExt.Alert("金額尚未輸入，請檢查");
                         return;
@@ -224,10 +224,8 @@ namespace Pay.Web.FrmPay_tsbPay
                     brtnData["tsbYear"] = Estimate01DTO.AtsbYear.ToString();
                     brtnData["tsbApplyNo"] = Estimate01DTO.AtsbApplyNo.ToString();
                     brtnData["tsbDecideNo"] = Estimate01DTO.AtsbDecideNo.ToString();
-                    // The two sequence fields come from the Btsb properties of the first matching
-                    // DTO, while every other key comes from the Atsb side.
-                    brtnData["tsbApplySeq"] = Estimate01DTO.BtsbApplySeq.ToString();
-                    brtnData["tsbDecideSeq"] = Estimate01DTO.BtsbDecideSeq.ToString();
+                    brtnData["tsbApplySeq"] = Estimate01DTO.AtsbApplySeq.ToString();
+                    brtnData["tsbDecideSeq"] = Estimate01DTO.AtsbDecideSeq.ToString();
                     brtnData["tsbEstimateNo"] = Estimate01DTO.AtsbEstimateNo.ToString();
                     // Despite the "Est" keys, these four values are read from the hidden non-Est
                     // labels, the same ones used for the lookup above, not from the visible

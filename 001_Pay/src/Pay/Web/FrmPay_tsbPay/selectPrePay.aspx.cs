@@ -191,11 +191,11 @@ namespace Pay.Web.FrmPay_tsbPay
                 {
                     decimal returnVal = 0;
 
-                    // A zero amount, or one that converts to zero, counts as not entered and is
-                    // rejected.
+                    // A zero or negative amount, or one that converts to zero, counts as not
+                    // entered and is rejected.
                     returnVal = DBConver.ToDecimal(tmpRow["StsbPreMoney"]);
 
-                    if (returnVal == 0)
+                    if (returnVal <= 0)
                     {
                         MyLibrary.JavaScriptExt.Alert("金額尚未輸入，請檢查");
                         return;
