@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -76,8 +77,10 @@ namespace Pay.Tests
                 page = client.PostJson("admin/Employee/GetEmployeeList?jtStartIndex=0&jtPageSize=1&jtSorting=Lastname%20DESC");
                 Assert.Equal(all.Last(), (string)Records(page).Single()["Lastname"]);
 
-                var filtered = Records(client.PostJson("admin/Employee/GetEmployeeList?jtStartIndex=0&jtPageSize=10&jtSorting=Lastname%20ASC", "field", "Lastname", "filterValue", "amor"));
-                Assert.Equal("LST01", (string)filtered.Single()["EmpID"]);
+                var filtered = client.PostJson("admin/Employee/GetEmployeeList?jtStartIndex=0&jtPageSize=10&jtSorting=Lastname%20ASC", "field", "Lastname", "filterValue", "amor");
+                Assert.Equal("LST01", (string)Records(filtered).Single()["EmpID"]);
+                Assert.Equal(1, (int)filtered["TotalRecordCount"]);
+                Assert.Empty(Records(client.PostJson("admin/Employee/GetEmployeeList?jtStartIndex=0&jtPageSize=10", "field", "Lastname", "filterValue", "#")));
             }
         }
 
@@ -101,6 +104,13 @@ namespace Pay.Tests
                 Assert.Contains("value=\"2024-03-01\"", page);
                 Assert.Contains("src=\"/Content/Pictures/EMP01.png\"", page);
                 Assert.Equal(picture, client.GetByteArrayAsync("Content/Pictures/EMP01.png").Result);
+                // Only picture types are saved, and a name without a dot is refused too.
+                foreach (var name in new[] { "face.aspx", "face" })
+                {
+                    var upload = new MultipartFormDataContent { { new StringContent("New"), "EditMode" }, { new StringContent("EMP02"), "EmployeeDetail.EmpID" }, { new ByteArrayContent(picture), "file", name } };
+                    Assert.Equal(HttpStatusCode.BadRequest, client.PostAsync("admin/Employee/SaveEmployeeDetails", upload).Result.StatusCode);
+                }
+                Assert.Equal(HttpStatusCode.NotFound, client.GetAsync("Content/Pictures/EMP02.aspx").Result.StatusCode);
 
                 page = SaveEmployee(client, "Edit", "EMP01", "Dela Cruz", "Juan");
                 Assert.Contains("value=\"Dela Cruz\"", page);
@@ -243,6 +253,7 @@ namespace Pay.Tests
                 Initialize(client);
                 Assert.Equal(15, Records(client.PostJson("admin/Employee/GetTimeEntry/MNL0001/" + Period)).Count);
                 Assert.Equal("success", (string)client.PostJson("Admin/PayrollPeriod/ComputeHrs", "recordId", Period)["Result"]);
+                Assert.Equal("success", (string)JToken.Parse(client.Get("Admin/PayrollPeriod/ComputeHrs?recordId=" + Period))["Result"]);
                 Assert.Equal(8, (double)Records(client.PostJson("admin/Employee/GetTimeEntry/MNL0001/" + Period))[1]["Reg_Hrs"]);
 
                 try

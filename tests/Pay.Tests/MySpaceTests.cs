@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
@@ -36,6 +37,9 @@ namespace Pay.Tests
         }
 
         static DateTime Date(JToken value) { return ((DateTime)value).ToLocalTime(); }
+
+        /// <summary>The anti-forgery token of a team page, which its script posts with a decision.</summary>
+        static string Token(string page) { return Regex.Match(page, "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value; }
 
         /// <summary>The leave form's request number; files the given days (day count codes) under it as the form's script does.</summary>
         static string FileLeave(HttpClient staff, params object[] dayAndCode)
@@ -142,14 +146,15 @@ namespace Pay.Tests
             using (var manager = site.SignIn("msmgr"))
             {
                 var lrNo = FileLeave(staff, "2025-02-17", 1, "2025-02-18", 2);
-                Assert.Contains("MySpace/LeaveRequest/GetTeamLeaveRequest", manager.Get("MySpace/LeaveRequest/TeamLeaveRequest"));
+                var team = manager.Get("MySpace/LeaveRequest/TeamLeaveRequest");
+                Assert.Contains("MySpace/LeaveRequest/GetTeamLeaveRequest", team);
                 var request = Records(manager.PostJson("MySpace/LeaveRequest/GetTeamLeaveRequest")).Single(r => (string)r["LeaveRequestNo"] == lrNo);
                 Assert.Equal("Torres, Carlo", (string)request["FullName"]);
                 Assert.Equal(1.5, (double)request["NumberOfDays"]);
                 Assert.Empty(Records(staff.PostJson("MySpace/LeaveRequest/GetTeamLeaveRequest")));
 
                 Assert.Equal(2, ((JArray)manager.PostJson("MySpace/LeaveRequest/GetLeaveRequestDetail", "lrNo", lrNo)).Count);
-                Assert.Equal("success", (string)manager.PostJson("MySpace/LeaveRequest/SaveApproval", "lrNo", lrNo, "note", "Enjoy the trip", "approval", "1")["status"]);
+                Assert.Equal("success", (string)manager.PostJson("MySpace/LeaveRequest/SaveApproval", "lrNo", lrNo, "note", "Enjoy the trip", "approval", "1", "__RequestVerificationToken", Token(team))["status"]);
                 foreach (var day in (JArray)manager.PostJson("MySpace/LeaveRequest/GetLeaveRequestDetail", "lrNo", lrNo))
                     Assert.Equal(new object[] { 1, "MSMGR", "Enjoy the trip" }, new object[] { (int)day["IsApproved"], (string)day["ApprovedBy"], (string)day["ApprovalNote"] });
                 Assert.DoesNotContain(Records(manager.PostJson("MySpace/LeaveRequest/GetTeamLeaveRequest")), r => (string)r["LeaveRequestNo"] == lrNo);
@@ -167,7 +172,7 @@ namespace Pay.Tests
                 // A leave on 20 January is approved; the one on the 21st is still pending.
                 var approved = FileLeave(staff, "2025-01-20", 1);
                 FileLeave(staff, "2025-01-21", 1);
-                manager.PostJson("MySpace/LeaveRequest/SaveApproval", "lrNo", approved, "note", "ok", "approval", "1");
+                manager.PostJson("MySpace/LeaveRequest/SaveApproval", "lrNo", approved, "note", "ok", "approval", "1", "__RequestVerificationToken", Token(manager.Get("MySpace/LeaveRequest/TeamLeaveRequest")));
                 site.Sql("INSERT INTO dbo.PayrollPeriods (RecordId, Ctr, Description, DateFrom, DateTo, IsClosed, IsLocked, IsInitialized) VALUES (@p0, 51, 'January 20-21, 2025', '2025-01-20', '2025-01-21', 0, 0, 0)", new Guid(period));
                 try { admin.PostJson("Admin/PayrollPeriod/InitializePeriod", "recordId", period); }
                 finally { site.Sql("DELETE FROM dbo.PayrollPeriods WHERE RecordId = @p0", new Guid(period)); }
@@ -198,6 +203,7 @@ namespace Pay.Tests
                 Assert.Equal(new object[] { second, "MSSTF", 3.0, new DateTime(2025, 5, 6, 17, 30, 0), 0 },
                     new object[] { (string)latest["OTRequestNo"], (string)latest["EmpId"], (double)latest["NumberOfHrs"], Date(latest["DateFrom"]), (int)latest["IsApproved"] });
                 Assert.Equal(first, (string)Records(staff.PostJson("myspace/Overtime/GetOvertimeRequestByEmpId/MSSTF?jtStartIndex=1&jtPageSize=1")).Single()["OTRequestNo"]);
+                Assert.Empty(Records(staff.PostJson("myspace/Overtime/GetOvertimeRequestByEmpId/MSSTF?jtStartIndex=0&jtPageSize=1", "field", "Remarks", "filterValue", "#")));
             }
         }
 
@@ -208,14 +214,18 @@ namespace Pay.Tests
             using (var manager = site.SignIn("msmgr"))
             {
                 var otNo = FileOvertime(staff, "2025-04-01");
-                Assert.Contains("MySpace/Overtime/GetTeamOvertimeRequest", manager.Get("MySpace/Overtime/TeamOvertimeRequest"));
+                var team = manager.Get("MySpace/Overtime/TeamOvertimeRequest");
+                Assert.Contains("MySpace/Overtime/GetTeamOvertimeRequest", team);
                 Assert.Equal("Torres, Carlo", (string)Records(manager.PostJson("MySpace/Overtime/GetTeamOvertimeRequest")).Single(r => (string)r["OTRequestNo"] == otNo)["FullName"]);
                 var detail = manager.PostJson("MySpace/Overtime/GetOvertimeDetails", "otNo", otNo);
                 Assert.Equal(new DateTime(2025, 4, 1), Date(detail["OTDate"]));
 
-                Assert.Equal("success", (string)manager.PostJson("MySpace/Overtime/SaveApproval", "otNo", otNo, "note", "Not in the budget", "approval", "2")["success"]);
+                // A decision posted without the page's token (as from another site) is refused.
+                var forged = new FormUrlEncodedContent(new Dictionary<string, string> { { "otNo", otNo }, { "note", "ok" }, { "approval", "1" } });
+                Assert.False(manager.PostAsync("MySpace/Overtime/SaveApproval", forged).Result.IsSuccessStatusCode);
+                Assert.Equal("success", (string)manager.PostJson("MySpace/Overtime/SaveApproval", "otNo", otNo, "note", "Not in the budget #2", "approval", "2", "__RequestVerificationToken", Token(team))["success"]);
                 detail = manager.PostJson("MySpace/Overtime/GetOvertimeDetails", "otNo", otNo);
-                Assert.Equal(new object[] { 2, "MSMGR", "Not in the budget" }, new object[] { (int)detail["IsApproved"], (string)detail["ApprovedBy"], (string)detail["ApprovalNote"] });
+                Assert.Equal(new object[] { 2, "MSMGR", "Not in the budget #2" }, new object[] { (int)detail["IsApproved"], (string)detail["ApprovedBy"], (string)detail["ApprovalNote"] });
                 Assert.DoesNotContain(Records(manager.PostJson("MySpace/Overtime/GetTeamOvertimeRequest")), r => (string)r["OTRequestNo"] == otNo);
             }
         }

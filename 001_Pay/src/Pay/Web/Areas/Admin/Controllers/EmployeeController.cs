@@ -40,18 +40,17 @@ namespace PAY.Web.Areas.Admin.Controllers
 
             using (var httpClient = this.httpClient())
             {
-                 // Values are concatenated into the path unescaped, so a filter containing "/" or
-                 // "?" changes the route; a null jtSorting leaves a trailing "/" with an empty
-                 // segment.
-                 var response = await httpClient.GetAsync("api/Employee/GetEmployeeListByPage/" + filterValue + "/" + field + "/" + jtPageSize.ToString() + "/" + jtStartIndex.ToString() + "/" +jtSorting);
+                 // Values are escaped into their path segments; a null jtSorting leaves a trailing
+                 // "/" with an empty segment.
+                 var response = await httpClient.GetAsync("api/Employee/GetEmployeeListByPage/" + Uri.EscapeDataString(filterValue ?? "") + "/" + Uri.EscapeDataString(field ?? "") + "/" + jtPageSize.ToString() + "/" + jtStartIndex.ToString() + "/" + Uri.EscapeDataString(jtSorting ?? ""));
                 var employeeData = response.Content.ReadAsStringAsync().Result;
                 employee = JsonConvert.DeserializeObject<List<Employee>>(employeeData);
 
-                // The total is always the count for status "ACT", not for the filter applied
-                // above, so the pager can show more pages than the filtered list fills.
-                response = await httpClient.GetAsync("api/Employee/GetTotalEmployeeCount/" + "ACT");
+                // The total counts the whole list for the same filter (page size 0 returns every
+                // row), so the pager's page count matches the filtered list.
+                response = await httpClient.GetAsync("api/Employee/GetEmployeeListByPage/" + Uri.EscapeDataString(filterValue ?? "") + "/" + Uri.EscapeDataString(field ?? "") + "/0/0/");
                 employeeData = response.Content.ReadAsStringAsync().Result;
-                totalEmpCount = JsonConvert.DeserializeObject<int>(employeeData);
+                totalEmpCount = JsonConvert.DeserializeObject<List<Employee>>(employeeData).Count;
             }
 
             return Json(new { Result = "OK", Records = employee, TotalRecordCount = totalEmpCount });
@@ -250,10 +249,14 @@ namespace PAY.Web.Areas.Admin.Controllers
                     var settingData = settingResponse.Content.ReadAsStringAsync().Result;
                     my_root_folder = JsonConvert.DeserializeObject<Setting>(settingData).Value;
                 }
-                // Takes the extension including the dot, e.g. "photo.jpg" gives ".jpg"; a name
-                // with no dot makes LastIndexOf return -1 and Substring throws.
+                // Takes the extension including the dot, e.g. "photo.jpg" gives ".jpg", and "" for
+                // a name with no dot; only picture types are saved into the web folder.
                 int size = file.FileName.Length - file.FileName.LastIndexOf(".");
-                string file_ext = file.FileName.Substring(file.FileName.LastIndexOf("."), size);
+                string file_ext = file.FileName.LastIndexOf(".") < 0 ? "" : file.FileName.Substring(file.FileName.LastIndexOf("."), size);
+                if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }.Contains(file_ext.ToLowerInvariant()))
+                {
+                    return new HttpStatusCodeResult(400);
+                }
                 // Both paths are normalised with GetFullPath so the containment check below
                 // compares resolved folders.
                 string rootPath = System.IO.Path.GetFullPath(Server.MapPath(my_root_folder))
@@ -287,10 +290,14 @@ namespace PAY.Web.Areas.Admin.Controllers
             {
                 var response = JsonConvert.SerializeObject(model.EmployeeDetail);
                 var content = new StringContent(response, Encoding.UTF8, "application/json");
-                // updateImage tells the backend whether PicturePath changed; the bool result is
-                // read but never acted on.
+                // updateImage tells the backend whether PicturePath changed; a false result is
+                // answered with an error instead of the redirect.
                 var responseValList = await httpClient.PostAsync("api/Employee/SaveEmployeeDetails/" + model.EditMode +"/" +updateImage.ToString(), content);
                  a = Convert.ToBoolean(responseValList.Content.ReadAsStringAsync().Result);
+            }
+            if (!a)
+            {
+                return new HttpStatusCodeResult(500);
             }
             return RedirectToAction("EmployeeDetails", "Employee" , new { empID = empId} );
         }
@@ -322,6 +329,10 @@ namespace PAY.Web.Areas.Admin.Controllers
                 var content = new StringContent(response, Encoding.UTF8, "application/json");
                 var responseValList = await httpClient.PostAsync("api/Employee/SaveEmployeeBenefit/", content);
                  x = Convert.ToBoolean(responseValList.Content.ReadAsStringAsync().Result);
+            }
+            if (!x)
+            {
+                return new HttpStatusCodeResult(500);
             }
             return RedirectToAction("EmployeeDetails", "Employee", new { empID = benefit.EmpID });
         }
@@ -398,15 +409,16 @@ namespace PAY.Web.Areas.Admin.Controllers
 
         public async Task<JsonResult> ComputeHrsPerEmployeeId(string periodId, string employeeId)
         {
+            bool response;
             using (var httpClient = this.httpClient())
             {
-                // The backend's result is parsed but ignored; the client always receives "true",
-                // and a non-boolean body throws.
+                // The client receives the backend's result as "true" or "false"; a non-boolean
+                // body throws.
                 var responseData = await httpClient.PostAsync("api/TimeEntry/ComputeHrsPerEmployeeId/" + periodId + "/" + employeeId, null);
-                var response = Convert.ToBoolean(responseData.Content.ReadAsStringAsync().Result);
+                response = Convert.ToBoolean(responseData.Content.ReadAsStringAsync().Result);
             }
 
-            return Json("true");
+            return Json(response ? "true" : "false");
         }
         public ActionResult Payslip()
         {

@@ -96,9 +96,13 @@ namespace PAY.Web.Areas.Admin.Controllers
                     var response = JsonConvert.SerializeObject(holiday);
                     content = new StringContent(response, Encoding.UTF8, "application/json");
                 }
-                // The save result is parsed but ignored; the page always redirects to Index.
+                // A false save result is answered with an error instead of the redirect to Index.
                 var responseValList = await httpClient.PostAsync("api/Holiday/SaveHoliday", content);
                 var a = Convert.ToBoolean(responseValList.Content.ReadAsStringAsync().Result);
+                if (!a)
+                {
+                    return new HttpStatusCodeResult(500);
+                }
             }
 
             return RedirectToAction("Index");

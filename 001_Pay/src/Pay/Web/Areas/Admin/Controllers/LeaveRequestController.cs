@@ -30,17 +30,16 @@ namespace PAY.Web.Areas.Admin.Controllers
 
             using (var httpClient = this.httpClient())
             {
-                // Segments are concatenated unescaped; a null jtSorting leaves an empty trailing
-                // segment.
-                var response = await httpClient.GetAsync("api/LeaveRequest/GetLeaveRequestByEmpId/" + empId + "/" + filterValue + "/" + field +"/" + jtPageSize.ToString() + "/" + jtStartIndex.ToString() + "/" + jtSorting);
+                // Segments are escaped; a null jtSorting leaves an empty trailing segment.
+                var response = await httpClient.GetAsync("api/LeaveRequest/GetLeaveRequestByEmpId/" + System.Uri.EscapeDataString(empId ?? "") + "/" + System.Uri.EscapeDataString(filterValue ?? "") + "/" + System.Uri.EscapeDataString(field ?? "") +"/" + jtPageSize.ToString() + "/" + jtStartIndex.ToString() + "/" + System.Uri.EscapeDataString(jtSorting ?? ""));
                 var leaveRequestData = response.Content.ReadAsStringAsync().Result;
                 leaves = JsonConvert.DeserializeObject<List<LeaveRequest>>(leaveRequestData);
 
-                // The count covers every request of the employee, ignoring the filter field and
-                // value above.
-                response = await httpClient.GetAsync("api/LeaveRequest/GetTotalLeaveRequestCountByEmpId/" + empId);
+                // The count covers the employee's requests for the same filter field and value
+                // (page size 0 returns every row).
+                response = await httpClient.GetAsync("api/LeaveRequest/GetLeaveRequestByEmpId/" + System.Uri.EscapeDataString(empId ?? "") + "/" + System.Uri.EscapeDataString(filterValue ?? "") + "/" + System.Uri.EscapeDataString(field ?? "") + "/0/0/");
                 leaveRequestData = response.Content.ReadAsStringAsync().Result;
-                totalLeaveRequestCount = JsonConvert.DeserializeObject<int>(leaveRequestData);
+                totalLeaveRequestCount = JsonConvert.DeserializeObject<List<LeaveRequest>>(leaveRequestData).Count;
             }
 
             return Json(new { Result = "OK", Records = leaves, TotalRecordCount = totalLeaveRequestCount });

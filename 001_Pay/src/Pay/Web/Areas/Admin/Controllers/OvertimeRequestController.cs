@@ -38,16 +38,16 @@ namespace PAY.Web.Areas.Admin.Controllers
             {
                 // Segment order is empId, filter, field, page size, start index, sorting; page
                 // size comes before start index here.
-                HttpResponseMessage response = await client.GetAsync("api/Overtime/GetOvertimeRequestByEmpId/"+empId + "/" + filterValue + "/" + field + "/" + jtPageSize + "/" + jtStartIndex + "/" + jtSorting);
+                HttpResponseMessage response = await client.GetAsync("api/Overtime/GetOvertimeRequestByEmpId/"+Uri.EscapeDataString(empId ?? "") + "/" + Uri.EscapeDataString(filterValue ?? "") + "/" + Uri.EscapeDataString(field ?? "") + "/" + jtPageSize + "/" + jtStartIndex + "/" + Uri.EscapeDataString(jtSorting ?? ""));
                 string data = response.Content.ReadAsStringAsync().Result;
                 otList = JsonConvert.DeserializeObject<List<OvertimeRequest>>(data);
 
-                // The total is fetched in a second call by employee only, so it ignores the filter
-                // and paging.
-                HttpResponseMessage count = await client.GetAsync("api/Overtime/GetTotalOvertimeRequestCountByEmpId/" + empId);
+                // The total is fetched in a second call for the same filter without paging (page
+                // size 0 returns every row).
+                HttpResponseMessage count = await client.GetAsync("api/Overtime/GetOvertimeRequestByEmpId/" + Uri.EscapeDataString(empId ?? "") + "/" + Uri.EscapeDataString(filterValue ?? "") + "/" + Uri.EscapeDataString(field ?? "") + "/0/0/");
                 data = count.Content.ReadAsStringAsync().Result;
                 
-                total = JsonConvert.DeserializeObject<int>(data);
+                total = JsonConvert.DeserializeObject<List<OvertimeRequest>>(data).Count;
             }
             return Json(new { Result = "OK", Records = otList, TotalRecordCount = total });
         }

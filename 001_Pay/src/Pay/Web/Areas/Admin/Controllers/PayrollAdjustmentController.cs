@@ -80,8 +80,11 @@ namespace PAY.Web.Areas.Admin.Controllers
                 result = Convert.ToBoolean(response.Content.ReadAsStringAsync().Result);
             } 
 
-            // Redirects back to the form with the employee id as EID, whether or not the save
-            // succeeded.
+            // Redirects back to the form with the employee id as EID once the save succeeded.
+            if (!result)
+            {
+                return new HttpStatusCodeResult(500);
+            }
             return RedirectToAction("PayAdjustment", "PayrollAdjustment",new { EID=adjustment.EmpID });
         }
     }

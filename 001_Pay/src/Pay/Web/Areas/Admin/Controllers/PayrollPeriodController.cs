@@ -47,13 +47,12 @@ namespace PAY.Web.Areas.Admin.Controllers
             {
                 HttpResponseMessage response = await client.GetAsync("api/PayrollPeriod/InitializePeriod/" + recordId);
                 string data = response.Content.ReadAsStringAsync().Result;
-                // The body is read twice; the parsed result is not used in the response.
+                // The body is read twice; the parsed result is the response's Result.
                 result = Convert.ToBoolean(response.Content.ReadAsStringAsync().Result);
             }
 
-            // The response always reports success; JsonRequestBehavior.AllowGet ends up as a field
-            // of the returned object.
-            return Json(new { Result = "success", JsonRequestBehavior.AllowGet });
+            // The response reports "success" or "failed" as the backend answered.
+            return Json(new { Result = result ? "success" : "failed" }, JsonRequestBehavior.AllowGet);
         }
 
         public async Task<JsonResult> ComputeHrs(string recordId)
@@ -67,7 +66,7 @@ namespace PAY.Web.Areas.Admin.Controllers
                 result = Convert.ToBoolean(response.Content.ReadAsStringAsync().Result);
             }
 
-            return Json(new { Result = "success", JsonRequestBehavior.AllowGet });
+            return Json(new { Result = result ? "success" : "failed" }, JsonRequestBehavior.AllowGet);
         }
 
         /// <summary>
@@ -85,11 +84,14 @@ namespace PAY.Web.Areas.Admin.Controllers
                 result = Convert.ToBoolean(response.Content.ReadAsStringAsync().Result);
             }
 
-            // Session is updated even when the backend returns false, and later adjustment and
-            // summary requests read this value.
-            Session["PeriodId"] = recordId;
-            Session["PeriodDesc"] = periodDesc;
-            return Json(new { Result = "success", JsonRequestBehavior.AllowGet });
+            // Session is updated only when the backend accepts the period, as later adjustment
+            // and summary requests read this value.
+            if (result)
+            {
+                Session["PeriodId"] = recordId;
+                Session["PeriodDesc"] = periodDesc;
+            }
+            return Json(new { Result = result ? "success" : "failed" }, JsonRequestBehavior.AllowGet);
         }
     }
 }

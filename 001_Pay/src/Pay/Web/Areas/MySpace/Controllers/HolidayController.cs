@@ -31,6 +31,7 @@ namespace PAY.Web.Areas.MySpace.Controllers
 
                 string holiday = response.Content.ReadAsStringAsync().Result;
                 holidays = JsonConvert.DeserializeObject<List<Holiday>>(holiday);
+                total = holidays.Count;
 
 
 

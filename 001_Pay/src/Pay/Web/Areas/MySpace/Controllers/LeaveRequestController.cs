@@ -71,10 +71,10 @@ namespace PAY.Web.Areas.MySpace.Controllers
                 leaves = JsonConvert.DeserializeObject<List<LeaveRequest>>(leave);
 
 
-                HttpResponseMessage totalresponse = await client.GetAsync("api/LeaveRequest/GetTotalLeaveRequestCountByEmpId/" + PathSegment(empId));
+                HttpResponseMessage totalresponse = await client.GetAsync("api/LeaveRequest/GetLeaveRequestByEmpId/" + PathSegment(empId) + "/" + PathSegment(filterValue) + "/" + PathSegment(field) + "/0/0/");
 
                 string totalCount = totalresponse.Content.ReadAsStringAsync().Result;
-                total = JsonConvert.DeserializeObject<int>(totalCount);
+                total = JsonConvert.DeserializeObject<List<LeaveRequest>>(totalCount).Count;
 
 
             }
@@ -196,6 +196,8 @@ namespace PAY.Web.Areas.MySpace.Controllers
             return Json(leaves);
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public async Task<JsonResult> SaveApproval(string lrNo, string note, int approval)
         {
             bool result = false;
@@ -209,7 +211,7 @@ namespace PAY.Web.Areas.MySpace.Controllers
             }
             
 
-            return Json(new { status = "success", JsonRequestBehavior.AllowGet });
+            return Json(new { status = result ? "success" : "failed" }, JsonRequestBehavior.AllowGet);
 
         }
 

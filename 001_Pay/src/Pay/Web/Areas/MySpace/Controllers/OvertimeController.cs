@@ -58,14 +58,14 @@ namespace PAY.Web.Areas.MySpace.Controllers
             using (HttpClient httpClient = this.httpClient())
             {
 
-                HttpResponseMessage response = await httpClient.GetAsync("api/Overtime/GetOvertimeRequestByEmpId/" + empId + "/" + filterValue + "/" + field
-                    + "/" + jtPageSize.ToString() + "/" + jtStartIndex.ToString() + "/" + jtSorting);
+                HttpResponseMessage response = await httpClient.GetAsync("api/Overtime/GetOvertimeRequestByEmpId/" + Uri.EscapeDataString(empId) + "/" + Uri.EscapeDataString(filterValue ?? "") + "/" + Uri.EscapeDataString(field ?? "")
+                    + "/" + jtPageSize.ToString() + "/" + jtStartIndex.ToString() + "/" + Uri.EscapeDataString(jtSorting ?? ""));
                 string data = response.Content.ReadAsStringAsync().Result;
                 otList = JsonConvert.DeserializeObject<List<OvertimeRequest>>(data);
 
-                response = await httpClient.GetAsync("api/Overtime/GetTotalOvertimeRequestCountByEmpId/" + empId);
+                response = await httpClient.GetAsync("api/Overtime/GetOvertimeRequestByEmpId/" + Uri.EscapeDataString(empId) + "/" + Uri.EscapeDataString(filterValue ?? "") + "/" + Uri.EscapeDataString(field ?? "") + "/0/0/");
                 data = response.Content.ReadAsStringAsync().Result;
-                total = JsonConvert.DeserializeObject<int>(data);
+                total = JsonConvert.DeserializeObject<List<OvertimeRequest>>(data).Count;
             }
 
             return Json(new { Result = "OK", Records = otList, TotalRecordCount = total });
@@ -84,6 +84,10 @@ namespace PAY.Web.Areas.MySpace.Controllers
                 res = Convert.ToBoolean(response.Content.ReadAsStringAsync().Result);
             }
 
+            if (!res)
+            {
+                return new HttpStatusCodeResult(500);
+            }
             return RedirectToAction("Index");
         }
 
@@ -118,7 +122,7 @@ namespace PAY.Web.Areas.MySpace.Controllers
             using (HttpClient httpClient = this.httpClient())
             {
 
-                HttpResponseMessage response = await httpClient.GetAsync("api/Overtime/GetOvertimeRequestById/" + otNo);
+                HttpResponseMessage response = await httpClient.GetAsync("api/Overtime/GetOvertimeRequestById/" + Uri.EscapeDataString(otNo ?? ""));
                 string data = response.Content.ReadAsStringAsync().Result;
                 request = JsonConvert.DeserializeObject<OvertimeRequest>(data);
 
@@ -127,6 +131,8 @@ namespace PAY.Web.Areas.MySpace.Controllers
             return Json(request);
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public async Task<JsonResult> SaveApproval(string otNo, string note, int approval)
         {
 
@@ -134,12 +140,12 @@ namespace PAY.Web.Areas.MySpace.Controllers
             using (HttpClient httpClient = this.httpClient())
             {
 
-                HttpResponseMessage response = await httpClient.GetAsync("api/Overtime/SaveApproval/" + otNo + "/" + note + "/" + approval.ToString() + "/" + this.Session["EmpId"]?.ToString());
+                HttpResponseMessage response = await httpClient.GetAsync("api/Overtime/SaveApproval/" + Uri.EscapeDataString(otNo ?? "") + "/" + Uri.EscapeDataString(note ?? "") + "/" + approval.ToString() + "/" + this.Session["EmpId"]?.ToString());
                 string data = response.Content.ReadAsStringAsync().Result;
                 res = Convert.ToBoolean(response.Content.ReadAsStringAsync().Result);
             }
 
-            return Json(new { success = "success", JsonRequestBehavior.AllowGet });
+            return Json(new { success = res ? "success" : "failed" }, JsonRequestBehavior.AllowGet);
         }
 
 

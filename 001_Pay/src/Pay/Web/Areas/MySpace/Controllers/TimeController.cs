@@ -57,8 +57,8 @@ namespace PAY.Web.Areas.MySpace.Controllers
 
 
             }
-            var message = "SUCCESS";
-            return Json(new { success = message, JsonRequestBehavior.AllowGet });
+            var message = result ? "SUCCESS" : "FAILED";
+            return Json(new { success = message }, JsonRequestBehavior.AllowGet);
         }
 
         public ActionResult TimeEntry()
