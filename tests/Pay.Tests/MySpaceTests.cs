@@ -223,9 +223,9 @@ namespace Pay.Tests
                 // A decision posted without the page's token (as from another site) is refused.
                 var forged = new FormUrlEncodedContent(new Dictionary<string, string> { { "otNo", otNo }, { "note", "ok" }, { "approval", "1" } });
                 Assert.False(manager.PostAsync("MySpace/Overtime/SaveApproval", forged).Result.IsSuccessStatusCode);
-                Assert.Equal("success", (string)manager.PostJson("MySpace/Overtime/SaveApproval", "otNo", otNo, "note", "Not in the budget #2", "approval", "2", "__RequestVerificationToken", Token(team))["success"]);
+                Assert.Equal("success", (string)manager.PostJson("MySpace/Overtime/SaveApproval", "otNo", otNo, "note", "Not in the 2025/26 budget", "approval", "2", "__RequestVerificationToken", Token(team))["success"]);
                 detail = manager.PostJson("MySpace/Overtime/GetOvertimeDetails", "otNo", otNo);
-                Assert.Equal(new object[] { 2, "MSMGR", "Not in the budget #2" }, new object[] { (int)detail["IsApproved"], (string)detail["ApprovedBy"], (string)detail["ApprovalNote"] });
+                Assert.Equal(new object[] { 2, "MSMGR", "Not in the 2025/26 budget" }, new object[] { (int)detail["IsApproved"], (string)detail["ApprovedBy"], (string)detail["ApprovalNote"] });
                 Assert.DoesNotContain(Records(manager.PostJson("MySpace/Overtime/GetTeamOvertimeRequest")), r => (string)r["OTRequestNo"] == otNo);
             }
         }

@@ -204,7 +204,8 @@ namespace PAY.Web.Areas.MySpace.Controllers
             using (var client = httpClient())
             {
 
-                HttpResponseMessage response = await client.GetAsync("api/LeaveRequest/SaveApproval/" + PathSegment(lrNo) + "/" + PathSegment(note) + "/" + approval.ToString() + "/"+ Session["EmpId"]?.ToString());
+                // The note goes in the query string: the host decodes an escaped "/" in the path.
+                HttpResponseMessage response = await client.GetAsync("api/LeaveRequest/SaveApproval/" + PathSegment(lrNo) + "/" + approval.ToString() + "/"+ Session["EmpId"]?.ToString() + "?note=" + PathSegment(note));
 
                 string result2 = response.Content.ReadAsStringAsync().Result;
                 result = Convert.ToBoolean(response.Content.ReadAsStringAsync().Result);
