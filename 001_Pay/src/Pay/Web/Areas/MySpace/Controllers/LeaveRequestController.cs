@@ -71,10 +71,10 @@ namespace PAY.Web.Areas.MySpace.Controllers
                 leaves = JsonConvert.DeserializeObject<List<LeaveRequest>>(leave);
 
 
-                HttpResponseMessage totalresponse = await client.GetAsync("api/LeaveRequest/GetTotalLeaveRequestCountByEmpId/" + PathSegment(empId));
+                HttpResponseMessage totalresponse = await client.GetAsync("api/LeaveRequest/GetLeaveRequestByEmpId/" + PathSegment(empId) + "/" + PathSegment(filterValue) + "/" + PathSegment(field) + "/0/0/");
 
                 string totalCount = totalresponse.Content.ReadAsStringAsync().Result;
-                total = JsonConvert.DeserializeObject<int>(totalCount);
+                total = JsonConvert.DeserializeObject<List<LeaveRequest>>(totalCount).Count;
 
 
             }
@@ -196,20 +196,23 @@ namespace PAY.Web.Areas.MySpace.Controllers
             return Json(leaves);
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public async Task<JsonResult> SaveApproval(string lrNo, string note, int approval)
         {
             bool result = false;
             using (var client = httpClient())
             {
 
-                HttpResponseMessage response = await client.GetAsync("api/LeaveRequest/SaveApproval/" + PathSegment(lrNo) + "/" + PathSegment(note) + "/" + approval.ToString() + "/"+ Session["EmpId"]?.ToString());
+                // The note goes in the query string: the host decodes an escaped "/" in the path.
+                HttpResponseMessage response = await client.GetAsync("api/LeaveRequest/SaveApproval/" + PathSegment(lrNo) + "/" + approval.ToString() + "/"+ Session["EmpId"]?.ToString() + "?note=" + PathSegment(note));
 
                 string result2 = response.Content.ReadAsStringAsync().Result;
                 result = Convert.ToBoolean(response.Content.ReadAsStringAsync().Result);
             }
             
 
-            return Json(new { status = "success", JsonRequestBehavior.AllowGet });
+            return Json(new { status = result ? "success" : "failed" }, JsonRequestBehavior.AllowGet);
 
         }
 
