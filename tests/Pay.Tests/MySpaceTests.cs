@@ -168,19 +168,32 @@ namespace Pay.Tests
                 var approved = FileLeave(staff, "2025-01-20", 1);
                 FileLeave(staff, "2025-01-21", 1);
                 manager.PostJson("MySpace/LeaveRequest/SaveApproval", "lrNo", approved, "note", "ok", "approval", "1");
-                site.Sql("INSERT INTO dbo.PayrollPeriods (RecordId, Ctr, Description, DateFrom, DateTo, IsClosed, IsLocked, IsInitialized) VALUES (@p0, 51, 'January 20-21, 2025', '2025-01-20', '2025-01-21', 0, 0, 0)", new Guid(period));
+                // One approved request for PL, ML, BL and SPL on 22-25 January, with one day of PL and five of each other leave.
+                var lrNo = Regex.Match(staff.Get("MySpace/LeaveRequest"), @"Request no\.</td><td>(LR\d+)<").Groups[1].Value;
+                staff.PostBody("MySpace/LeaveRequest/SaveLeaveRequest", new[] { "PL", "ML", "BL", "SPL" }.Select((type, i) => new
+                    { EmpId = "MSSTF", LeaveRequestNo = lrNo, LeaveDate = "2025-01-2" + (2 + i), NumberOfDays = 1, Halfday = 1, LeaveType = type, DateFiled = "2025-01-06" }));
+                manager.PostJson("MySpace/LeaveRequest/SaveApproval", "lrNo", lrNo, "note", "ok", "approval", "1");
+                site.Sql("UPDATE dbo.Employees SET PL = 1, ML = 5, BRL = 5, SPL = 5, SIL = 5 WHERE EmpID = 'MSSTF'");
+                site.Sql("INSERT INTO dbo.PayrollPeriods (RecordId, Ctr, Description, DateFrom, DateTo, IsClosed, IsLocked, IsInitialized) VALUES (@p0, 51, 'January 20-25, 2025', '2025-01-20', '2025-01-25', 0, 0, 0)", new Guid(period));
                 try { admin.PostJson("Admin/PayrollPeriod/InitializePeriod", "recordId", period); }
                 finally { site.Sql("DELETE FROM dbo.PayrollPeriods WHERE RecordId = @p0", new Guid(period)); }
 
-                // Computing takes the approved day from the VL balance, which the profile test reads: it is put back.
+                // Computing takes the approved days from the balances, which the profile test reads: they are put back.
                 try
                 {
                     Assert.Equal("true", (string)admin.PostJson("Admin/Employee/ComputeHrsPerEmployeeId", "periodId", period, "employeeId", "MSSTF"));
                     var cards = Records(admin.PostJson("admin/Employee/GetTimeEntry/MSSTF/" + period));
                     Assert.Equal(new object[] { "VL", 8.0, null, null }, new object[] { (string)cards[0]["DayType"], (double?)cards[0]["PaidLeave_Hrs"], (string)cards[1]["DayType"], (double?)cards[1]["PaidLeave_Hrs"] });
                     Assert.Equal(14.0, Convert.ToDouble(site.Sql("SELECT VL FROM dbo.Employees WHERE EmpID = 'MSSTF'")));
+                    // Each other leave is paid from and taken off its own balance.
+                    Assert.Equal(new double?[] { 8, 8, 8, 8 }, new[] { "PL_Hrs", "ML_Hrs", "BL_Hrs", "SPL_Hrs" }.Select((hours, i) => (double?)cards[2 + i][hours]));
+                    Assert.Equal(new[] { 0.0, 4, 4, 4, 5 }, new[] { "PL", "ML", "BRL", "SPL", "SIL" }.Select(balance => Convert.ToDouble(site.Sql("SELECT " + balance + " FROM dbo.Employees WHERE EmpID = 'MSSTF'"))));
+                    // Once the leave is rejected its VL card has no approved leave: computing again keeps the balance.
+                    manager.PostJson("MySpace/LeaveRequest/SaveApproval", "lrNo", approved, "note", "Cancelled", "approval", "2");
+                    Assert.Equal("true", (string)admin.PostJson("Admin/Employee/ComputeHrsPerEmployeeId", "periodId", period, "employeeId", "MSSTF"));
+                    Assert.Equal(14.0, Convert.ToDouble(site.Sql("SELECT VL FROM dbo.Employees WHERE EmpID = 'MSSTF'")));
                 }
-                finally { site.Sql("UPDATE dbo.Employees SET VL = 15 WHERE EmpID = 'MSSTF'"); }
+                finally { site.Sql("UPDATE dbo.Employees SET VL = 15, PL = NULL, ML = NULL, BRL = NULL, SPL = NULL, SIL = NULL WHERE EmpID = 'MSSTF'"); }
             }
         }
 
@@ -240,6 +253,9 @@ namespace Pay.Tests
             {
                 staff.PostJson("MySpace/Time/SaveTimeRecord", "logType", "IN", "t", "2025-02-04 08:00:00", "dte", "2025-02-04");
                 staff.PostJson("MySpace/Time/SaveTimeRecord", "logType", "OUT", "t", "2025-02-04 17:30:00", "dte", "2025-02-04");
+                // 08:00 to 16:30 less the hour's break is 7.5 regular hours.
+                staff.PostJson("MySpace/Time/SaveTimeRecord", "logType", "IN", "t", "2025-02-03 08:00:00", "dte", "2025-02-03");
+                staff.PostJson("MySpace/Time/SaveTimeRecord", "logType", "OUT", "t", "2025-02-03 16:30:00", "dte", "2025-02-03");
                 // The period exists while the admin initializes it; other tests list the periods.
                 site.Sql("INSERT INTO dbo.PayrollPeriods (RecordId, Ctr, Description, DateFrom, DateTo, IsClosed, IsLocked, IsInitialized) VALUES (@p0, 50, 'February 3-5, 2025', '2025-02-03', '2025-02-05', 0, 0, 0)", new Guid(Period));
                 try { admin.PostJson("Admin/PayrollPeriod/InitializePeriod", "recordId", Period); }
@@ -251,10 +267,11 @@ namespace Pay.Tests
                 Assert.Equal(new[] { 3, 4, 5 }, cards.Select(c => Date(c["Date"]).Day));
                 Assert.Equal(new object[] { "08:00 AM", "05:30 PM", 8.5, 8.0 },
                     new object[] { (string)cards[1]["TimeInString"], (string)cards[1]["TimeOutString"], (double)cards[1]["TotalHrs"], (double)cards[1]["Reg_Hrs"] });
+                Assert.Equal(new[] { 7.5, 7.5 }, new[] { (double)cards[0]["TotalHrs"], (double)cards[0]["Reg_Hrs"] });
                 Assert.Equal("-------------", (string)cards[2]["TimeInString"]);
                 var summary = staff.PostJson("myspace/Time/GetTimeSummaryPerEmployeeId");
                 Assert.Equal("MSSTF", (string)summary["EmpID"]);
-                Assert.Equal(8, (double)summary["RegHrs"]);
+                Assert.Equal(15.5, (double)summary["RegHrs"]);
             }
         }
     }

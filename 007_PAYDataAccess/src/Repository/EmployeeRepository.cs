@@ -92,8 +92,14 @@ namespace PAY.DataAccess.Repository
             cmd.Parameters.AddWithValue("@SortField", sortField);
             cmd.CommandType = System.Data.CommandType.StoredProcedure;
             SqlDataAdapter da = new SqlDataAdapter(cmd);
-            da.Fill(ds);
-            cn.Close();
+            try
+            {
+                da.Fill(ds);
+            }
+            finally
+            {
+                cn.Close();
+            }
             var list = new List<Common.Entities.Employee>();
             Common.Entities.Employee item;
             foreach (DataRow row in ds.Tables[0].Rows)

@@ -59,10 +59,16 @@ namespace PAY.DataAccess.Repository
             comm.CommandType = CommandType.StoredProcedure;
 
             SqlDataAdapter da = new SqlDataAdapter(comm);
-            da.Fill(ds);
-            // Fill has already buffered every row into the DataSet, so the rows can be read after
-            // the connection is closed.
-            con.Close();
+            try
+            {
+                da.Fill(ds);
+            }
+            finally
+            {
+                // Fill has already buffered every row into the DataSet, so the rows can be read after
+                // the connection is closed.
+                con.Close();
+            }
             var LRList = new System.Collections.Generic.List<LeaveRequest>();
             // Only the first result table is read. Any further result sets the procedure returns
             // are ignored.
@@ -125,8 +131,14 @@ namespace PAY.DataAccess.Repository
             comm.CommandType = CommandType.StoredProcedure;
 
             SqlDataAdapter da = new SqlDataAdapter(comm);
-            da.Fill(ds);
-            con.Close();
+            try
+            {
+                da.Fill(ds);
+            }
+            finally
+            {
+                con.Close();
+            }
             var team = new System.Collections.Generic.List<TeamLeaveRequestModel>();
             for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
             {

@@ -55,8 +55,14 @@ namespace PAY.DataAccess.Repository
             comm.CommandType = CommandType.StoredProcedure;
 
             SqlDataAdapter da = new SqlDataAdapter(comm);
-            da.Fill(ds);
-            con.Close();
+            try
+            {
+                da.Fill(ds);
+            }
+            finally
+            {
+                con.Close();
+            }
             var OTList = new System.Collections.Generic.List<OvertimeRequest>();
             for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
             {
@@ -128,8 +134,14 @@ namespace PAY.DataAccess.Repository
             comm.CommandType = CommandType.StoredProcedure;
 
             SqlDataAdapter da = new SqlDataAdapter(comm);
-            da.Fill(ds);
-            con.Close();
+            try
+            {
+                da.Fill(ds);
+            }
+            finally
+            {
+                con.Close();
+            }
             var team = new System.Collections.Generic.List<TeamOvertimeRequestModel>();
             for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
             {

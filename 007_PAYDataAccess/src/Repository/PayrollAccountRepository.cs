@@ -55,7 +55,9 @@ namespace PAY.DataAccess.Repository
         /// </summary>
         public System.Collections.Generic.List<PayrollAccount> GetPayrollAccountsListByGroupId(string accountId)
         {
-            PAY.DataAccess.Model.PayrollAccount acct = Context.PayrollAccounts.Where(a => a.AccountId == Convert.ToInt32(accountId)).FirstOrDefault();
+            // Converted before the query, since LINQ to Entities cannot translate Convert.ToInt32.
+            int id = Convert.ToInt32(accountId);
+            PAY.DataAccess.Model.PayrollAccount acct = Context.PayrollAccounts.Where(a => a.AccountId == id).FirstOrDefault();
             return Context.PayrollAccounts.Where(a => a.AccountId >= acct.AcctFrom && a.AccountId <= acct.AcctTo).ToList().Select(a => { return ConvertToEntity(a); }).ToList();
         }
 

@@ -29,8 +29,14 @@ namespace PAY.DataAccess.Repository
             cmd.CommandType = System.Data.CommandType.StoredProcedure;
             // The number of affected rows is not used; the method returns true whenever the
             // procedure runs without throwing.
-            var result = cmd.ExecuteNonQuery();
-            connection.Close();
+            try
+            {
+                var result = cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                connection.Close();
+            }
 
             return true;
         }

@@ -96,7 +96,7 @@ namespace PAY.DataAccess.Repository
                 if (totalRegHrs >= 5)
                 {               
                     t.TotalHrs = Math.Round(totalRegHrs - breakHrs,2);
-                    if (totalRegHrs >= 8)
+                    if (t.TotalHrs >= 8)
                     {
                         computedHrs = (8);
                     }
@@ -190,8 +190,9 @@ namespace PAY.DataAccess.Repository
                         t.Reg_NDHrs = t.NDHrs;
                         // A zero balance makes the whole leave unpaid. A balance that covers
                         // NumberOfDays makes it paid. Otherwise the leave is split into 4 paid
-                        // hours and 4 unpaid hours.
-                        if (emp.VL==0)
+                        // hours and 4 unpaid hours. With no approved leave for the date, the
+                        // unpaid leave hours are 0 and the balance is kept.
+                        if (emp.VL==0 || leave == null)
                         {
                             t.UnpaidLeave_Hrs = paidLeaveHrs;
                         }
@@ -206,15 +207,15 @@ namespace PAY.DataAccess.Repository
                             t.VL_Hrs = 4;
                             t.UnpaidLeave_Hrs = 4;
                         }
-                        // The balance drops by NumberOfDays on every card of this type. If either
-                        // side is null, the balance becomes null.
-                        emp.VL = (emp.VL != null && leave.NumberOfDays != null ? emp.VL - leave.NumberOfDays : null);
+                        // The balance drops by NumberOfDays on every card of this type that has an
+                        // approved leave. If either side is null, the balance becomes null.
+                        emp.VL = (leave == null ? emp.VL : emp.VL != null && leave.NumberOfDays != null ? emp.VL - leave.NumberOfDays : null);
                         break;
 
                     case "SL":
                         t.Reg_Hrs = computedHrs;
                         t.Reg_NDHrs = t.NDHrs;
-                        if (emp.SL == 0)
+                        if (emp.SL == 0 || leave == null)
                         {
                             t.UnpaidLeave_Hrs = paidLeaveHrs;
                         }
@@ -229,13 +230,13 @@ namespace PAY.DataAccess.Repository
                             t.SL_Hrs = 4;
                             t.UnpaidLeave_Hrs = 4;
                         }
-                        emp.SL = (emp.SL != null && leave.NumberOfDays != null ? emp.SL - leave.NumberOfDays : null);
+                        emp.SL = (leave == null ? emp.SL : emp.SL != null && leave.NumberOfDays != null ? emp.SL - leave.NumberOfDays : null);
                         break;
 
                     case "SIL":
                         t.Reg_Hrs = computedHrs;
                         t.Reg_NDHrs = t.NDHrs;
-                        if (emp.SIL == 0)
+                        if (emp.SIL == 0 || leave == null)
                         {
                             t.UnpaidLeave_Hrs = paidLeaveHrs;
                         }
@@ -250,11 +251,11 @@ namespace PAY.DataAccess.Repository
                             t.SIL_Hrs = 4;
                             t.UnpaidLeave_Hrs = 4;
                         }
-                        emp.SIL = (emp.SIL != null && leave.NumberOfDays != null ? emp.SIL - leave.NumberOfDays : null);
+                        emp.SIL = (leave == null ? emp.SIL : emp.SIL != null && leave.NumberOfDays != null ? emp.SIL - leave.NumberOfDays : null);
                         break;
 
                     case "PL":
-                        if (emp.PL == 0)
+                        if (emp.PL == 0 || leave == null)
                         {
                             t.UnpaidLeave_Hrs = paidLeaveHrs;
                         }
@@ -269,11 +270,11 @@ namespace PAY.DataAccess.Repository
                             t.PL_Hrs = 4;
                             t.UnpaidLeave_Hrs = 4;
                         }
-                        emp.PL = (emp.PL != null && leave.NumberOfDays != null ? emp.PL - leave.NumberOfDays : null);
+                        emp.PL = (leave == null ? emp.PL : emp.PL != null && leave.NumberOfDays != null ? emp.PL - leave.NumberOfDays : null);
                         break;
 
                     case "ML":
-                        if (emp.ML == 0)
+                        if (emp.ML == 0 || leave == null)
                         {
                             t.UnpaidLeave_Hrs = paidLeaveHrs;
                         }
@@ -288,11 +289,11 @@ namespace PAY.DataAccess.Repository
                             t.ML_Hrs = 4;
                             t.UnpaidLeave_Hrs = 4;
                         }
-                        emp.ML = (emp.ML != null && leave.NumberOfDays != null ? emp.ML - leave.NumberOfDays : null);
+                        emp.ML = (leave == null ? emp.ML : emp.ML != null && leave.NumberOfDays != null ? emp.ML - leave.NumberOfDays : null);
                         break;
 
                     case "BL":
-                        if (emp.BRL == 0)
+                        if (emp.BRL == 0 || leave == null)
                         {
                             t.UnpaidLeave_Hrs = paidLeaveHrs;
                         }
@@ -307,11 +308,11 @@ namespace PAY.DataAccess.Repository
                             t.BL_Hrs = 4;
                             t.UnpaidLeave_Hrs = 4;
                         }
-                        emp.BRL = (emp.BRL != null && leave.NumberOfDays != null ? emp.BRL - leave.NumberOfDays : null);
+                        emp.BRL = (leave == null ? emp.BRL : emp.BRL != null && leave.NumberOfDays != null ? emp.BRL - leave.NumberOfDays : null);
                         break;
 
                     case "SPL":
-                        if (emp.SPL == 0)
+                        if (emp.SPL == 0 || leave == null)
                         {
                             t.UnpaidLeave_Hrs = paidLeaveHrs;
                         }
@@ -326,7 +327,7 @@ namespace PAY.DataAccess.Repository
                             t.SPL_Hrs = 4;
                             t.UnpaidLeave_Hrs = 4;
                         }
-                        emp.SPL = (emp.SPL != null && leave.NumberOfDays != null ? emp.SPL - leave.NumberOfDays : null);
+                        emp.SPL = (leave == null ? emp.SPL : emp.SPL != null && leave.NumberOfDays != null ? emp.SPL - leave.NumberOfDays : null);
                         break;
 
                     // A suspension day is always recorded as 8 unpaid hours.
@@ -522,8 +523,14 @@ namespace PAY.DataAccess.Repository
             cmd.Parameters.AddWithValue("@EmpId", empId);
           
             cmd.CommandType = CommandType.StoredProcedure;
-            cmd.ExecuteNonQuery();
-            con.Close();
+            try
+            {
+                cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                con.Close();
+            }
             return true;
         }
 
@@ -610,9 +617,14 @@ namespace PAY.DataAccess.Repository
 
             //Fill the DataSet using default values for DataTable names, etc
             SqlDataAdapter ada = new SqlDataAdapter(sqlCmd);
-            ada.Fill(ds);
-
-            con.Close();
+            try
+            {
+                ada.Fill(ds);
+            }
+            finally
+            {
+                con.Close();
+            }
             List<TimeSummaryModel> summaryLists = new List<TimeSummaryModel>();
 
             foreach (DataRow dr in ds.Tables[0].Rows)

@@ -56,8 +56,9 @@ namespace PAY.DataAccess.Repository.Base
         public void Delete(TEntity entity)
         {
             var model = ConvertToModel(entity);
-            // Remove needs the instance to be tracked; a freshly converted model that is not
-            // attached makes this throw.
+            // Remove needs the instance to be tracked, so the freshly converted model is attached
+            // first; attaching throws if an instance with the same key is already tracked.
+            Context.Set<TModel>().Attach(model);
             Context.Set<TModel>().Remove(model);
             Save();
         }
