@@ -7,15 +7,15 @@ set -euo pipefail
 HERE=$(cd "$(dirname "$0")" && pwd)
 PORT=${PORT:-8080}
 RUN_DIR=${RUN_DIR:-$HERE/.run}
-WEB=$HERE/001_Pay/src/Pay/Web
+WEB=$HERE/src/Pay.Web
 SQL_PORT=${SQL_PORT:-14330}
 DATA_DIR=${DATA_DIR:-$RUN_DIR/data}
 SQL_DLL=$HERE/stubs/SqlServer/bin/Release/net10.0/SqlServer.dll
 # Scripts the SQL Server stand-in runs when it creates a database (one that has no file in
 # DATA_DIR yet): add one NAME=/path/a.sql[,/path/b.sql...] item per database, e.g. "PAY=$HERE/...sql".
 DB_SCRIPTS=()
-DB_SCRIPTS+=("PAY=$HERE/007_PAYDataAccess/sql/1_tables.sql,$HERE/007_PAYDataAccess/sql/2_procedures.sql,$HERE/007_PAYDataAccess/sql/3_reference_rows.sql,$HERE/stubs/SqlServer/sample/PAY_sample.sql")
-DB_SCRIPTS+=("tsbPay=$HERE/003_PayDAT/sql/tsbPay_tables.sql,$HERE/003_PayDAT/sql/tsbPay_codes.sql,$HERE/stubs/SqlServer/sample/tsbPay_sample.sql")
+DB_SCRIPTS+=("PAY=$HERE/src/PAY.DataAccess/sql/1_tables.sql,$HERE/src/PAY.DataAccess/sql/2_procedures.sql,$HERE/src/PAY.DataAccess/sql/3_reference_rows.sql,$HERE/stubs/SqlServer/sample/PAY_sample.sql")
+DB_SCRIPTS+=("tsbPay=$HERE/src/Pay.DAT/sql/tsbPay_tables.sql,$HERE/src/Pay.DAT/sql/tsbPay_codes.sql,$HERE/stubs/SqlServer/sample/tsbPay_sample.sql")
 export MONO_IOMAP=all
 
 if [ ! -f "$WEB/bin/Pay.Web.dll" ] || [ ! -d "$WEB/Scripts" ] || [ -n "$(find "$HERE" -name '*.cs' -newer "$WEB/bin/Pay.Web.dll" -not -path '*/obj/*' -not -path '*/tests/*' -not -path '*/stubs/*' | head -1)" ]; then

@@ -1,4 +1,4 @@
--- Sample data for the PAY database, run after 007_PAYDataAccess/sql when the stand-in creates it.
+-- Sample data for the PAY database, run after src/PAY.DataAccess/sql when the stand-in creates it.
 -- These rows stand for what the wider system's other modules write (a user of the sign-in and
 -- the employee it is), so that the site can be tried: sign in as "admin", a manager whose current
 -- payroll period is the one below.

@@ -1,4 +1,4 @@
--- Sample data for the tsbPay database, run after 003_PayDAT/sql when the stand-in creates it.
+-- Sample data for the tsbPay database, run after src/Pay.DAT/sql when the stand-in creates it.
 -- These rows stand for what the wider system's other modules write (applications, decisions and
 -- their details, estimates, prepayments, carry-overs), so that the payment pages can be tried.
 -- Year 114; application 1 is a plain case, application 3 carries application 2 over.
