@@ -2,7 +2,7 @@ using System;
 
 namespace Pay.Domain
 {
-	//11.核准付款{支用탍}(tsbPay)
+	//11.核准付款{支用}(tsbPay)
 	[Serializable]
     public class tsbPay
 	{
