@@ -59,7 +59,7 @@ namespace codOutlayCodeT.DAT
         /// <summary>The year's outlay codes that start with pOutlayCode, as "code name" options.</summary>
         public List<DDLOutlayCodeItem> GetOutlayCodeItems(int pYear, string pOutlayCode)
         {
-            DataTable table = TableRow.Query("SELECT oulOutlayCode, oulOutlayName FROM codOutlayCode WHERE codCodeVer = @codCodeVer AND oulOutlayCode LIKE @oulOutlayCode ORDER BY oulOutlayCode",
+            DataTable table = ModuleSql.Query("SELECT oulOutlayCode, oulOutlayName FROM codOutlayCode WHERE codCodeVer = @codCodeVer AND oulOutlayCode LIKE @oulOutlayCode ORDER BY oulOutlayCode",
                 new { codCodeVer = pYear, oulOutlayCode = (pOutlayCode ?? "").Trim() + "%" });
             return table.Rows.Cast<DataRow>().Select(r => new DDLOutlayCodeItem { IText = r["oulOutlayCode"] + " " + r["oulOutlayName"], Ivalue = r["oulOutlayCode"].ToString() }).ToList();
         }

@@ -13,7 +13,7 @@ namespace shareFunction01
         /// </summary>
         public static bool ChekhaveReceipt_ForPrePay(int ptsbYear, int ptsbApplyNo, int ptsbApplySeq, int ptsbDecideNo, int ptsbDecideSeq, int ptsbPayYear, int ptsbPayNo)
         {
-            object count = TableRow.Scalar(@"SELECT COUNT(*) FROM tsbReceipt
+            object count = ModuleSql.Scalar(@"SELECT COUNT(*) FROM tsbReceipt
 WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNo AND tsbApplySeq = @tsbApplySeq AND tsbDecideNo = @tsbDecideNo
 AND tsbDecideSeq = @tsbDecideSeq AND tsbPayYear = @tsbPayYear AND tsbPayNo = @tsbPayNo",
                 new { tsbYear = ptsbYear, tsbApplyNo = ptsbApplyNo, tsbApplySeq = ptsbApplySeq, tsbDecideNo = ptsbDecideNo, tsbDecideSeq = ptsbDecideSeq, tsbPayYear = ptsbPayYear, tsbPayNo = ptsbPayNo });

@@ -21,10 +21,10 @@ namespace shareFunction01
         {
             var args = new { tsbYear = ptsbYear, tsbApplyNo = ptsbApplyNo };
             const string where = " WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNo";
-            var pays = TableRow.Query("SELECT tsbDecideNo, tsbPayYear, tsbPayNo, tsbMoney FROM tsbPay" + where, args).Rows.Cast<DataRow>();
-            var lines = TableRow.Query("SELECT tsbDecideNo, tsbPayYear, tsbPayNo, tsbApplySeq, tsbDecideSeq, tsbMoney, tsbPreMoney, tsbEstimateMoney FROM tsbPayDtl" + where, args).Rows.Cast<DataRow>().ToList();
-            var offsets = TableRow.Query("SELECT tsbDecideNo, tsbPayYear, tsbPayNo, tsbApplySeq, tsbDecideSeq, tsbPreMoney, tsbEstimateMoney FROM tsbPayOffset" + where, args).Rows.Cast<DataRow>().ToList();
-            var items = TableRow.Query("SELECT tsbDecideNo, tsbApplySeq, tsbDecideSeq, tsbMoney FROM tsbDecideDtl" + where, args).Rows.Cast<DataRow>();
+            var pays = ModuleSql.Query("SELECT tsbDecideNo, tsbPayYear, tsbPayNo, tsbMoney FROM tsbPay" + where, args).Rows.Cast<DataRow>();
+            var lines = ModuleSql.Query("SELECT tsbDecideNo, tsbPayYear, tsbPayNo, tsbApplySeq, tsbDecideSeq, tsbMoney, tsbPreMoney, tsbEstimateMoney FROM tsbPayDtl" + where, args).Rows.Cast<DataRow>().ToList();
+            var offsets = ModuleSql.Query("SELECT tsbDecideNo, tsbPayYear, tsbPayNo, tsbApplySeq, tsbDecideSeq, tsbPreMoney, tsbEstimateMoney FROM tsbPayOffset" + where, args).Rows.Cast<DataRow>().ToList();
+            var items = ModuleSql.Query("SELECT tsbDecideNo, tsbApplySeq, tsbDecideSeq, tsbMoney FROM tsbDecideDtl" + where, args).Rows.Cast<DataRow>();
             Func<DataRow, string> pay = r => r["tsbDecideNo"] + "_" + r["tsbPayYear"] + "_" + r["tsbPayNo"];
             Func<DataRow, string> item = r => r["tsbDecideNo"] + "_" + r["tsbApplySeq"] + "_" + r["tsbDecideSeq"];
             string msg = "";

@@ -17,7 +17,7 @@ namespace shareFunction01
         /// </summary>
         public static int getMaxacpPayNo(int ptsbYear, int ptsbApplyNo, int ptsbPayYear)
         {
-            DataRow row = TableRow.Query(@"SELECT
+            DataRow row = ModuleSql.Query(@"SELECT
 (SELECT MAX(acpPayNo) FROM actPay WHERE acmYear = @tsbYear AND acmNo = @tsbApplyNo AND acpPayYear = @tsbPayYear) AS actPay,
 (SELECT MAX(tsbPayNoMapping) FROM tsbPayDtl WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNo AND tsbPayYear = @tsbPayYear) AS tsbPayDtl,
 (SELECT MAX(tsbPayNoMapping) FROM tsbPrePayDtl WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNo AND tsbPrePayYear = @tsbPayYear) AS tsbPrePayDtl",
@@ -32,7 +32,7 @@ namespace shareFunction01
         /// </summary>
         public static string ckeckacvExchNo(int ptsbYear, int ptsbApplyNo, int ptsbPayYear, int ptsbPayNoMapping, int ptsbApplySeq, int ptsbDecideSeq, int? pAcmNo1)
         {
-            DataTable table = TableRow.Query(@"SELECT acvExchNo FROM actPayVisa
+            DataTable table = ModuleSql.Query(@"SELECT acvExchNo FROM actPayVisa
 WHERE acmYear = @acmYear AND acmNo = @acmNo AND acpPayYear = @acpPayYear AND acpPayNo = @acpPayNo AND acvNo = @acvNo AND acmNo2 = @acmNo2 AND acmNo1 = @acmNo1",
                 new { acmYear = ptsbYear, acmNo = ptsbApplyNo, acpPayYear = ptsbPayYear, acpPayNo = ptsbPayNoMapping, acvNo = ptsbApplySeq, acmNo2 = ptsbDecideSeq, acmNo1 = pAcmNo1 == null || pAcmNo1 == 0 ? ptsbDecideSeq : pAcmNo1.Value });
             return table.Rows.Cast<DataRow>().Select(r => (r["acvExchNo"] as string ?? "").Trim()).FirstOrDefault(s => s != "") ?? "";
@@ -41,7 +41,7 @@ WHERE acmYear = @acmYear AND acmNo = @acmNo AND acpPayYear = @acpPayYear AND acp
         /// <summary>Removes the actPayVisa row with these ten key values.</summary>
         public static void Delete_acvPayvisa(int pacmYear, int pacmNo, int pacpPayYear, int pacpPayNo, int pacvNo, int pacmNo1, int pacvNo1, int pacmNo2, int pacvNo2, int pacvSubNo)
         {
-            TableRow.Query(@"DELETE FROM actPayVisa WHERE acmYear = @acmYear AND acmNo = @acmNo AND acpPayYear = @acpPayYear AND acpPayNo = @acpPayNo AND acvNo = @acvNo
+            ModuleSql.Query(@"DELETE FROM actPayVisa WHERE acmYear = @acmYear AND acmNo = @acmNo AND acpPayYear = @acpPayYear AND acpPayNo = @acpPayNo AND acvNo = @acvNo
 AND acmNo1 = @acmNo1 AND acvNo1 = @acvNo1 AND acmNo2 = @acmNo2 AND acvNo2 = @acvNo2 AND acvSubNo = @acvSubNo",
                 new { acmYear = pacmYear, acmNo = pacmNo, acpPayYear = pacpPayYear, acpPayNo = pacpPayNo, acvNo = pacvNo, acmNo1 = pacmNo1, acvNo1 = pacvNo1, acmNo2 = pacmNo2, acvNo2 = pacvNo2, acvSubNo = pacvSubNo });
         }
@@ -49,7 +49,7 @@ AND acmNo1 = @acmNo1 AND acvNo1 = @acvNo1 AND acmNo2 = @acmNo2 AND acvNo2 = @acv
         /// <summary>Writes the outlay code a payment line chose back to its decision item.</summary>
         public static void Update_OutlayCode(string ptsbOutlayCode, int ptsbYear, int ptsbApplyNo, int ptsbApplySeq, int ptsbDecideNo, int ptsbDecideSeq)
         {
-            TableRow.Query(@"UPDATE tsbDecideDtl SET tsbOutlayCode = @tsbOutlayCode
+            ModuleSql.Query(@"UPDATE tsbDecideDtl SET tsbOutlayCode = @tsbOutlayCode
 WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNo AND tsbApplySeq = @tsbApplySeq AND tsbDecideNo = @tsbDecideNo AND tsbDecideSeq = @tsbDecideSeq",
                 new { tsbOutlayCode = ptsbOutlayCode, tsbYear = ptsbYear, tsbApplyNo = ptsbApplyNo, tsbApplySeq = ptsbApplySeq, tsbDecideNo = ptsbDecideNo, tsbDecideSeq = ptsbDecideSeq });
         }

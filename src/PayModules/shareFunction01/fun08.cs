@@ -17,7 +17,7 @@ namespace shareFunction01
         /// </summary>
         public static void Delete_AP_APV(int ptsbYear, int ptsbApplyNo, int ptsbApplySeq, int ptsbDecideNo, int ptsbDecideSeq, int ptsbPayYear, int? ptsbPayNoMapping)
         {
-            TableRow.Query(@"DELETE FROM actPayVisa
+            ModuleSql.Query(@"DELETE FROM actPayVisa
 WHERE acmYear = @acmYear AND acmNo = @acmNo AND acpPayYear = @acpPayYear AND acpPayNo = @acpPayNo AND acvNo = @acvNo AND acmNo2 = @acmNo2;
 DELETE FROM actPay
 WHERE acmYear = @acmYear AND acmNo = @acmNo AND acpPayYear = @acpPayYear AND acpPayNo = @acpPayNo
@@ -40,9 +40,9 @@ AND (SELECT COUNT(*) FROM actPayVisa V WHERE V.acmYear = actPay.acmYear AND V.ac
             int visaAcmNo1 = acmNo1 == null || acmNo1 == 0 ? pData.tsbDecideSeq : acmNo1.Value;
             int subNo = visaAcmNo1 == pData.tsbDecideSeq ? 1 : pData.tsbDecideSeq;
             var header = new { acmYear = pData.tsbYear, acmNo = pData.tsbApplyNo, acmNo1 = visaAcmNo1, acpPayYear = pData.tsbPayYear, acpPayNo = pData.tsbPayNoMapping };
-            if (DBConver.ToInt(TableRow.Scalar("SELECT COUNT(*) FROM actPay WHERE acmYear = @acmYear AND acmNo = @acmNo AND acmNo1 = @acmNo1 AND acpPayYear = @acpPayYear AND acpPayNo = @acpPayNo", header)) == 0)
-                TableRow.Insert("actPay", new { header.acmYear, header.acmNo, header.acmNo1, header.acpPayYear, header.acpPayNo, acpPassFlag = "0", acpUnitPassFlag = "0" });
-            TableRow.Insert("actPayVisa", new
+            if (DBConver.ToInt(ModuleSql.Scalar("SELECT COUNT(*) FROM actPay WHERE acmYear = @acmYear AND acmNo = @acmNo AND acmNo1 = @acmNo1 AND acpPayYear = @acpPayYear AND acpPayNo = @acpPayNo", header)) == 0)
+                ModuleSql.Insert("actPay", new { header.acmYear, header.acmNo, header.acmNo1, header.acpPayYear, header.acpPayNo, acpPassFlag = "0", acpUnitPassFlag = "0" });
+            ModuleSql.Insert("actPayVisa", new
             {
                 header.acmYear, header.acmNo, header.acmNo1, header.acpPayYear, header.acpPayNo,
                 acvNo = pData.tsbApplySeq, acvNo1 = subNo, acmNo2 = pData.tsbDecideSeq, acvNo2 = 1, acvSubNo = subNo, acvAdjustMoney = 0m
@@ -57,7 +57,7 @@ AND (SELECT COUNT(*) FROM actPayVisa V WHERE V.acmYear = actPay.acmYear AND V.ac
         public static void Delete_AP1_APV1(int ptsbYear, int ptsbApplyNo, int ptsbApplyNoPre, int ptsbDecideNo, int ptsbPayYear, int ptsbPayNo, int ptsbApplySeq, int ptsbDecideSeq, int ptsbPrePayNo, int ptsbPrePayYear)
         {
             int applyNoPre = ptsbApplyNoPre == 0 ? ptsbApplyNo : ptsbApplyNoPre;
-            TableRow.Query(@"DELETE FROM actPayVisa1
+            ModuleSql.Query(@"DELETE FROM actPayVisa1
 WHERE acmYear = @tsbYear AND acmNo = @tsbApplyNoPre AND acpPayYear = @tsbPrePayYear AND acvNo = @tsbApplySeq AND acmNo2 = @tsbDecideSeq AND acvSubNo1 = @acvSubNo1
 AND acpPayNo = (SELECT TOP 1 tsbPayNoMapping FROM tsbPrePayDtl WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNoPre AND tsbDecideNo = @tsbDecideNo
     AND tsbPrePayYear = @tsbPrePayYear AND tsbPrePayNo = @tsbPrePayNo AND tsbApplySeq = @tsbApplySeq AND tsbDecideSeq = @tsbDecideSeq)
@@ -86,9 +86,9 @@ AND acpPayNo1 = (SELECT TOP 1 tsbPayNoMapping FROM tsbPayDtl WHERE tsbYear = @ts
                 pData.tsbYear, pData.tsbApplyNo, tsbApplyNoPre = applyNoPre, pData.tsbDecideNo, pData.tsbPayYear, pData.tsbPayNo,
                 pData.tsbApplySeq, pData.tsbDecideSeq, pData.tsbPrePayNo, pData.tsbPrePayYear
             };
-            object prePayNoMapping = TableRow.Scalar(@"SELECT tsbPayNoMapping FROM tsbPrePayDtl WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNoPre AND tsbDecideNo = @tsbDecideNo
+            object prePayNoMapping = ModuleSql.Scalar(@"SELECT tsbPayNoMapping FROM tsbPrePayDtl WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNoPre AND tsbDecideNo = @tsbDecideNo
 AND tsbPrePayYear = @tsbPrePayYear AND tsbPrePayNo = @tsbPrePayNo AND tsbApplySeq = @tsbApplySeq AND tsbDecideSeq = @tsbDecideSeq", keys);
-            object payNoMapping = TableRow.Scalar(@"SELECT tsbPayNoMapping FROM tsbPayDtl WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNo AND tsbDecideNo = @tsbDecideNo
+            object payNoMapping = ModuleSql.Scalar(@"SELECT tsbPayNoMapping FROM tsbPayDtl WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNo AND tsbDecideNo = @tsbDecideNo
 AND tsbPayYear = @tsbPayYear AND tsbPayNo = @tsbPayNo AND tsbApplySeq = @tsbApplySeq AND tsbDecideSeq = @tsbDecideSeq", keys);
             if (prePayNoMapping == null || payNoMapping == null) return;
             int decideNoPre = pData.tsbDecideNoPre == 0 ? pData.tsbDecideNo : pData.tsbDecideNoPre;
@@ -96,7 +96,7 @@ AND tsbPayYear = @tsbPayYear AND tsbPayNo = @tsbPayNo AND tsbApplySeq = @tsbAppl
             int decideSeqPre = pData.tsbDecideSeqPre == 0 ? pData.tsbDecideSeq : pData.tsbDecideSeqPre;
             int acmNo1 = AcmNo1(pData.tsbYear, applyNoPre, applySeqPre, decideNoPre, decideSeqPre) ?? decideSeqPre;
             int subNo = acmNo1 == decideSeqPre ? 1 : decideSeqPre;
-            TableRow.Insert("actPayVisa1", new
+            ModuleSql.Insert("actPayVisa1", new
             {
                 acmYear = pData.tsbYear, acmNo = applyNoPre, acmNo1, acpPayYear = pData.tsbPrePayYear, acpPayNo = DBConver.ToInt(prePayNoMapping),
                 acvNo = pData.tsbApplySeq, acvNo1 = subNo, acmNo2 = pData.tsbDecideSeq, acvNo2 = 1, acvSubNo = subNo,
@@ -107,7 +107,7 @@ AND tsbPayYear = @tsbPayYear AND tsbPayNo = @tsbPayNo AND tsbApplySeq = @tsbAppl
         /// <summary>The decision item's acmNo1 (the item its voucher is merged into), or null.</summary>
         internal static int? AcmNo1(int pYear, int pApplyNo, int pApplySeq, int pDecideNo, int pDecideSeq)
         {
-            object value = TableRow.Scalar("SELECT acmNo1 FROM tsbDecideDtl WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNo AND tsbApplySeq = @tsbApplySeq AND tsbDecideNo = @tsbDecideNo AND tsbDecideSeq = @tsbDecideSeq",
+            object value = ModuleSql.Scalar("SELECT acmNo1 FROM tsbDecideDtl WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNo AND tsbApplySeq = @tsbApplySeq AND tsbDecideNo = @tsbDecideNo AND tsbDecideSeq = @tsbDecideSeq",
                 new { tsbYear = pYear, tsbApplyNo = pApplyNo, tsbApplySeq = pApplySeq, tsbDecideNo = pDecideNo, tsbDecideSeq = pDecideSeq });
             return value == null ? (int?)null : DBConver.ToInt(value);
         }

@@ -66,7 +66,7 @@ namespace tsbDecideDtlT.Biz
         /// <summary>Sets the decision item's approved money.</summary>
         public void Update_tsbMoney(decimal ptsbMoney, int ptsbYear, int ptsbApplyNo, int ptsbApplySeq, int ptsbDecideNo, int ptsbDecideSeq)
         {
-            TableRow.Query(@"UPDATE tsbDecideDtl SET tsbMoney = @tsbMoney
+            ModuleSql.Query(@"UPDATE tsbDecideDtl SET tsbMoney = @tsbMoney
 WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNo AND tsbApplySeq = @tsbApplySeq AND tsbDecideNo = @tsbDecideNo AND tsbDecideSeq = @tsbDecideSeq",
                 new { tsbMoney = ptsbMoney, tsbYear = ptsbYear, tsbApplyNo = ptsbApplyNo, tsbApplySeq = ptsbApplySeq, tsbDecideNo = ptsbDecideNo, tsbDecideSeq = ptsbDecideSeq });
         }
@@ -74,7 +74,7 @@ WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNo AND tsbApplySeq = @tsbAppl
         /// <summary>Sets the decision's approved money (tsbDecide) to the total of its items.</summary>
         public void Update_tsbMoneyByDtl(int ptsbYear, int ptsbApplyNo, int ptsbDecideNo)
         {
-            TableRow.Query(@"UPDATE tsbDecide SET tsbMoney = (SELECT ISNULL(SUM(D.tsbMoney), 0) FROM tsbDecideDtl D
+            ModuleSql.Query(@"UPDATE tsbDecide SET tsbMoney = (SELECT ISNULL(SUM(D.tsbMoney), 0) FROM tsbDecideDtl D
     WHERE D.tsbYear = @tsbYear AND D.tsbApplyNo = @tsbApplyNo AND D.tsbDecideNo = @tsbDecideNo)
 WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNo AND tsbDecideNo = @tsbDecideNo",
                 new { tsbYear = ptsbYear, tsbApplyNo = ptsbApplyNo, tsbDecideNo = ptsbDecideNo });

@@ -67,12 +67,12 @@ namespace tsbPayDtlT.Service
     {
         public int NewData(List<tsbPayDtlDTO> pDataModels)
         {
-            return TableRow.Insert("tsbPayDtl", pDataModels);
+            return ModuleSql.Insert("tsbPayDtl", pDataModels);
         }
 
         public int EditData(List<tsbPayDtlDTO> pDataModels, int ptsbYearOld, int ptsbDecideNoOld, int ptsbApplyNoOld, int ptsbPayNoOld, int ptsbApplySeqOld, int ptsbPayYearOld, int ptsbDecideSeqOld)
         {
-            return TableRow.Save("tsbPayDtl", pDataModels, new
+            return ModuleSql.Save("tsbPayDtl", pDataModels, new
             {
                 tsbYear = ptsbYearOld, tsbApplyNo = ptsbApplyNoOld, tsbDecideNo = ptsbDecideNoOld, tsbPayYear = ptsbPayYearOld, tsbPayNo = ptsbPayNoOld,
                 tsbApplySeq = ptsbApplySeqOld, tsbDecideSeq = ptsbDecideSeqOld
@@ -91,8 +91,8 @@ namespace tsbPayDtlT.Biz
         /// </summary>
         public void Del_tsbPayDtl(int ptsbYear, int ptsbApplyNo, int ptsbDecideNo, int ptsbPayYear, int ptsbPayNo)
         {
-            TableRow.Query("DELETE FROM tsbPayDtl" + TableRow.PaymentWhere,
-                TableRow.PaymentKeys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo));
+            ModuleSql.Query("DELETE FROM tsbPayDtl" + ModuleSql.PaymentWhere,
+                ModuleSql.PaymentKeys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo));
         }
 
         /// <summary>
@@ -101,8 +101,8 @@ namespace tsbPayDtlT.Biz
         /// </summary>
         public void Del_tsbPayDtl_NoTrigger(int ptsbYear, int ptsbApplyNo, int ptsbDecideNo, int ptsbPayYear, int ptsbPayNo)
         {
-            DataTable lines = TableRow.Query("SELECT tsbApplySeq, tsbDecideSeq, tsbPayNoMapping FROM tsbPayDtl" + TableRow.PaymentWhere,
-                TableRow.PaymentKeys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo));
+            DataTable lines = ModuleSql.Query("SELECT tsbApplySeq, tsbDecideSeq, tsbPayNoMapping FROM tsbPayDtl" + ModuleSql.PaymentWhere,
+                ModuleSql.PaymentKeys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo));
             foreach (DataRow line in lines.Rows)
                 shareFunction01.fun08.Delete_AP_APV(ptsbYear, ptsbApplyNo, DBConver.ToInt(line["tsbApplySeq"]), ptsbDecideNo, DBConver.ToInt(line["tsbDecideSeq"]), ptsbPayYear,
                     line["tsbPayNoMapping"] is DBNull ? (int?)null : DBConver.ToInt(line["tsbPayNoMapping"]));

@@ -69,14 +69,14 @@ namespace tsbPayOffsetT.Service
     {
         public int NewData(List<tsbPayOffsetDTO> pDataModels)
         {
-            return TableRow.Insert("tsbPayOffset", pDataModels);
+            return ModuleSql.Insert("tsbPayOffset", pDataModels);
         }
 
         public int EditData(List<tsbPayOffsetDTO> pDataModels, int ptsbYearOld, int ptsbApplyNoOld, int ptsbDecideNoOld, int ptsbPayYearOld, int ptsbPayNoOld,
             int ptsbApplySeqOld, int ptsbDecideSeqOld, int ptsbEstimateNoOld, int ptsbApplyNoEstOld, int ptsbApplySeqEstOld, int ptsbDecideSeqEstOld,
             int ptsbPrePayNoOld, int ptsbPrePayYearOld, int ptsbApplyNoPreOld, int ptsbApplySeqPreOld, int ptsbDecideSeqPreOld)
         {
-            return TableRow.Save("tsbPayOffset", pDataModels, new
+            return ModuleSql.Save("tsbPayOffset", pDataModels, new
             {
                 tsbYear = ptsbYearOld, tsbApplyNo = ptsbApplyNoOld, tsbDecideNo = ptsbDecideNoOld, tsbPayYear = ptsbPayYearOld, tsbPayNo = ptsbPayNoOld,
                 tsbApplySeq = ptsbApplySeqOld, tsbDecideSeq = ptsbDecideSeqOld, tsbEstimateNo = ptsbEstimateNoOld,
@@ -98,8 +98,8 @@ namespace tsbPayOffsetT.Biz
         /// </summary>
         public void Del_tsbPayOffsetDtl(int ptsbYear, int ptsbApplyNo, int ptsbDecideNo, int ptsbPayYear, int ptsbPayNo)
         {
-            TableRow.Query("DELETE FROM tsbPayOffset" + TableRow.PaymentWhere,
-                TableRow.PaymentKeys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo));
+            ModuleSql.Query("DELETE FROM tsbPayOffset" + ModuleSql.PaymentWhere,
+                ModuleSql.PaymentKeys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo));
         }
 
         /// <summary>
@@ -108,8 +108,8 @@ namespace tsbPayOffsetT.Biz
         /// </summary>
         public void Del_tsbPayOffsetDtl_NoTrigger(int ptsbYear, int ptsbApplyNo, int ptsbDecideNo, int ptsbPayYear, int ptsbPayNo)
         {
-            DataTable offsets = TableRow.Query("SELECT tsbApplySeq, tsbDecideSeq, tsbPrePayYear, tsbPrePayNo, tsbApplyNoPre FROM tsbPayOffset" + TableRow.PaymentWhere + " AND tsbPrePayNo <> 0",
-                TableRow.PaymentKeys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo));
+            DataTable offsets = ModuleSql.Query("SELECT tsbApplySeq, tsbDecideSeq, tsbPrePayYear, tsbPrePayNo, tsbApplyNoPre FROM tsbPayOffset" + ModuleSql.PaymentWhere + " AND tsbPrePayNo <> 0",
+                ModuleSql.PaymentKeys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo));
             foreach (DataRow offset in offsets.Rows)
                 shareFunction01.fun08.Delete_AP1_APV1(ptsbYear, ptsbApplyNo, DBConver.ToInt(offset["tsbApplyNoPre"]), ptsbDecideNo, ptsbPayYear, ptsbPayNo,
                     DBConver.ToInt(offset["tsbApplySeq"]), DBConver.ToInt(offset["tsbDecideSeq"]), DBConver.ToInt(offset["tsbPrePayNo"]), DBConver.ToInt(offset["tsbPrePayYear"]));

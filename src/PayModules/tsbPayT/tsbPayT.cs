@@ -61,20 +61,20 @@ namespace tsbPayT.Service
     {
         public int NewData(List<tsbPayDTO> pDataModels)
         {
-            return TableRow.Insert("tsbPay", pDataModels);
+            return ModuleSql.Insert("tsbPay", pDataModels);
         }
 
         public int EditData(List<tsbPayDTO> pDataModels, int ptsbPayYearOld, int ptsbApplyNoOld, int ptsbYearOld, int ptsbDecideNoOld, int ptsbPayNoOld)
         {
-            return TableRow.Save("tsbPay", pDataModels, new { tsbYear = ptsbYearOld, tsbApplyNo = ptsbApplyNoOld, tsbDecideNo = ptsbDecideNoOld, tsbPayYear = ptsbPayYearOld, tsbPayNo = ptsbPayNoOld });
+            return ModuleSql.Save("tsbPay", pDataModels, new { tsbYear = ptsbYearOld, tsbApplyNo = ptsbApplyNoOld, tsbDecideNo = ptsbDecideNoOld, tsbPayYear = ptsbPayYearOld, tsbPayNo = ptsbPayNoOld });
         }
 
         public int DeleteDataByKeys(int ptsbPayYear, int ptsbApplyNo, int ptsbYear, int ptsbDecideNo, int ptsbPayNo)
         {
-            var keys = TableRow.PaymentKeys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo);
-            const string where = " FROM tsbPay" + TableRow.PaymentWhere;
-            int rows = DBConver.ToInt(TableRow.Scalar("SELECT COUNT(*)" + where, keys));
-            TableRow.Query("DELETE" + where, keys);
+            var keys = ModuleSql.PaymentKeys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo);
+            const string where = " FROM tsbPay" + ModuleSql.PaymentWhere;
+            int rows = DBConver.ToInt(ModuleSql.Scalar("SELECT COUNT(*)" + where, keys));
+            ModuleSql.Query("DELETE" + where, keys);
             return rows;
         }
     }
@@ -90,15 +90,15 @@ namespace tsbPayT.Biz
         /// </summary>
         public int getMaxPayNo(int ptsbYear, int ptsbApplyNo, int ptsbDecideNo, int ptsbPayYear)
         {
-            return DBConver.ToInt(TableRow.Scalar("SELECT MAX(tsbPayNo) FROM tsbPay WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNo AND tsbDecideNo = @tsbDecideNo AND tsbPayYear = @tsbPayYear",
+            return DBConver.ToInt(ModuleSql.Scalar("SELECT MAX(tsbPayNo) FROM tsbPay WHERE tsbYear = @tsbYear AND tsbApplyNo = @tsbApplyNo AND tsbDecideNo = @tsbDecideNo AND tsbPayYear = @tsbPayYear",
                 new { tsbYear = ptsbYear, tsbApplyNo = ptsbApplyNo, tsbDecideNo = ptsbDecideNo, tsbPayYear = ptsbPayYear })) + 1;
         }
 
         /// <summary>True when exactly one payment holds this number, as after a good insert.</summary>
         public bool ChekMaxPayNo(int ptsbYear, int ptsbApplyNo, int ptsbDecideNo, int ptsbPayYear, int ptsbPayNo)
         {
-            return DBConver.ToInt(TableRow.Scalar("SELECT COUNT(*) FROM tsbPay" + TableRow.PaymentWhere,
-                TableRow.PaymentKeys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo))) == 1;
+            return DBConver.ToInt(ModuleSql.Scalar("SELECT COUNT(*) FROM tsbPay" + ModuleSql.PaymentWhere,
+                ModuleSql.PaymentKeys(ptsbYear, ptsbApplyNo, ptsbDecideNo, ptsbPayYear, ptsbPayNo))) == 1;
         }
     }
 }

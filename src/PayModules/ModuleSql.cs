@@ -12,7 +12,7 @@ namespace PayModules
     /// TransactionScope. Values always travel as parameters: each property of an args object
     /// becomes the parameter of the same name.
     /// </summary>
-    internal static class TableRow
+    internal static class ModuleSql
     {
         public static DataTable Query(string pSQL, object pArgs)
         {
