@@ -10,7 +10,7 @@ namespace DB.SystemData.DAT
     {
         /// <summary>
         /// The menu's row: "PK_MnuNo" (the menu ID) and "mnuMode" (its mode string); empty when
-        /// the menu is not configured. Every signed-in user has the menu's mode.
+        /// the menu is not configured. pUserSysNo is not looked at: every user has the menu's mode.
         /// </summary>
         public static SortedList GetMenuModeDT(string pMenuID, object pUserSysNo = null)
         {

@@ -51,7 +51,7 @@ AND (SELECT COUNT(*) FROM actPayVisa V WHERE V.acmYear = actPay.acmYear AND V.ac
 
         /// <summary>
         /// Removes the actPayVisa1 row of an offset against a prepayment: the prepayment's
-        /// application (pApplyNoPre, or the offset's own when 0), its year and payee number, and
+        /// application (ptsbApplyNoPre, or the offset's own when 0), its year and payee number, and
         /// the paying line's payee number.
         /// </summary>
         public static void Delete_AP1_APV1(int ptsbYear, int ptsbApplyNo, int ptsbApplyNoPre, int ptsbDecideNo, int ptsbPayYear, int ptsbPayNo, int ptsbApplySeq, int ptsbDecideSeq, int ptsbPrePayNo, int ptsbPrePayYear)
