@@ -21,7 +21,7 @@ namespace ToolsFun
         public static void Write(string pText)
         {
             if (pText.StartsWith("js:"))
-                JavaScriptExt.RegisterStartupJS("js:" + pText, pText.Substring(3));
+                JavaScriptExt.RegisterStartupJS(pText, pText.Substring(3));
             else
                 JavaScriptExt.Alert(pText);
         }
