@@ -88,7 +88,7 @@ namespace Pay.Biz
         {
             // Forwards unchanged. Any adjustment by receipt type happens inside the DAT method,
             // not here.
-            return new DAT.Pay01().getData_PayModify02DTO_ForPrint_CYSATEC(tmptsbYear, tmptsbApplyNo, tmptsbDecideNo, tmptsPayNo);
+            return new DAT.Pay01().getData_PayModify02DTO_ForPrint_PayOffset(tmptsbYear, tmptsbApplyNo, tmptsbDecideNo, tmptsPayNo);
         }
         /// <summary>
         /// 銜接資訊

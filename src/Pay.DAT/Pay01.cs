@@ -384,7 +384,7 @@ WHERE
         /// matches, the column is null. DISTINCT collapses offset rows that share all the listed
         /// keys, so the estimate and payee columns of tsbPayOffset play no part here.
         /// </summary>
-        public DataTable getData_PayModify02DTO_ForPrint_CYSATEC(int tmptsbYear,
+        public DataTable getData_PayModify02DTO_ForPrint_PayOffset(int tmptsbYear,
                                                                  int tmptsbApplyNo,
                                                                  int tmptsbDecideNo,
                                                                  int tmptsbPayNo)
@@ -395,7 +395,7 @@ WHERE
 
             tmpSql =
 @"
-   ---getData_PayModify02DTO_ForPrint_ALDEREX()
+   ---getData_PayModify02DTO_ForPrint_PayOffset()
 
 
 select 
