@@ -119,7 +119,7 @@ AND A.tsbPayNo NOT in (@tsbPayNo) --目前編輯的那一筆不算
         /// <param name="tsbApplySeq"></param>申請項次
         /// <param name="tsbDecideNo"></param>決行序號
         /// <param name="tsbDecideSeq"></param>決行項次
-        public DataTable GetctPayVisaAdjustMoney(int tmptsbYear,
+        public DataTable GetActPayVisaAdjustMoney(int tmptsbYear,
                                                  int tmptsbApplyNo,
                                                  int tmptsbApplySeq,
                                                  int tmptsbDecideNo,
@@ -436,7 +436,7 @@ select * from  @TempTable
             DataTable dtb = new DataTable();
             // This method takes the apply sequence before the decide number, unlike the other
             // methods in this class, so the argument order here differs on purpose.
-            dtb = GetctPayVisaAdjustMoney(tmptsbYear,
+            dtb = GetActPayVisaAdjustMoney(tmptsbYear,
                                           tmptsbApplyNo,
                                           tmptsbApplySeq,
                                           tmptsbDecideNo,
