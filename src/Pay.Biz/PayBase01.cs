@@ -84,7 +84,7 @@ namespace Pay.Biz
         /// <param name="tmptsbDecideNo"></param>
         /// <param name="tmptsPayNo"></param>
         /// <returns></returns>
-        public DataTable getData_PayModify02DTO_ForPrint_CDCGBCE(int tmptsbYear, int tmptsbApplyNo, int tmptsbDecideNo, int tmptsPayNo)
+        public DataTable getData_PayModify02DTO_ForPrint_PayOffset(int tmptsbYear, int tmptsbApplyNo, int tmptsbDecideNo, int tmptsPayNo)
         {
             // Forwards unchanged. Any adjustment by receipt type happens inside the DAT method,
             // not here.

@@ -42,7 +42,7 @@ namespace Pay.Tests
             Assert.Equal(1000m, Money(lines.Rows[0]["CtsbMoney"]));
             Assert.Equal(100m, Money(lines.Rows[0]["DtsbPreMoney"]));
 
-            var print = biz.getData_PayModify02DTO_ForPrint_CDCGBCE(201, 1, 1, 1);
+            var print = biz.getData_PayModify02DTO_ForPrint_PayOffset(201, 1, 1, 1);
             Assert.Equal(1, print.Rows.Count);
             Assert.Equal(5, Convert.ToInt32(print.Rows[0]["acpPayNo"]));
             Assert.Equal(7, Convert.ToInt32(print.Rows[0]["acpPayNo1"]));

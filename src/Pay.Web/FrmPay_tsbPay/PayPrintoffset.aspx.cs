@@ -155,7 +155,7 @@ namespace Pay.Web.FrmPay_tsbPay
                 ReLoad(Keys);
 
 
-                DataTable DT1 = new PayBase01().getData_PayModify02DTO_ForPrint_CDCGBCE(
+                DataTable DT1 = new PayBase01().getData_PayModify02DTO_ForPrint_PayOffset(
                     Keys.BtsbYear
                     , Keys.BtsbApplyNo
                     , Keys.BtsbDecideNo, Keys.CtsbPayNo);
