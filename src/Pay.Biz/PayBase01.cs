@@ -84,11 +84,11 @@ namespace Pay.Biz
         /// <param name="tmptsbDecideNo"></param>
         /// <param name="tmptsPayNo"></param>
         /// <returns></returns>
-        public DataTable getData_PayModify02DTO_ForPrint_CDCGBCE(int tmptsbYear, int tmptsbApplyNo, int tmptsbDecideNo, int tmptsPayNo)
+        public DataTable getData_PayModify02DTO_ForPrint_PayOffset(int tmptsbYear, int tmptsbApplyNo, int tmptsbDecideNo, int tmptsPayNo)
         {
             // Forwards unchanged. Any adjustment by receipt type happens inside the DAT method,
             // not here.
-            return new DAT.Pay01().getData_PayModify02DTO_ForPrint_CYSATEC(tmptsbYear, tmptsbApplyNo, tmptsbDecideNo, tmptsPayNo);
+            return new DAT.Pay01().getData_PayModify02DTO_ForPrint_PayOffset(tmptsbYear, tmptsbApplyNo, tmptsbDecideNo, tmptsPayNo);
         }
         /// <summary>
         /// 銜接資訊
