@@ -40,7 +40,6 @@ namespace Pay.Service
             // Complete rolls back the insert. A null model still completes and returns 0.
             using (TransactionScope scope = new TransactionScope())
             {
-                Transaction currentTransaction = Transaction.Current;
                 int RowsAffected = 0;
                 try
                 {
@@ -93,7 +92,6 @@ namespace Pay.Service
                 try
                 {
                     string msgErr = string.Empty;
-                    int msgIndex = 1;
 
                     if (!string.IsNullOrEmpty(msgErr))
                     {
