@@ -341,7 +341,7 @@ namespace Pay.Web.FrmPay_tsbPay
         {
             try
             {
-                #region 若要做特殊的转转转換，自行撰寫
+                #region 若要做特殊的轉換，自行撰寫
                 SearchValue = GetSearchData();
                 PageBar.PageIndex = 0;
                 PageBar.SelectedIndex = 0;
