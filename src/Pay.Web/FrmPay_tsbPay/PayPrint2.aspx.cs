@@ -50,43 +50,43 @@ namespace Pay.Web.FrmPay_tsbPay
         public string Mod
         {
             get { return this.ViewState["Mod"] != null ? this.ViewState["Mod"] as string : null; }
-            set { this.ViewState["Mod"] = (object)value; }
+            set { this.ViewState["Mod"] = value; }
         }
         public tsbPay Keys
         {
             get { return this.ViewState["Keys"] != null ? this.ViewState["Keys"] as tsbPay : null; }
-            set { this.ViewState["Keys"] = (object)value; }
+            set { this.ViewState["Keys"] = value; }
         }
         public tsbPay KeysOld
         {
             get { return this.ViewState["KeysOld"] != null ? this.ViewState["KeysOld"] as tsbPay : null; }
-            set { this.ViewState["KeysOld"] = (object)value; }
+            set { this.ViewState["KeysOld"] = value; }
         }
         public List<PayModify01DTO> PayModify01DTO
         {
             get { return this.ViewState["PayModify01DTO"] != null ? this.ViewState["PayModify01DTO"] as List<PayModify01DTO> : null; }
-            set { this.ViewState["PayModify01DTO"] = (object)value; }
+            set { this.ViewState["PayModify01DTO"] = value; }
         }
         public List<PayModify02DTO> tmpLS_PayModify02DTO
         {
             get { return this.ViewState["PayModify02DTO"] != null ? this.ViewState["PayModify02DTO"] as List<PayModify02DTO> : null; }
-            set { this.ViewState["PayModify02DTO"] = (object)value; }
+            set { this.ViewState["PayModify02DTO"] = value; }
         }
 
         public List<codOutlayCodeDTO> tmpLS_codOutlayCode
         {
             get { return this.ViewState["codOutlayCodeDTO"] != null ? this.ViewState["codOutlayCodeDTO"] as List<codOutlayCodeDTO> : null; }
-            set { this.ViewState["codOutlayCodeDTO"] = (object)value; }
+            set { this.ViewState["codOutlayCodeDTO"] = value; }
         }
         public List<codPlanCodeDTO> tmpLS_codPlanCodeDTO
         {
             get { return this.ViewState["codPlanCodeDTO"] != null ? this.ViewState["codPlanCodeDTO"] as List<codPlanCodeDTO> : null; }
-            set { this.ViewState["codPlanCodeDTO"] = (object)value; }
+            set { this.ViewState["codPlanCodeDTO"] = value; }
         }
         public List<codDepartNameDTO> tmpLS_codDepartName
         {
             get { return this.ViewState["codDepartNameDTO"] != null ? this.ViewState["codDepartNameDTO"] as List<codDepartNameDTO> : null; }
-            set { this.ViewState["codDepartNameDTO"] = (object)value; }
+            set { this.ViewState["codDepartNameDTO"] = value; }
         }
         #endregion
 

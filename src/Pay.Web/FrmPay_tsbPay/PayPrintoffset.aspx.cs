@@ -143,7 +143,7 @@ namespace Pay.Web.FrmPay_tsbPay
                 // The detail rows are cached in ViewState here. The export handler reads this list
                 // later, on postback.
                 DataTable DT1 = new PayBase01().getData_PayModify02DTO_ForPrint(Keys.BtsbYear, Keys.BtsbApplyNo, Keys.BtsbDecideNo,Keys.CtsbPayNo);
-                tmpLS_PayModify02DTO = (List<PayModify02DTO>)DT1.ToList<PayModify02DTO>();
+                tmpLS_PayModify02DTO = DT1.ToList<PayModify02DTO>();
             }
         }
         protected void Page_PreRender(object sender, EventArgs e)
