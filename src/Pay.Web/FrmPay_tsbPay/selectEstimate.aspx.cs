@@ -98,10 +98,10 @@ namespace Pay.Web.FrmPay_tsbPay
             {
                 // On first load the Keys query value is deserialized into the DTO; if it is empty,
                 // Keys stays a fresh DTO with default values.
-                string selectEstimate01DTO = QueryString.GetValue("Keys", true);
-                if (!string.IsNullOrEmpty(selectEstimate01DTO))
+                string jsonKeys = QueryString.GetValue("Keys", true);
+                if (!string.IsNullOrEmpty(jsonKeys))
                 {
-                    Keys = selectEstimate01DTO.GetDeserializeData<selectEstimate01DTO>();
+                    Keys = jsonKeys.GetDeserializeData<selectEstimate01DTO>();
 
                 }
 
@@ -195,8 +195,8 @@ namespace Pay.Web.FrmPay_tsbPay
                     // The cap is the "保證金轉付" balance rendered in the row, formatted "{0:#,0}", so
                     // the label text carries thousands separators before conversion. The balance
                     // is the one computed at the last ReLoad, not re-read from the database.
-                    Decimal BlockedMoney = DBConver.ToDecimal((row.FindControl("lblSbalance") as Label).Text);
-                    if (tsbEstimateMoney > BlockedMoney)
+                    Decimal Sbalance = DBConver.ToDecimal((row.FindControl("lblSbalance") as Label).Text);
+                    if (tsbEstimateMoney > Sbalance)
                     {
                         JavaScriptExt.Alert("輸入金額不可大於餘額");
                         return;
@@ -373,7 +373,7 @@ setTimeout(function(){
                                                && s.AtsbDecideSeq == tmpinfo.AtsbDecideSeq
                                                select s.AtsbEstiOverAgainstMoney).Sum();
                 
-                selectEstimate01 selectEstimate01DTO = new selectEstimate01
+                selectEstimate01 tmpEstimate = new selectEstimate01
                 {
                     StsbYear = tmpinfo.AtsbYear,
                     StsbApplyNo = tmpinfo.AtsbApplyNo,
@@ -391,8 +391,8 @@ setTimeout(function(){
                 };
 
                 //判斷該筆有無可沖轉的餘額
-                if (selectEstimate01DTO.Sbalance > 0)
-                    tmpLS_selectEstimate01.Add(selectEstimate01DTO);
+                if (tmpEstimate.Sbalance > 0)
+                    tmpLS_selectEstimate01.Add(tmpEstimate);
             }
 
 
