@@ -134,8 +134,8 @@ namespace Pay.Web.FrmPay_tsbPay
 
                 CarryOver = DTtsbapply.Rows[0]["IsTransfer"].ToString();
 
-                DataTable DTPayModify01 = new PayExchNo().getData_PayModify02DTO_ExchNo(this.Keys.BtsbYear, this.Keys.BtsbApplyNo, this.Keys.BtsbDecideNo, this.Keys.CtsbPayNo);
-                tmpLS_PayModify02DTO_exchNo = DataToEntity.ToList<PayModify02DTO_exchNo>(DTPayModify01);
+                DataTable DTPayModify02 = new PayExchNo().getData_PayModify02DTO_ExchNo(this.Keys.BtsbYear, this.Keys.BtsbApplyNo, this.Keys.BtsbDecideNo, this.Keys.CtsbPayNo);
+                tmpLS_PayModify02DTO_exchNo = DataToEntity.ToList<PayModify02DTO_exchNo>(DTPayModify02);
 
 
                 // IsTransfer "1" and "2" both take the carry-over query, which also needs the
