@@ -117,9 +117,9 @@ namespace Pay.Web.FrmPay_tsbPay
                     else
                     {
                         String[] sysmenutmp = tmpSysdata["mnuMode"].ToString().Split(new char[] { '&' });
-                        String tt = sysmenutmp.Where(x => x.Contains("mod")).ToList()[0];
-                        if (tt.Length > 0)
-                            this.Mod = tt.Split(new char[] { '=' })[1].ToString();
+                        String wkmod = sysmenutmp.Where(x => x.Contains("mod")).ToList()[0];
+                        if (wkmod.Length > 0)
+                            this.Mod = wkmod.Split(new char[] { '=' })[1].ToString();
                     }
                 }
                 else

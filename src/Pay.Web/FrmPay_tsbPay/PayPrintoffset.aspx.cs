@@ -113,11 +113,11 @@ namespace Pay.Web.FrmPay_tsbPay
                     }
                     else
                     {
-                        String[] wkRate = mList["mnuMode"].ToString().Split('&');
+                        String[] wkModes = mList["mnuMode"].ToString().Split('&');
                         // Only the first '&' segment that contains "mod" is used, and Mod becomes
                         // the text after its first '='. For example, "a=1&mod=E" gives "E". With no
                         // such segment Mod stays unset.
-                        string wkmod = wkRate.Where(x => x.Contains("mod")).FirstOrDefault() ?? "";
+                        string wkmod = wkModes.Where(x => x.Contains("mod")).FirstOrDefault() ?? "";
                         if (wkmod.Length > 0)
                             Mod = wkmod.Split('=')[1].ToString();
                     }
