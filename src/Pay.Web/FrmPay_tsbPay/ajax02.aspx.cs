@@ -135,8 +135,8 @@ namespace Pay.Web.FrmPay_tsbPay
         public DateTime? ConvertoAD(String tmpDateString)
         {
             DateTime tmptsbPassDTime;
-            Boolean isValidkk = MyLibrary.DateTimeExt.IsValidDate(tmpDateString, out tmptsbPassDTime);
-            if (isValidkk)
+            Boolean isValid = MyLibrary.DateTimeExt.IsValidDate(tmpDateString, out tmptsbPassDTime);
+            if (isValid)
             {
                 return tmptsbPassDTime;
             }
