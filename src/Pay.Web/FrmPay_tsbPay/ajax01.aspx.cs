@@ -45,7 +45,7 @@ namespace Pay.Web.FrmPay_tsbPay
                     tmpResult.tsbDecideDtlDTO = this.tmptsbDecideDtlDTO;
                     
                     //getoutlayDDLItemlist  1.outlaycode 2.Dep(tmptsbDecideDtlDTO)
-                    tmpResult.codOutlayCodeItem = new codOutlayCodeT.Biz.codOutlayCodeTBase01().getoulayJSONStringbyoutlayCode_For_CDGBCE(tmptsbDecideDtlDTO.tsbOutlayCode, tmptsbDecideDtlDTO.tsbBgtDepCode, DBConver.ToInt(tmptsbDecideDtlDTO.tsbOutlayYear));
+                    tmpResult.codOutlayCodeItem = new codOutlayCodeT.Biz.codOutlayCodeTBase01().getoutlayDDLItemlist(tmptsbDecideDtlDTO.tsbOutlayCode, tmptsbDecideDtlDTO.tsbBgtDepCode, DBConver.ToInt(tmptsbDecideDtlDTO.tsbOutlayYear));
                 }
                 else
                 {

@@ -75,7 +75,7 @@ namespace codOutlayCodeT.Biz
         /// codes under it, of the item's outlay year. The budget department does not narrow the
         /// list, as the code table holds none.
         /// </summary>
-        public List<codOutlayCodeT01.DDLOutlayCodeItem> getoulayJSONStringbyoutlayCode_For_CDGBCE(string ptsbOutlayCode, string ptsbBgtDepCode, int ptsbOutlayYear)
+        public List<codOutlayCodeT01.DDLOutlayCodeItem> getoutlayDDLItemlist(string ptsbOutlayCode, string ptsbBgtDepCode, int ptsbOutlayYear)
         {
             return new codOutlayCodeT01().GetOutlayCodeItems(ptsbOutlayYear, ptsbOutlayCode);
         }
