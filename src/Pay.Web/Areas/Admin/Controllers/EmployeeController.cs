@@ -197,9 +197,7 @@ namespace PAY.Web.Areas.Admin.Controllers
                     // stamp, e.g. 5 March 2024 gives "030524", so two employees created the same
                     // day start with the same id.
                     idPrefix = setting.Value.ToString();
-                    var x = System.DateTime.Today;
-                    var okay = x.ToString("MMddyy");
-                    emp.EmpID = okay;
+                    emp.EmpID = DateTime.Today.ToString("MMddyy");
 
                     emp.GracePeriod = Convert.ToInt32(gracePeriod.Value);
                     model.EditMode = "New";
