@@ -83,7 +83,6 @@ namespace PAY.Web.Areas.Admin.Controllers
         public async Task<ActionResult> SaveHoliday(HolidayViewModel model)
         {
             Holiday holiday = model.Holiday;
-             DateTime? x = holiday.HolidayDate;
              // A null HolidayDate converts to DateTime.MinValue, giving year "1", so the date must
              // be supplied.
              string year= Convert.ToDateTime(holiday.HolidayDate).Year.ToString();

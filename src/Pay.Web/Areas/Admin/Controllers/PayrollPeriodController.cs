@@ -46,8 +46,6 @@ namespace PAY.Web.Areas.Admin.Controllers
             using (var client = httpClient())
             {
                 HttpResponseMessage response = await client.GetAsync("api/PayrollPeriod/InitializePeriod/" + recordId);
-                string data = response.Content.ReadAsStringAsync().Result;
-                // The body is read twice; the parsed result is the response's Result.
                 result = Convert.ToBoolean(response.Content.ReadAsStringAsync().Result);
             }
 
@@ -62,7 +60,6 @@ namespace PAY.Web.Areas.Admin.Controllers
             {
                 // Hours are computed by the time entry service for the given period record.
                 HttpResponseMessage response = await client.GetAsync("api/TimeEntry/ComputeHrs/"+ recordId);
-                string data = response.Content.ReadAsStringAsync().Result;
                 result = Convert.ToBoolean(response.Content.ReadAsStringAsync().Result);
             }
 
@@ -80,7 +77,6 @@ namespace PAY.Web.Areas.Admin.Controllers
             using (var client = httpClient())
             {
                 HttpResponseMessage response = await client.PostAsync("api/PayrollPeriod/SetCurrentPeriod/"+recordId+"/"+ userId,null);
-                string data = response.Content.ReadAsStringAsync().Result;
                 result = Convert.ToBoolean(response.Content.ReadAsStringAsync().Result);
             }
 

@@ -207,7 +207,6 @@ namespace PAY.Web.Areas.MySpace.Controllers
                 // The note goes in the query string: the host decodes an escaped "/" in the path.
                 HttpResponseMessage response = await client.GetAsync("api/LeaveRequest/SaveApproval/" + PathSegment(lrNo) + "/" + approval.ToString() + "/"+ Session["EmpId"]?.ToString() + "?note=" + PathSegment(note));
 
-                string result2 = response.Content.ReadAsStringAsync().Result;
                 result = Convert.ToBoolean(response.Content.ReadAsStringAsync().Result);
             }
             

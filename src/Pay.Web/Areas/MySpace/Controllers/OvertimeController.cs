@@ -142,7 +142,6 @@ namespace PAY.Web.Areas.MySpace.Controllers
 
                 // The note goes in the query string: the host decodes an escaped "/" in the path.
                 HttpResponseMessage response = await httpClient.GetAsync("api/Overtime/SaveApproval/" + Uri.EscapeDataString(otNo ?? "") + "/" + approval.ToString() + "/" + this.Session["EmpId"]?.ToString() + "?note=" + Uri.EscapeDataString(note ?? ""));
-                string data = response.Content.ReadAsStringAsync().Result;
                 res = Convert.ToBoolean(response.Content.ReadAsStringAsync().Result);
             }
 
