@@ -34,8 +34,8 @@ namespace PAY.Web.Areas.MySpace.Controllers
             List<Lookup> department = new List<Lookup>();
             List<Lookup> position = new List<Lookup>();
             List<Lookup> mStatus = new List<Lookup>();
-            List<Setting> workWeeks = new List<Setting>();
-            List<Setting> payPeriods = new List<Setting>();
+            List<Setting> leaveSettings = new List<Setting>();
+            List<Setting> employeeIdSettings = new List<Setting>();
             List<Lookup> location = new List<Lookup>();
             Setting setting = new Setting();
 
@@ -85,17 +85,17 @@ namespace PAY.Web.Areas.MySpace.Controllers
 
 
 
-                HttpResponseMessage workWeekResponse = await client.GetAsync("api/Setting/GetSettingListByTag/Leaves");
+                HttpResponseMessage leaveSettingResponse = await client.GetAsync("api/Setting/GetSettingListByTag/Leaves");
 
-                string workWeekResult = workWeekResponse.Content.ReadAsStringAsync().Result;
-                workWeeks = JsonConvert.DeserializeObject<List<Setting>>(workWeekResult);
+                string leaveSettingResult = leaveSettingResponse.Content.ReadAsStringAsync().Result;
+                leaveSettings = JsonConvert.DeserializeObject<List<Setting>>(leaveSettingResult);
 
 
 
-                HttpResponseMessage payPeriodResponse = await client.GetAsync("api/Setting/GetSettingListByTag/EmployeeId");
+                HttpResponseMessage employeeIdResponse = await client.GetAsync("api/Setting/GetSettingListByTag/EmployeeId");
 
-                string payPeriodResult = payPeriodResponse.Content.ReadAsStringAsync().Result;
-                payPeriods = JsonConvert.DeserializeObject<List<Setting>>(payPeriodResult);
+                string employeeIdResult = employeeIdResponse.Content.ReadAsStringAsync().Result;
+                employeeIdSettings = JsonConvert.DeserializeObject<List<Setting>>(employeeIdResult);
 
                 HttpResponseMessage profileResponse = await client.GetAsync("api/Setting/GetSettingByName/PicturePath");
 
