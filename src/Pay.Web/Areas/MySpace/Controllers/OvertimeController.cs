@@ -22,7 +22,7 @@ namespace PAY.Web.Areas.MySpace.Controllers
         public async Task<ActionResult> Index()
         {
             OvertimeRequest request = new OvertimeRequest();
-            List<Setting> ATList = new List<Setting>();
+            List<Setting> overtimeSettings = new List<Setting>();
             Setting setting = new Setting();
             OTRequestViewModel model = new OTRequestViewModel();
             using (HttpClient httpClient = this.httpClient())
@@ -30,15 +30,15 @@ namespace PAY.Web.Areas.MySpace.Controllers
 
                 HttpResponseMessage response = await httpClient.GetAsync("api/Setting/GetSettingListByTag/Overtime");
                 string data = response.Content.ReadAsStringAsync().Result;
-                ATList = JsonConvert.DeserializeObject<List<Setting>>(data);
+                overtimeSettings = JsonConvert.DeserializeObject<List<Setting>>(data);
 
 
             }
-            setting = ATList.Where(a => a.Name == "OTRequestCtr").FirstOrDefault();
+            setting = overtimeSettings.Where(a => a.Name == "OTRequestCtr").FirstOrDefault();
             int ctr = Convert.ToInt32(setting.Value);
-            setting = ATList.Where(a => a.Name == "OTRequestNoLen").FirstOrDefault();
+            setting = overtimeSettings.Where(a => a.Name == "OTRequestNoLen").FirstOrDefault();
             int OTRequestNoLen = Convert.ToInt32(setting.Value);
-            setting = ATList.Where(a => a.Name == "OTRequestPrefix").FirstOrDefault();
+            setting = overtimeSettings.Where(a => a.Name == "OTRequestPrefix").FirstOrDefault();
             string OTRequestPrefix = setting.Value;
 
             var OTRequestNo = OTRequestPrefix + ctr.ToString().PadLeft(OTRequestNoLen, '0');
@@ -78,8 +78,8 @@ namespace PAY.Web.Areas.MySpace.Controllers
             using (HttpClient httpClient = this.httpClient())
             {
                 string jsonString = JsonConvert.SerializeObject(request);
-                HttpContent queryString = new StringContent(jsonString, Encoding.UTF8, "application/json");
-                HttpResponseMessage response = await httpClient.PostAsync("api/Overtime/SaveOvertimeRequest", queryString);
+                HttpContent content = new StringContent(jsonString, Encoding.UTF8, "application/json");
+                HttpResponseMessage response = await httpClient.PostAsync("api/Overtime/SaveOvertimeRequest", content);
 
                 res = Convert.ToBoolean(response.Content.ReadAsStringAsync().Result);
             }
