@@ -234,7 +234,7 @@ namespace PAY.Web.Areas.Admin.Controllers
             // The employee id is read before the upload so the redirect returns to the same
             // record.
             string path = "";
-            bool a = false;
+            bool result = false;
             bool updateImage = false;
             string empId = model.EmployeeDetail.EmpID;
 
@@ -286,14 +286,14 @@ namespace PAY.Web.Areas.Admin.Controllers
 
             using (var httpClient = this.httpClient())
             {
-                var response = JsonConvert.SerializeObject(model.EmployeeDetail);
-                var content = new StringContent(response, Encoding.UTF8, "application/json");
+                var jsonString = JsonConvert.SerializeObject(model.EmployeeDetail);
+                var content = new StringContent(jsonString, Encoding.UTF8, "application/json");
                 // updateImage tells the backend whether PicturePath changed; a false result is
                 // answered with an error instead of the redirect.
                 var responseValList = await httpClient.PostAsync("api/Employee/SaveEmployeeDetails/" + model.EditMode +"/" +updateImage.ToString(), content);
-                 a = Convert.ToBoolean(responseValList.Content.ReadAsStringAsync().Result);
+                 result = Convert.ToBoolean(responseValList.Content.ReadAsStringAsync().Result);
             }
-            if (!a)
+            if (!result)
             {
                 return new HttpStatusCodeResult(500);
             }
@@ -320,15 +320,15 @@ namespace PAY.Web.Areas.Admin.Controllers
         public async Task<ActionResult> SaveBenefit(EmployeeViewModel model)
         {
             EmployeeBenefitModel benefit = model.EmpBenefit;
-            bool x = false;
+            bool result = false;
             using (var httpClient = this.httpClient())
             {
-                var response = JsonConvert.SerializeObject(benefit);
-                var content = new StringContent(response, Encoding.UTF8, "application/json");
+                var jsonString = JsonConvert.SerializeObject(benefit);
+                var content = new StringContent(jsonString, Encoding.UTF8, "application/json");
                 var responseValList = await httpClient.PostAsync("api/Employee/SaveEmployeeBenefit/", content);
-                 x = Convert.ToBoolean(responseValList.Content.ReadAsStringAsync().Result);
+                 result = Convert.ToBoolean(responseValList.Content.ReadAsStringAsync().Result);
             }
-            if (!x)
+            if (!result)
             {
                 return new HttpStatusCodeResult(500);
             }
@@ -356,17 +356,17 @@ namespace PAY.Web.Areas.Admin.Controllers
         [Route("GetTimeEntry/{empId}/{periodId}")]
         public async Task<JsonResult> GetTimeEntry(string empId ,string periodId)
         {
-            List<TimeCard> timeSummary = new List<TimeCard>();
+            List<TimeCard> timeCards = new List<TimeCard>();
             int totalEmpCount = 0;
 
             using (var httpClient = this.httpClient())
             {
                 var response = await httpClient.GetAsync("api/TimeEntry/GetMyTimeCard/" + empId + "/" + periodId);
                 var employeeData = response.Content.ReadAsStringAsync().Result;
-                timeSummary = JsonConvert.DeserializeObject<List<TimeCard>>(employeeData);
+                timeCards = JsonConvert.DeserializeObject<List<TimeCard>>(employeeData);
             }
 
-            foreach (var item in timeSummary)
+            foreach (var item in timeCards)
             {
                 // Missing punches show as a dash line; times use a 12-hour clock, e.g. 13:05
                 // becomes "01:05 PM".
@@ -388,7 +388,7 @@ namespace PAY.Web.Areas.Admin.Controllers
                 }
             }
 
-            return Json(new { Result = "OK", Records = timeSummary, TotalRecordCount = totalEmpCount });
+            return Json(new { Result = "OK", Records = timeCards, TotalRecordCount = totalEmpCount });
         }
 
         [Route("GetTimeSummaryPerEmployeeId")]

@@ -92,13 +92,13 @@ namespace PAY.Web.Areas.Admin.Controllers
             {
                 StringContent content = null;
                 {
-                    var response = JsonConvert.SerializeObject(holiday);
-                    content = new StringContent(response, Encoding.UTF8, "application/json");
+                    var jsonString = JsonConvert.SerializeObject(holiday);
+                    content = new StringContent(jsonString, Encoding.UTF8, "application/json");
                 }
                 // A false save result is answered with an error instead of the redirect to Index.
                 var responseValList = await httpClient.PostAsync("api/Holiday/SaveHoliday", content);
-                var a = Convert.ToBoolean(responseValList.Content.ReadAsStringAsync().Result);
-                if (!a)
+                var result = Convert.ToBoolean(responseValList.Content.ReadAsStringAsync().Result);
+                if (!result)
                 {
                     return new HttpStatusCodeResult(500);
                 }

@@ -49,10 +49,10 @@ namespace PAY.Web.Areas.MySpace.Controllers
             bool result; 
             using (HttpClient httpClient = this.httpClient())
             {
-                HttpContent queryString = null;
+                HttpContent content = null;
                 string jsonString = JsonConvert.SerializeObject(model);
-                queryString = new StringContent(jsonString, Encoding.UTF8, "application/json");
-                HttpResponseMessage response = await httpClient.PostAsync("api/TimeEntry/SaveTimeRecord", queryString);
+                content = new StringContent(jsonString, Encoding.UTF8, "application/json");
+                HttpResponseMessage response = await httpClient.PostAsync("api/TimeEntry/SaveTimeRecord", content);
                 result = Convert.ToBoolean(response.Content.ReadAsStringAsync().Result);
 
 
