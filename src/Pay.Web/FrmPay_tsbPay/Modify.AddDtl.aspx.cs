@@ -80,7 +80,7 @@ namespace Pay.Web.FrmPay_tsbPay
             if ((tmpDTEstimate != null ? tmpDTEstimate.Rows.Count : 0) > 0)
             {
 
-                var dtsbYear = tmpLS_PayModify02DTO.Where(x => x.BtsbYear == ConverInt(tmpDI["EStsbYear"].ToString()) &
+                var tmpPayModify02DTO = tmpLS_PayModify02DTO.Where(x => x.BtsbYear == ConverInt(tmpDI["EStsbYear"].ToString()) &
                                                             x.BtsbApplyNo == ConverInt(tmpDI["EStsbApplyNo"].ToString()) &
                                                             x.BtsbDecideNo == ConverInt(tmpDI["EStsbDecideNo"].ToString()) &
                                                             x.BtsbPayYear == ConverInt(tmpDI["EStsbPayYear"].ToString()) &

@@ -44,12 +44,12 @@ namespace Pay.Web.FrmPay_tsbPay
             Dictionary<string, string> _tmpResult = new Dictionary<string, string>();
             WebControlExt.GetControlsValue(Panel2, _tmpResult);
             //1.抓出目前畫面的Key值，要修改某支作業，必須之前先抓這支作業的資訊
-            Dictionary<string, string> _ItsbPayDTO = new Dictionary<string, string>();
-            WebControlExt.GetControlsValue(FormView1, _ItsbPayDTO);
+            Dictionary<string, string> _tmpFormView1Value = new Dictionary<string, string>();
+            WebControlExt.GetControlsValue(FormView1, _tmpFormView1Value);
             bool bIstsbInterest = false;
             // IstsbInterest is read from the FormView as text; any value other than "true",
             // ignoring case, leaves interest restoration off.
-            if (_ItsbPayDTO["IstsbInterest"].ToString().ToLower().Equals("true"))
+            if (_tmpFormView1Value["IstsbInterest"].ToString().ToLower().Equals("true"))
                 bIstsbInterest = true; //如果有更新利息情形進來
 
             // Read once and compared as a string in several places below. If the key is missing,
@@ -153,13 +153,13 @@ namespace Pay.Web.FrmPay_tsbPay
                     if (UseTriggerCopy.Equals("0"))
                     {
                         //== delete start 2018-02-22==
-                        var _tmpExec03DTO = tmpLS_PayModify02DTO.ToList();
+                        var _tmpOffsetSource = tmpLS_PayModify02DTO.ToList();
                         // Keeps only rows whose offset keys are all non-zero and that point at
                         // exactly one source: an estimate number, or a prepayment number together
                         // with its year, never both and never neither. Example: EstimateNo=5 with
                         // PrePayNo=0 and PrePayYear=0 is kept; EstimateNo=5 with PrePayNo=3 is
                         // dropped, and so is a row with all three zero.
-                        _tmpExec03DTO.RemoveAll(x => !(x.DtsbYear != 0 && x.DtsbApplyNo != 0 && x.DtsbDecideNo != 0 && x.DtsbPayYear != 0 && x.DtsbPayNo != 0
+                        _tmpOffsetSource.RemoveAll(x => !(x.DtsbYear != 0 && x.DtsbApplyNo != 0 && x.DtsbDecideNo != 0 && x.DtsbPayYear != 0 && x.DtsbPayNo != 0
                                          && x.DtsbApplySeq != 0 && x.DtsbDecideSeq != 0
                                          && (x.DtsbEstimateNo != 0 || (x.DtsbPrePayNo != 0 && x.DtsbPrePayYear != 0))
                                          && (x.DtsbEstimateNo == 0 || (x.DtsbPrePayNo == 0 && x.DtsbPrePayYear == 0)))
@@ -169,7 +169,7 @@ namespace Pay.Web.FrmPay_tsbPay
                         // Grouping on every offset column collapses detail rows that repeat the
                         // same offset, so each AP1/APV1 deletion is issued once per distinct
                         // offset rather than once per source row.
-                        var _tmpFilterData = _tmpExec03DTO.GroupBy(x => new
+                        var _tmpFilterData = _tmpOffsetSource.GroupBy(x => new
                         {
                             x.DtsbYear,
                             x.DtsbApplyNo,

@@ -198,7 +198,7 @@ namespace Pay.Web.FrmPay_tsbPay
                                                               .FirstOrDefault();
             // This is the running sum of the chosen prepayments. It becomes the line's prepayment
             // money and drives the cash.
-            decimal? EstimatePreMoney = 0;
+            decimal? PrePayAllMoney = 0;
 
             //2.整理 新的payModify02PrePayDTOForRow 物件，將可修改項目放入新DTO
             if (dtPreShow?.Rows.Count > 0)
@@ -253,7 +253,7 @@ namespace Pay.Web.FrmPay_tsbPay
                     if (payModify01DTOForRow.DtsbOutlayCode != null)
                         newPayModify02DTOForRow.DtsbOutlayCode = payModify01DTOForRow.DtsbOutlayCode;
                     newPayModify02DTOForRow.DtsbPreMoney = ConverMoney(dr["tsbPreMoney"].ToString());
-                    EstimatePreMoney = EstimatePreMoney + newPayModify02DTOForRow.DtsbPreMoney;
+                    PrePayAllMoney = PrePayAllMoney + newPayModify02DTOForRow.DtsbPreMoney;
                     LSBtsbPrePay.Add(newPayModify02DTOForRow);
 
                 }
@@ -290,7 +290,7 @@ namespace Pay.Web.FrmPay_tsbPay
             // prepayments of 300 gives cash 700, and estimates of 800 give a fee of 200.
             foreach (PayModify02DTO newitem in LSBtsbPrePay)
             {
-                newitem.BtsbPreMoney = EstimatePreMoney; //3.最後在設定 tsbBtsb  payModify02DTO 中的 預撥金額
+                newitem.BtsbPreMoney = PrePayAllMoney; //3.最後在設定 tsbBtsb  payModify02DTO 中的 預撥金額
                 newitem.BtsbCash = newitem.BtsbMoney - newitem.BtsbPreMoney; //4.請款現金=請款金額-預撥金額
                 newitem.BtsbEstimateMoney = EstimateAllMoney;
                 newitem.BtsbFee = newitem.BtsbMoney - newitem.BtsbEstimateMoney; //5.設定請款手續費=請款款項-應付所有估列金額
@@ -305,7 +305,7 @@ namespace Pay.Web.FrmPay_tsbPay
             // whichever row is read.
             foreach (PayModify02DTO newitem in LSBtsbDtl)
             {
-                newitem.BtsbPreMoney = EstimatePreMoney; //3.最後在設定 tsbBtsb  payModify02DTO 中的 預撥金額
+                newitem.BtsbPreMoney = PrePayAllMoney; //3.最後在設定 tsbBtsb  payModify02DTO 中的 預撥金額
                 newitem.BtsbCash = newitem.BtsbMoney - newitem.BtsbPreMoney; //4.請款現金=請款金額-預撥金額
                 newitem.BtsbEstimateMoney = EstimateAllMoney;
                 newitem.BtsbFee = newitem.BtsbMoney - newitem.BtsbEstimateMoney; //5.設定請款手續費=請款款項-應付所有估列金額

@@ -974,7 +974,7 @@ namespace Pay.Web.FrmPay_tsbPay
                             }
                         }
 
-                        string LastPeopleExecuteCommandStr = "";
+                        string LastExecuteCommandStr = "";
                         // Rows that already carry a mapping number are handled first, because the
                         // descending order puts any positive mapping ahead of the zero ones. This
                         // registers each existing payee number in payMapping before any unmapped
@@ -1098,7 +1098,7 @@ namespace Pay.Web.FrmPay_tsbPay
                                DataTable SaveDt = shareFunction01.DataToEntity.LinqQueryToDataTable<tsbPayDtlT.Domain.DTOs.tsbPayDtlDTO>(this.tmpLS_tsbPayDtlDTO);
                                // Statements are collected here and run only after all rows are
                                // rewritten. See the comment above the final update.
-                               LastPeopleExecuteCommandStr += shareFunction01.fun06.getExtra_UpdateData("tsbPayDtl", pk, SaveDt);   
+                               LastExecuteCommandStr += shareFunction01.fun06.getExtra_UpdateData("tsbPayDtl", pk, SaveDt);   
                         }
 
                         // Old detail rows are deleted only after the new rows and their mapping
@@ -1149,11 +1149,11 @@ namespace Pay.Web.FrmPay_tsbPay
                         tmpLS_tsbPayDtlDTO = tmpLS_tsbPayDtlDTO2;
 
                         //因啟動trigger再修改時會造成已寫入系統號無法寫入的問題，所以最後直接更新DataTable
-                        if (LastPeopleExecuteCommandStr.Length > 0)
+                        if (LastExecuteCommandStr.Length > 0)
                         {
                             // The collected statements run last, so they overwrite whatever values
                             // the triggers set during the rewrite.
-                            MyLibrary.DataBaseExt.SelectQueryData(LastPeopleExecuteCommandStr);
+                            MyLibrary.DataBaseExt.SelectQueryData(LastExecuteCommandStr);
                         }
 
                         #endregion
