@@ -320,8 +320,7 @@ namespace Pay.Web.FrmPay_tsbPay
             //洽新計算邏輯，應為經設定好的畫面工拷決算應付金額
             decimal AplayMoney = tmpLS_ModifyShowViewModel01.Sum(x => ConverMoney(x.STotaltsbPayMoney));
 
-            decimal? NewCtsbMoney = AplayMoney;
-            txtCtsbMoney.Text = NewCtsbMoney.ToString();
+            txtCtsbMoney.Text = AplayMoney.ToString();
 
             GridView1.DataSource = tmpLS_ModifyShowViewModel01;
             GridView1.DataBind();
@@ -408,7 +407,7 @@ namespace Pay.Web.FrmPay_tsbPay
                 }
                 catch (System.Exception ex)
                 {
-                    MyLibrary.JavaScriptExt.Alert(ex.Message.ToString());
+                    MyLibrary.JavaScriptExt.Alert(ex.Message);
                 }
                 finally
                 {
@@ -444,8 +443,7 @@ namespace Pay.Web.FrmPay_tsbPay
             //洽新計算邏輯，應為經設定好的畫面工拷決算應付金額
             decimal AplayMoney = tmpLS_ModifyShowViewModel01.Sum(x => ConverMoney(x.STotaltsbPayMoney));
 
-            decimal? NewCtsbMoney = AplayMoney;
-            txtCtsbMoney.Text = NewCtsbMoney.ToString();
+            txtCtsbMoney.Text = AplayMoney.ToString();
 
             GridView1.DataSource = tmpLS_ModifyShowViewModel01;
             GridView1.DataBind();

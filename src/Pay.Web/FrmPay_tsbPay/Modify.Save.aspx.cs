@@ -82,7 +82,7 @@ namespace Pay.Web.FrmPay_tsbPay
 
             // Spending above the approved amount is allowed only when the interest flag is set.
             // Otherwise the save stops before any write.
-            if (Convert.ToDecimal(tsbMoney) > Convert.ToDecimal(BtsbMoney))
+            if (tsbMoney > BtsbMoney)
             {
                 if (IstsbInterest == false)
                 {

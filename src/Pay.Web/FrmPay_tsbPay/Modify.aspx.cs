@@ -293,7 +293,7 @@ namespace Pay.Web.FrmPay_tsbPay
       {
         var tmpDT = new PayBase01().getData_PayModify02DTO(Keys.BtsbYear, Keys.BtsbApplyNo,
                                                            Keys.BtsbDecideNo, Keys.CtsbPayNo);
-        tmpLS_PayModify02DTO = (List<PayModify02DTO>) tmpDT.ToList<PayModify02DTO>();
+        tmpLS_PayModify02DTO = tmpDT.ToList<PayModify02DTO>();
 
         setShowData(tmpLS_PayModify02DTO);
       }
