@@ -21,7 +21,7 @@ namespace PAY.Common.Contracts
         /// <summary>
         /// Reads the stored summary; run ComputeHrs first or it may be stale.
         /// </summary>
-        TimeSummary GetTimeSummaryPerEmployeeId(string payrollPeriod, string empdId);
+        TimeSummary GetTimeSummaryPerEmployeeId(string payrollPeriod, string empId);
         List<TimeSummaryModel> GetTimeSummaryList(string periodId);
     }
 }
