@@ -63,7 +63,7 @@ namespace PAY.DataAccess.Repository
             double late = 0;
             double undertime = 0;
             int breakHrs = 0;
-            int grantPeriod = 0;
+            int gracePeriod = 0;
             int paidLeaveHrs = 0;
             string date = "";
 
@@ -72,7 +72,7 @@ namespace PAY.DataAccess.Repository
             breakHrs = Convert.ToInt32(Context.Settings.Where(a => a.Name == "BreakHrs").FirstOrDefault().Value.ToString());
             // The grace period is compared against lateness in minutes. GracePeriod must have a
             // value.
-            grantPeriod = emp.GracePeriod.Value;
+            gracePeriod = emp.GracePeriod.Value;
             foreach (var t in Context.TimeCards.Where(a=>a.EmpID==emp.EmpID && a.PayrollPeriod==periodId).OrderBy(a=>a.Date).ToList())
             {
                
@@ -381,7 +381,7 @@ namespace PAY.DataAccess.Repository
                 // Lateness must exceed the grace period, not just equal it. It is stored in whole
                 // minutes, including the grace minutes. With a 15-minute grace, arriving 20
                 // minutes late records 20.
-                if (late > grantPeriod)
+                if (late > gracePeriod)
                 {
                     t.Late = Math.Round(late);
                 }
@@ -592,10 +592,10 @@ namespace PAY.DataAccess.Repository
             return true;
         }
 
-        public Common.Entities.TimeSummary GetTimeSummaryPerEmployeeId(string payrollPeriod, string empdId)
+        public Common.Entities.TimeSummary GetTimeSummaryPerEmployeeId(string payrollPeriod, string empId)
         {
             // A missing summary gives null, which is passed to the mapper as it is.
-            var timeSumm = Context.TimeSummaries.Where(a => a.PayrollPeriod == payrollPeriod && a.EmpID == empdId).FirstOrDefault();
+            var timeSumm = Context.TimeSummaries.Where(a => a.PayrollPeriod == payrollPeriod && a.EmpID == empId).FirstOrDefault();
             return ConvertToEntity(timeSumm);
         }
 
@@ -605,10 +605,10 @@ namespace PAY.DataAccess.Repository
         /// </summary>
         public List<TimeSummaryModel> GetTimeSummaryList(string periodId)
         {
-            var data = ConfigurationManager.ConnectionStrings["DefaultConnection"].ToString();
+            var constr = ConfigurationManager.ConnectionStrings["DefaultConnection"].ToString();
 
             DataSet ds = new DataSet("TimeSummary");
-            SqlConnection con = new SqlConnection(data);
+            SqlConnection con = new SqlConnection(constr);
             con.Open();
             SqlCommand sqlCmd = new SqlCommand("GetTimeSummary", con);
             sqlCmd.CommandTimeout = 1800;
