@@ -98,7 +98,7 @@ namespace PAY.DataAccess.Repository
                     t.TotalHrs = Math.Round(totalRegHrs - breakHrs,2);
                     if (t.TotalHrs >= 8)
                     {
-                        computedHrs = (8);
+                        computedHrs = 8;
                     }
                     else
                     {
@@ -152,7 +152,7 @@ namespace PAY.DataAccess.Repository
                         }
                         else
                         {
-                            cutOff = Convert.ToDateTime(t.TimeOut.Value.Date);
+                            cutOff = t.TimeOut.Value.Date;
                             ND = GetHours(cutOff, t.TimeOut, "h") + 2;
                         }
                         t.NDHrs = Math.Round(ND.Value , 2);
