@@ -170,13 +170,13 @@ namespace PAY.DataAccess.Repository
         /// </summary>
         public bool SaveApproval(string lrNo, string note, int approval, string approvedBy)
         {
-            foreach (Model.LeaveRequest or in Context.LeaveRequests.Where(a => a.LeaveRequestNo == lrNo).ToList())
+            foreach (Model.LeaveRequest lr in Context.LeaveRequests.Where(a => a.LeaveRequestNo == lrNo).ToList())
             {
-                or.ApprovalNote = note;
-                or.IsApproved = approval;
+                lr.ApprovalNote = note;
+                lr.IsApproved = approval;
                 // DateTime.Today stores the server's local date, with the time part set to midnight.
-                or.ApprovalDate = DateTime.Today;
-                or.ApprovedBy = approvedBy;
+                lr.ApprovalDate = DateTime.Today;
+                lr.ApprovedBy = approvedBy;
             }
             Context.SaveChanges();
             return true;

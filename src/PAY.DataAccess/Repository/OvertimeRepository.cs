@@ -147,7 +147,7 @@ namespace PAY.DataAccess.Repository
             {
                 // Every date column here is parsed without a DBNull check, so each one must be
                 // non-null in the procedure's result.
-                TeamOvertimeRequestModel teamLeave = new TeamOvertimeRequestModel
+                TeamOvertimeRequestModel teamOvertime = new TeamOvertimeRequestModel
                 {
                     EmpId = ds.Tables[0].Rows[i]["EmpId"].ToString(),
                     OTRequestNo = ds.Tables[0].Rows[i]["OTRequestNo"].ToString(),
@@ -161,7 +161,7 @@ namespace PAY.DataAccess.Repository
                     dTo = ds.Tables[0].Rows[i]["DateTo"].ToString()
                 };
 
-                team.Add(teamLeave);
+                team.Add(teamOvertime);
             }
             return team;
         }
